@@ -1,0 +1,8 @@
+namespace DrateTo.TeacherStudio.Licensing;
+
+public enum LicenseKind
+{
+    Personal,
+    Trainee,
+    School
+}

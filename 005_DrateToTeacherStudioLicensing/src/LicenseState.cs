@@ -1,0 +1,9 @@
+namespace DrateTo.TeacherStudio.Licensing;
+
+public enum LicenseState
+{
+    Unknown,
+    Active,
+    Paused,
+    Deleted
+}

@@ -1,0 +1,10 @@
+namespace DrateTo.TeacherStudio.Licensing;
+
+public class TeacherStudioValidateLicenseResponse
+{
+    /// <summary>
+    /// Gets or sets a value indicating whether this instance is valid.
+    /// </summary>
+    /// <value><c>true</c> if this instance is valid; otherwise, <c>false</c>.</value>
+    public bool IsValid { get; set; }
+}
