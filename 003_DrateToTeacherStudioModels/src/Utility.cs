@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using DrateTo.TeacherStudio.Common;
 using DrateTo.TeacherStudio.Localization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -26,7 +25,8 @@ public enum AttendanceStatusEnum
     Missing = 1,
     Excused = 2,
     Late = 3,
-    ExcusedLate = 4
+    ExcusedLate = 4,
+    Skip = 5
 };
 
 public enum SeatingPlanLayout
@@ -66,6 +66,8 @@ public enum AppointmentRuleRepetitionEnum
     EveryFourWeeks = 7,
     EveryMonth = 8,
     EveryYear = 9,
+    OneDay = 10,
+    WeeklyBlocker = 11,
 }
 
 public enum AppointmentRuleDuration

@@ -61,7 +61,7 @@ namespace DrateTo.TeacherStudio.ViewModels
             // Repetition ends six months after the start by default, e.g. a start on 10 March
             // gives a last day of 10 September.
             _lastDay = _startsAt.AddMonths(6);
-            _selectedFrequency = AppointmentRuleRepetitionEnum.OneWeek;
+            _selectedFrequency = AppointmentRuleRepetitionEnum.EveryWeek;
             _selectedDuration = (AppointmentRuleDuration)_settingsService.LastSelectedLessonDuration;
             _isLastDayVisible = true;
             // Runs after the duration is set so EndsAtTime matches the restored duration, e.g.
@@ -212,7 +212,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                     .OfType<AppointmentRuleDuration>()
                     .ToList();
                 durations.Remove(AppointmentRuleDuration.Custom);
-                durations.Remove(AppointmentRuleDuration.WholeDay);
+                durations.Remove(AppointmentRuleDuration.Day);
 
                 if (_settingsService.LastSelectedLessonDurationMinutes != 0)
                     durations.Add(AppointmentRuleDuration.Custom);
@@ -229,7 +229,7 @@ namespace DrateTo.TeacherStudio.ViewModels
             {
                 SetProperty(ref _selectedFrequency, value);
                 SaveCommand.NotifyCanExecuteChanged();
-                IsLastDayVisible = _selectedFrequency != AppointmentRuleRepetitionEnum.Never;
+                IsLastDayVisible = _selectedFrequency != AppointmentRuleRepetitionEnum.Once;
             }
         }
 
@@ -242,7 +242,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                 .Where(frequency => frequency != AppointmentRuleRepetitionEnum.WeeklyBlocker && frequency != AppointmentRuleRepetitionEnum.OneDay)
                 .ToArray();
 
-        public bool HasMultipleDays => _selectedFrequency != AppointmentRuleRepetitionEnum.Never;
+        public bool HasMultipleDays => _selectedFrequency != AppointmentRuleRepetitionEnum.Once;
 
         private bool _isSaveCommandRunning;
         DateTime _lastDay;
@@ -335,27 +335,27 @@ namespace DrateTo.TeacherStudio.ViewModels
             // not re-evaluated here.
             switch (SelectedDuration)
             {
-                case AppointmentRuleDuration.OneLesson:
+                case AppointmentRuleDuration.None:
                     // OneLesson leaves the end equal to the start; the lesson length is not
                     // computed here.
                     _endsAtTime = StartsAtTime;
                     break;
-                case AppointmentRuleDuration.HalfAnHour:
+                case AppointmentRuleDuration.ThirtyMinutes:
                     _endsAtTime = StartsAtTime + new TimeSpan(0, 30, 0);
                     break;
-                case AppointmentRuleDuration.ThreeQuarterOfAnHour:
+                case AppointmentRuleDuration.FourtyFiveMinutes:
                     _endsAtTime = StartsAtTime + new TimeSpan(0, 45, 0);
                     break;
                 case AppointmentRuleDuration.OneHour:
                     _endsAtTime = StartsAtTime + new TimeSpan(1, 0, 0);
                     break;
-                case AppointmentRuleDuration.OneAndHalfAnHour:
+                case AppointmentRuleDuration.NinetyMinutes:
                     _endsAtTime = StartsAtTime + new TimeSpan(0, 90, 0);
                     break;
                 case AppointmentRuleDuration.TwoHours:
                     _endsAtTime = StartsAtTime + new TimeSpan(2, 0, 0);
                     break;
-                case AppointmentRuleDuration.WholeDay:
+                case AppointmentRuleDuration.Day:
                     // WholeDay strips the time from the start and sets the end time to zero.
                     _startsAt = StartsAt.Date;
                     OnPropertyChanged(nameof(StartsAt));

@@ -82,9 +82,9 @@ namespace DrateTo.TeacherStudio.ViewModels
 				{
 					switch (_attendanceStatus)
 					{
-						case AttendanceStatusEnum.Delayed:
+						case AttendanceStatusEnum.Late:
 							return new Uri("ms-appx:///Assets/" + AttendanceStatusEnum.Present.GetImage(), UriKind.Absolute);
-						case AttendanceStatusEnum.DelayedExcused:
+						case AttendanceStatusEnum.ExcusedLate:
 							return new Uri("ms-appx:///Assets/" + AttendanceStatusEnum.Excused.GetImage(), UriKind.Absolute);
 					}
 				}
@@ -110,13 +110,13 @@ namespace DrateTo.TeacherStudio.ViewModels
 			{
 				switch (_attendanceStatus)
 				{
-					case AttendanceStatusEnum.Delayed:
+					case AttendanceStatusEnum.Late:
 						if (IsChecked)
 						{
 							return AttendanceStatusEnum.Present.GetAndroidImage();
 						}
 						return _attendanceStatus.GetAndroidImage();
-					case AttendanceStatusEnum.DelayedExcused:
+					case AttendanceStatusEnum.ExcusedLate:
 						if (IsChecked)
 						{
 							return AttendanceStatusEnum.Excused.GetAndroidImage();
@@ -152,14 +152,14 @@ namespace DrateTo.TeacherStudio.ViewModels
             {
                 switch(_attendanceStatus)
                 {
-                    case AttendanceStatusEnum.Delayed:
+                    case AttendanceStatusEnum.Late:
                         await _commandService.UpdateAttendance(0, 0, _attendance.id, AttendanceStatusEnum.Present);
 
                         // Tells other views that this student's attendance changed once the update
                         // has finished.
                         Messenger.Send(new AttendanceChangedMessage(_attendance.id, _student.id));
                         break;
-                    case AttendanceStatusEnum.DelayedExcused:
+                    case AttendanceStatusEnum.ExcusedLate:
                         await _commandService.UpdateAttendance(0, 0, _attendance.id, AttendanceStatusEnum.Excused);
 
                         Messenger.Send(new AttendanceChangedMessage(_attendance.id, _student.id));

@@ -309,7 +309,7 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
       }
       else if (_student.gender == (int)Gender.Male)
       {
-        _student.gender = (int)Gender.Unknown;
+        _student.gender = (int)Gender.Undefined;
         OnPropertyChanged(nameof(IsMale));
         OnPropertyChanged(nameof(IsFemale));
         IsModified = true;
@@ -334,7 +334,7 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
       }
       else if (_student.gender == (int)Gender.Female)
       {
-        _student.gender = (int)Gender.Unknown;
+        _student.gender = (int)Gender.Undefined;
         OnPropertyChanged(nameof(IsMale));
         OnPropertyChanged(nameof(IsFemale));
         IsModified = true;

@@ -573,8 +573,8 @@ namespace DrateTo.TeacherStudio.ViewModels
                     // marked " (e)". Students with remarks follow after "b)", on a new line when
                     // absentees were listed. With S1 absent and S2 excused, the cell starts "a)
                     // S1, S2 (e)".
-                    foreach (var attendance in attendances.Where(attendance_ => attendance_.Item2.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.MissingWithoutExcuse ||
-                            attendance_.Item2.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.MissingWithExcuse))
+                    foreach (var attendance in attendances.Where(attendance_ => attendance_.Item2.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.Missing ||
+                            attendance_.Item2.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.Excused))
                     {
                         if (!firstStudent)
                         {
@@ -590,7 +590,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                             remarkText.Append(" ");
                         }
                         remarkText.Append(attendance.Item1.GetDisplayName(_settingsService));
-                        if (attendance.Item2.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.MissingWithExcuse)
+                        if (attendance.Item2.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.Excused)
                         {
                             remarkText.Append(" (e)");
                         }

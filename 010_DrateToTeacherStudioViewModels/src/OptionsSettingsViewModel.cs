@@ -497,7 +497,7 @@ namespace DrateTo.TeacherStudio.ViewModels
 		public bool IsSeatingPlanShowNamesEnabled
 		{
 			// Show-names only applies to the Compact layout.
-			get { return SelectedSeatingPlanLayout == SeatingPlanLayout.Compact; }
+			get { return SelectedSeatingPlanLayout == SeatingPlanLayout.Horizontal; }
 		}
 
 		public SeatingPlanLayout SelectedSeatingPlanLayout
@@ -524,7 +524,7 @@ namespace DrateTo.TeacherStudio.ViewModels
 			{
 				// Wide takes precedence and ignores the show-names flag, which only affects
 				// Compact. The returned strings are template keys.
-				if (SelectedSeatingPlanLayout == SeatingPlanLayout.Wide) return "EditAttendanceSeatingPlanWideTemplate";
+				if (SelectedSeatingPlanLayout == SeatingPlanLayout.Vertical) return "EditAttendanceSeatingPlanWideTemplate";
 				if (SeatingPlanShowNames) return "EditAttendanceSeatingPlanWithNameTemplate";
 				return "EditAttendanceSeatingPlanTemplate";
 			}
@@ -534,7 +534,7 @@ namespace DrateTo.TeacherStudio.ViewModels
 		{
 			get
 			{
-				if (SelectedSeatingPlanLayout == SeatingPlanLayout.Wide) return "EditGradeSeatingPlanWideTemplate";
+				if (SelectedSeatingPlanLayout == SeatingPlanLayout.Vertical) return "EditGradeSeatingPlanWideTemplate";
 				if (SeatingPlanShowNames) return "EditGradeSeatingPlanWithNameTemplate";
 				return "EditGradeSeatingPlanTemplate";
 			}

@@ -570,7 +570,7 @@ public partial class ScheduleViewModel : ObservableRecipient, INavigationViewMod
                     room = appointment.room,
                     id = appointment.id,
                     isAllDay = appointment.isAllDay,
-                    frequency = (int)AppointmentRuleRepetitionEnum.Single,
+                    frequency = (int)AppointmentRuleRepetitionEnum.Once,
                 },
                 LoadingDate = dates.First(),
             });

@@ -13,9 +13,9 @@ namespace DrateTo.TeacherStudio.ViewModels
         {
             switch (layout)
             {
-                case SeatingPlanLayout.horizontal:
+                case SeatingPlanLayout.Horizontal:
                     return Resources.SeatingPlanLayoutHorizontal;
-                case SeatingPlanLayout.vertical:
+                case SeatingPlanLayout.Vertical:
                     return Resources.SeatingPlanLayoutVertical;
             }
 

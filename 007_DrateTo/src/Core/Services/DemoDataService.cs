@@ -53,7 +53,7 @@ namespace Core.Services
             // same length.
             for (int i = 0; i < _courseTitles.Length; i++)
             {
-                var course = await _commandService.AddCourse(_courseTitles[i], _courseColors[i].ColorString(), GradingSystemEnum.German_Grading_Scheme_with_pluses_and_minuses);
+                var course = await _commandService.AddCourse(_courseTitles[i], _courseColors[i].ColorString(), GradingSystemEnum.Germany1To6Tendency);
                 
                 // Only the first course creates the shared students; every later course enrolls
                 // those same ids.

@@ -289,7 +289,7 @@ public partial class DataService : IDataService
         {
             if (gender == null)
             {
-                return Gender.Unspecified;
+                return Gender.Undefined;
             }
             gender = gender.ToLowerInvariant();
             if (!string.IsNullOrEmpty(gender))
@@ -303,7 +303,7 @@ public partial class DataService : IDataService
                     return Gender.Female;
                 }
             }
-            return Gender.Unspecified;
+            return Gender.Undefined;
         }
 
         /// <summary>
@@ -426,7 +426,7 @@ public partial class DataService : IDataService
                         InsertObject(existingAttendance);
                     }
                 }
-                else if (gradeMissingStudents == false && (existingAttendance.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.Unexcused || existingAttendance.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.Excused))
+                else if (gradeMissingStudents == false && (existingAttendance.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.Missing || existingAttendance.attendancestatusFK.GetAttendanceStatus() == AttendanceStatusEnum.Excused))
                 {
                     continue;
                 }

@@ -1,0 +1,6 @@
+namespace DrateTo.ServiceInterfaces;
+
+public interface INetworkService
+{
+    bool IsNetworkAvailable();
+}

@@ -1,0 +1,7 @@
+namespace DrateTo.ServiceInterfaces;
+
+public interface IPlatformService
+{
+    bool IsUWP { get; }
+    string PlatformName { get; }
+}

@@ -1,0 +1,9 @@
+namespace DrateTo.ServiceInterfaces;
+
+public interface IStorageFileWrapper
+{
+    Task<ulong> GetSizeAsync();
+    Task<string> ReadTextAsync();
+    Task WriteTextAsync(string text);
+    Task DeleteAsync();
+}

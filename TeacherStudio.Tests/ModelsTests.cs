@@ -1,0 +1,59 @@
+using DrateTo.TeacherStudio.Models;
+using DrateTo.TeacherStudio.Models.Factories;
+using Xunit;
+
+namespace TeacherStudio.Tests;
+
+public class ModelsTests
+{
+    static Student S(string first, string last, Gender gender = Gender.Undefined, string studentId = null) =>
+        new Student { firstName = first, lastName = last, gender = (int)gender, studentId = studentId };
+
+    static string Names(IEnumerable<Student> students) => string.Join(",", students.Select(s => s.firstName + " " + s.lastName));
+
+    [Fact]
+    public void StudentHelper_SortsByChosenNameThenTheOther()
+    {
+        var students = new[] { S("Bea", "Ziegler"), S("Anna", "Meyer"), S("Ann", "Schulz"), S("Carl", "Meyer") };
+
+        Assert.Equal("Anna Meyer,Carl Meyer,Ann Schulz,Bea Ziegler",
+            Names(StudentHelper.GetSortedStudents(students, false, false, GenderSortingStrategy.Ignore)));
+        // "Ann" is contained in "Anna" and is padded, so Ann comes first.
+        Assert.Equal("Ann Schulz,Anna Meyer,Bea Ziegler,Carl Meyer",
+            Names(StudentHelper.GetSortedStudents(students, true, false, GenderSortingStrategy.Ignore)));
+    }
+
+    [Fact]
+    public void StudentComparer_GenderAndIdComeBeforeNames()
+    {
+        var students = new[] { S("Al", "A", Gender.Male, "2"), S("Bo", "B", Gender.Female, "3"), S("Cy", "C", Gender.Female, "1") };
+
+        Assert.Equal("Cy C,Bo B,Al A", Names(students.OrderBy(s => s, new StudentComparer(false, true, GenderSortingStrategy.FemaleFirst))));
+        Assert.Equal("Al A,Bo B,Cy C", Names(students.OrderBy(s => s, new StudentComparer(false, false, GenderSortingStrategy.MaleFirst))));
+        Assert.Equal("Cy C,Al A,Bo B", Names(students.OrderBy(s => s, new StudentComparer(false, true, GenderSortingStrategy.Ignore))));
+    }
+
+    [Fact]
+    public void ModelFactory_BuildsLinkedModels()
+    {
+        var factory = new ModelFactory();
+
+        var root = factory.CreateRootGradingCriteria(7, "1");
+        Assert.True(root.isCategory);
+        Assert.Equal(7, root.courseFK);
+        Assert.Null(root.gradingcriteriaFK);
+        Assert.Equal(1, root.weight);
+
+        var child = factory.CreateChildGradingCriteria("1", 3, false, 2);
+        Assert.Equal(3, child.gradingcriteriaFK);
+        Assert.Null(child.courseFK);
+        Assert.False(child.isCategory);
+        Assert.Equal(2, child.weight);
+
+        var record = factory.CreateGradingRecord(3, 4, 5);
+        Assert.Equal((3, 4, 5), (record.gradingcriteriaFK, record.coursemembershipFK, record.studentFk));
+
+        var seat = factory.CreateSeatingPlan(new CourseMembership { id = 9 }, 1, null);
+        Assert.Equal((9, 1, (int?)null), (seat.courseMembershipFK, seat.column, seat.row));
+    }
+}
