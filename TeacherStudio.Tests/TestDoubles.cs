@@ -1,37 +1,21 @@
 using DrateTo.ServiceInterfaces;
+using TeacherStudio.Avalonia.Services;
 
 namespace TeacherStudio.Tests;
 
 // Test doubles for the platform services the code under test takes; the folder is a fresh
-// temporary one per instance.
-class TempFolderStorage : IStorageService, IStorageFolderWrapper
+// temporary one per instance and serves as local, temporary and downloads folder.
+class TempFolderStorage : AvaloniaStorageService
 {
+    public TempFolderStorage() : base(null, null)
+    {
+    }
+
     public string Path { get; } = Directory.CreateTempSubdirectory("ts-test").FullName;
 
-    public Task<IStorageFolderWrapper> GetLocalFolder() => Task.FromResult<IStorageFolderWrapper>(this);
-    public Task<bool> FileExists(string name) => Task.FromResult(File.Exists(System.IO.Path.Combine(Path, name)));
-
-    public Task<IStorageFileWrapper> GetFileAsync(string name)
-    {
-        var path = System.IO.Path.Combine(Path, name);
-        if (!File.Exists(path)) throw new FileNotFoundException(path);
-        return Task.FromResult<IStorageFileWrapper>(new TempFile(path));
-    }
-
-    public Task<IStorageFileWrapper> CreateFileAsync(string name, CreationCollisionOption option)
-    {
-        var path = System.IO.Path.Combine(Path, name);
-        File.WriteAllText(path, "");
-        return Task.FromResult<IStorageFileWrapper>(new TempFile(path));
-    }
-
-    record TempFile(string Path) : IStorageFileWrapper
-    {
-        public Task<ulong> GetSizeAsync() => Task.FromResult((ulong)new FileInfo(Path).Length);
-        public Task<string> ReadTextAsync() => File.ReadAllTextAsync(Path);
-        public Task WriteTextAsync(string text) => File.WriteAllTextAsync(Path, text);
-        public Task DeleteAsync() { File.Delete(Path); return Task.CompletedTask; }
-    }
+    public override string GetLocalFolderPath() => Path;
+    protected override string GetTemporaryFolderPath() => Path;
+    public override Task<string> GetFolderInDownloads(string subFolder) => Task.FromResult(Path);
 }
 
 class FixedDevice : IDeviceService, INetworkService, IPlatformService
@@ -39,5 +23,12 @@ class FixedDevice : IDeviceService, INetworkService, IPlatformService
     public string GetMachineId() => "test-machine";
     public bool IsNetworkAvailable() => true;
     public bool IsUWP => false;
+    public bool IsAndroid => false;
+    public bool IsiOs => false;
+    public bool IsMacOs => false;
+    public bool IsApple => false;
+    public bool IsXF => false;
+    public bool IsDesktop => true;
+    public bool IsMobile => false;
     public string PlatformName => "Linux";
 }

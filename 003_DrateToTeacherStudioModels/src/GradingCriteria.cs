@@ -1,3 +1,5 @@
+using SQLite;
+
 namespace DrateTo.TeacherStudio.Models;
 
 /// <summary>
@@ -15,4 +17,27 @@ public class GradingCriteria : Model
     public string description { get; set; }
     public int? gradingKeyFk { get; set; }
     public int? gradingKeyMaxPoints { get; set; }
+
+    /// <summary>
+    /// Depth in the tree (the root is 0), set by whoever loads the tree.
+    /// </summary>
+    [Ignore]
+    public int Level { get; set; }
+
+    /// <summary>
+    /// Takes over the stored values of another copy of the same row.
+    /// </summary>
+    public void Assign(GradingCriteria other)
+    {
+        id = other.id;
+        courseFK = other.courseFK;
+        gradingcriteriaFK = other.gradingcriteriaFK;
+        gradingsystemFK = other.gradingsystemFK;
+        isCategory = other.isCategory;
+        weight = other.weight;
+        title = other.title;
+        description = other.description;
+        gradingKeyFk = other.gradingKeyFk;
+        gradingKeyMaxPoints = other.gradingKeyMaxPoints;
+    }
 }

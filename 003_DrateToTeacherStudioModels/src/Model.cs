@@ -15,4 +15,15 @@ public abstract class Model
     /// </summary>
     [Ignore]
     public bool IsNew => id == 0;
+
+    /// <summary>
+    /// Whether the row may be written to or read from a sync file; args gets the reason when not.
+    /// A row that is not valid but fixable is skipped on import instead of stopping it.
+    /// </summary>
+    public virtual (bool isValid, bool fixable) IsValid(ref string args) => (true, false);
+
+    /// <summary>
+    /// Position of the row's table in the import order: tables others refer to come first.
+    /// </summary>
+    public int GetUpdateOrder() => ModelExtensions.GetUpdateOrder(GetType());
 }

@@ -8,9 +8,7 @@ namespace DrateTo.TeacherStudio.ViewModels
     {
         public static string ColorString(this CourseColor courseColor)
         {
-            // The enum name is used as the hex digits, so the result depends on CourseColor member
-            // names being hex codes.
-            return $"#{courseColor}".ToLowerInvariant();
+            return $"#{(uint)courseColor:x8}";
         }
         public static string ColorString(this string courseColor)
         {
@@ -24,7 +22,7 @@ namespace DrateTo.TeacherStudio.ViewModels
             return ("#" + val).ToLowerInvariant();
         }
 
-        public static (byte a, byte r, byte g, byte b) ToRgb(this CourseColor color) => color.ToString().ToRgb();
+        public static (byte a, byte r, byte g, byte b) ToRgb(this CourseColor color) => color.ColorString().ToRgb();
         public static (byte a, byte r, byte g, byte b) ToRgb(this string colorString)
         {
             var c = colorString.RemoveString("#");

@@ -294,7 +294,7 @@ public class CourseViewModelBase : ObservableRecipient, INavigationViewModel, IH
             {
                 // Built lazily on first read and ordered by the name, id and gender sort settings.
                 _sortedStudents = new ObservableCollection<StudentInCourseViewModel>(_dataService.GetStudents(_course)
-                                                                                                 .OrderBy(student => student, new StudentComparer(_settingsService.SortByFirstName, _settingsService.SortByIdFirst, _settingsService.GenderSortingStrategy))
+                                                                                                 .OrderBy(student => student, new StudentComparer(_settingsService.SortByFirstName, _settingsService.SortByIdFirst, (Models.GenderSortingStrategy)_settingsService.GenderSortingStrategy))
                                                                                                  .Select(student => _requestScopeFactory.CreateStudentInCourse(student, _course)));
             }
 

@@ -95,7 +95,7 @@ namespace DrateTo.Droid.Services
         /// Otherwise the path is Downloads/&lt;app name&gt;[/subFolder], and the folder is not
         /// created here.
         /// </summary>
-        public override async Task<string> GetFolderPathInDownloads(string subFolder = "")
+        public override async Task<string> GetFolderInDownloads(string subFolder = "")
         {
             bool permitted = await CheckPermission();
 
@@ -138,7 +138,7 @@ namespace DrateTo.Droid.Services
         /// Unlike the local folder, this creates the directory on every call, and an existing one
         /// is left as it is.
         /// </summary>
-        public override string GetTemporaryFolderPath()
+        protected override string GetTemporaryFolderPath()
         {
             string temporaryFolderPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "temp");
             Directory.CreateDirectory(temporaryFolderPath);
@@ -150,7 +150,7 @@ namespace DrateTo.Droid.Services
         /// </summary>
         public override async Task<IStorageFolderWrapper> GetDownloadsFolder(string subFolder)
         {
-            return new DroidStorageFolderWrapper(await GetFolderPathInDownloads(subFolder));
+            return new DroidStorageFolderWrapper(await GetFolderInDownloads(subFolder));
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace DrateTo.Droid.Services
         public override async Task<IStorageFileWrapper> CreateFileInDownloads(string subFolder, string desiredName,
                                                                   CreationCollisionOption creationCollisionOption = CreationCollisionOption.FailIfExists)
         {
-            string folder = await GetFolderPathInDownloads(subFolder);
+            string folder = await GetFolderInDownloads(subFolder);
 
             if (string.IsNullOrEmpty(folder))
                 return null;

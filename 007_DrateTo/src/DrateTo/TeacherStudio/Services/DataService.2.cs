@@ -30,7 +30,7 @@ public partial class DataService : IDataService
                 // rule's own start and end are used.
                 var end = relatedAppointments.Count > 0 ? relatedAppointments.Max(appointment => appointment.endsAt) : appointmentRule.endsAt;
                 var model16AppointmentRule = MigrateLessonRule(connection: connection,
-                    appointmentRule: appointmentRule,
+                    oldAppointmentRule: appointmentRule,
                     firstDay: start.Date,
                     lastDay: end.Date,
                     startTime: start.TimeOfDay,
@@ -38,19 +38,19 @@ public partial class DataService : IDataService
                 foreach (var appointment in relatedAppointments)
                 {
                     MigrateLesson(connection: connection,
-                        apointment: appointment,
-                        appointmentRule: model16AppointmentRule);
+                        oldAppointment: appointment,
+                        newAppointmentRule: model16AppointmentRule);
                 }
             }
             else
             {
                 // Appointment
-                var model16AppointmentRule = MigrateAppointmentRule(connection: connection, appointmentRule: appointmentRule);
+                var model16AppointmentRule = MigrateAppointmentRule(connection: connection, oldAppointmentRule: appointmentRule);
                 foreach (var appointment in relatedAppointments)
                 {
                     MigrateAppointment(connection: connection,
-                        appointment: appointment,
-                        appointmentRule: model16AppointmentRule);
+                        oldAppointment: appointment,
+                        newAppointmentRule: model16AppointmentRule);
                 }
             }
         }
@@ -259,7 +259,7 @@ public partial class DataService : IDataService
             .Select(file => new
             {
                 file,
-                type = Type.GetType("DrateTo.TeacherStudio.Models." + file.DisplayName + ",Models")
+                type = Type.GetType("DrateTo.TeacherStudio.Models." + file.DisplayName + ",TeacherStudio.Shared")
             }).Select(a => new
             {
                 a.file,
@@ -466,7 +466,7 @@ public partial class DataService : IDataService
             {
                 foreach (var model in ModelExtensions.GetModelTypes()) 
                 {
-                    connection.DeleteAll(model);
+                    connection.DeleteAll(connection.GetMapping(model));
                 }
 
                 var types = ModelExtensions.GetModelTypes();
@@ -481,7 +481,7 @@ public partial class DataService : IDataService
 
                     if (typeof(IValueEntity).IsAssignableFrom(type)) {
                         dynamic[] results = typeof(IValueEntity).GetProperty(nameof(IValueEntity.Values))?.GetValue(Activator.CreateInstance(type)) as dynamic[];
-                        connection.Insert(type, results);
+                        connection.InsertAll(results, type);
                     }
                 }
 

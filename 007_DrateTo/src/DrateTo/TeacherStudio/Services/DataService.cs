@@ -433,8 +433,8 @@ public partial class DataService : IDataService
 							{
 								MigrateAppointmentsFrom15To16(
 									connection,
-									appointmentRulesBefore16: appointmentRulesBefore16!,
-									appointmentsBefore16: appointmentsBefore16!);
+									appointmentRules: appointmentRulesBefore16!,
+									appointments: appointmentsBefore16!);
 							}
 							if (version == "8" && skip == false)
 							{

@@ -41,9 +41,9 @@ namespace DrateTo.TeacherStudio.Services
 
         public bool IsEvent(Event @event, out CommandEvent content)
         {
-            // The type name is resolved only within the TeacherStudio.ServiceInterfaces2 assembly;
-            // Type.GetType returns null when it is not found there.
-            var type = Type.GetType($"{@event.type}, TeacherStudio.ServiceInterfaces2");
+            // The type name is resolved only within the TeacherStudio.Shared assembly; Type.GetType
+            // returns null when it is not found there.
+            var type = Type.GetType($"{@event.type}, TeacherStudio.Shared");
 
             if (type.IsSubclassOf(typeof(CommandEvent)))
             {

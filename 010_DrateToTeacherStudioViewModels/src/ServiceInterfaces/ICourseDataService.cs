@@ -1,0 +1,10 @@
+using DrateTo.TeacherStudio.Models;
+
+namespace DrateTo.TeacherStudio.ServiceInterfaces;
+
+public interface ICourseDataService
+{
+    CourseTreeAggregate GetCourseTree();
+    string GetTermTitle(Course course);
+    void Invalidate();
+}

@@ -1,0 +1,9 @@
+namespace DrateTo.TeacherStudio.ServiceInterfaces;
+
+/// <summary>
+/// The store's in-app purchases.
+/// </summary>
+public interface ILicenseService
+{
+    Task<bool> HasLicense(string feature);
+}

@@ -1,0 +1,8 @@
+namespace DrateTo.TeacherStudio.ServiceInterfaces;
+
+/// <summary>
+/// Registered for reads; no caller uses a member yet.
+/// </summary>
+public interface IQueryService
+{
+}

@@ -1,0 +1,6 @@
+namespace DrateTo.TeacherStudio.ServiceInterfaces;
+
+public interface ISyncState
+{
+    Task ImportCanceledByLicenseState();
+}

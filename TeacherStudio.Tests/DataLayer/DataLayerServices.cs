@@ -1,0 +1,115 @@
+using Core.Services;
+using DrateTo.ServiceInterfaces;
+using DrateTo.TeacherStudio;
+using DrateTo.TeacherStudio.Licensing;
+using DrateTo.TeacherStudio.Models.Factories;
+using DrateTo.TeacherStudio.ServiceInterfaces;
+using DrateTo.TeacherStudio.Services;
+using Microsoft.Extensions.DependencyInjection;
+using TeacherStudio.Services;
+
+namespace TeacherStudio.Tests;
+
+/// <summary>
+/// The data services as IoC.cs and MacOsIoC register them, over a fresh HOME and local folder;
+/// Start opens the database as the app does.
+/// </summary>
+class DataLayerServices : IDisposable
+{
+    readonly string _home = Environment.GetEnvironmentVariable("HOME");
+    public TempFolderStorage Storage { get; } = new();
+    public ServiceProvider Provider { get; private set; }
+
+    public DataLayerServices()
+    {
+        Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("ts-home").FullName);
+    }
+
+    public IDataService Data => Provider.GetRequiredService<IDataService>();
+    public ICommandService Commands => Provider.GetRequiredService<ICommandService>();
+    public T Get<T>() => Provider.GetRequiredService<T>();
+
+    /// <summary>
+    /// A new container over the same folders, as at the next start of the app.
+    /// </summary>
+    public async Task<DataLayerServices> Start()
+    {
+        if (Provider != null)
+        {
+            await Data.CloseConnection();
+        }
+        var services = new ServiceCollection();
+        services.AddSingleton<ITeacherStudioSettingsService, TeacherStudioSettingsService>();
+        services.AddSingleton<IDataService, DataService>();
+        services.AddSingleton<ICommandService, CommandService>();
+        services.AddSingleton<IQueryService, QueryService>();
+        services.AddSingleton<ICourseDataService, CourseDataService>();
+        services.AddSingleton<ICourseMembershipDataService, CourseMembershipDataService>();
+        services.AddSingleton<IAttendancesDataService, AttendancesDataService>();
+        services.AddSingleton<ILoggingService, LoggingService>();
+        services.AddSingleton<IFeatureFlagService, FeatureFlagService>();
+        services.AddSingleton<ITeacherStudioLicenseService, TeacherStudioLicenseService>();
+        services.AddSingleton<IAnalyticsService, AnalyticsService>();
+        services.AddSingleton<IEventCreatorService, EventCreatorService>();
+        services.AddSingleton<IModelFactory, ModelFactory>();
+        services.AddSingleton<IDemoDataService, DemoDataService>();
+        services.AddSingleton<IAssetsService, AssetsService>();
+        services.AddSingleton<IEncryptionService, EncryptionService>();
+        services.AddSingleton<ISettingsService, SettingsService>();
+        services.AddSingleton<IStorageService>(Storage);
+        var device = new FixedDevice();
+        services.AddSingleton<IDeviceService>(device);
+        services.AddSingleton<INetworkService>(device);
+        var standIns = new MacStandIns();
+        services.AddSingleton<IPlatformService>(standIns);
+        services.AddSingleton<IApplicationInfoService>(standIns);
+        services.AddSingleton<IMessageBoxService>(standIns);
+        services.AddSingleton<ILicenseService>(standIns);
+        services.AddSingleton<ISyncState>(standIns);
+        Provider = services.BuildServiceProvider();
+        IoC.Provider = Provider;
+        await Data.InitConnection(null);
+        return this;
+    }
+
+    public void Dispose()
+    {
+        Data.CloseConnection().Wait();
+        Environment.SetEnvironmentVariable("HOME", _home);
+    }
+}
+
+/// <summary>
+/// Stands in for the macOS platform and application info, the message box (which shows nothing
+/// and keeps what it was asked to show), the store (nothing bought) and the sync state.
+/// </summary>
+class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxService, ILicenseService, ISyncState
+{
+    public List<string> Messages { get; } = [];
+
+    public bool IsUWP => false;
+    public bool IsAndroid => false;
+    public bool IsiOs => false;
+    public bool IsMacOs => true;
+    public bool IsApple => true;
+    public bool IsXF => true;
+    public bool IsDesktop => true;
+    public bool IsMobile => false;
+    public string PlatformName => "MacOS";
+
+    public bool IsBeta { get; set; }
+    public Func<double> GetWidth { get; set; }
+    public string GetApplicationVersion() => "1.0";
+    public string GetAppName() => "TeacherStudio";
+    public string GetDeviceName() => "test";
+
+    public Task<MessagingResult> ShowAsync(string message, string title) => ShowAsync(message, title, MessagingButtons.OK);
+    public Task<MessagingResult> ShowAsync(string message, string title, MessagingButtons buttons)
+    {
+        Messages.Add(title + ": " + message);
+        return Task.FromResult(MessagingResult.OK);
+    }
+
+    public Task<bool> HasLicense(string feature) => Task.FromResult(false);
+    public Task ImportCanceledByLicenseState() => Task.CompletedTask;
+}
