@@ -18,4 +18,10 @@ public class CourseTreeAggregate
 /// </summary>
 public class CourseGradingTreeAggregate
 {
+    public Course Course { get; set; }
+
+    /// <summary>
+    /// The whole tree, parents before their children, each with its Level.
+    /// </summary>
+    public List<GradingCriteria> GradingCriterias { get; set; }
 }

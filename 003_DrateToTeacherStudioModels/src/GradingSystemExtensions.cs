@@ -81,29 +81,62 @@ public static class GradingSystemExtensions
     }
 
     /// <summary>
-    /// The record's grade as shown; "-" without one. Under a grading key the points (or percent)
-    /// reached give the share of the maximum, which is spread evenly over the scale.
+    /// The record's grade as shown; "-" without one.
     /// </summary>
     public static string GetDisplayValue(this GradingSystemEnum gradingSystem, GradingCriteria gradingCriteria,
         GradingKey gradingKey, GradingRecord gradingRecord)
     {
-        if (gradingRecord?.grade is not int grade)
-        {
-            return "-";
-        }
+        var grade = gradingRecord?.grade is int stored ? gradingSystem.GetGrade(gradingCriteria, gradingKey, stored) : null;
+        return grade is double position ? gradingSystem.GetDisplayValue(gradingSystem.GetRoundedGrade(position, RoundingBehavior.Real)) : "-";
+    }
+
+    /// <summary>
+    /// The scale position of a stored grade. Under a grading key the points (or percent) reached
+    /// give the share of the maximum, which is spread evenly over the scale; null when the key has
+    /// no maximum.
+    /// </summary>
+    public static double? GetGrade(this GradingSystemEnum gradingSystem, GradingCriteria gradingCriteria, GradingKey gradingKey, int grade)
+    {
         if (gradingKey == null)
         {
-            return gradingSystem.GetDisplayValue(grade);
+            return grade;
         }
         var maxPoints = gradingKey.usePercent ? 100 : gradingCriteria?.gradingKeyMaxPoints ?? gradingKey.maxPoints;
         if (maxPoints is not > 0)
         {
-            return "-";
+            return null;
         }
         var share = Math.Clamp((double)grade / maxPoints.Value, 0, 1);
-        var worst = gradingSystem.GetScale().Count - 1;
-        return gradingSystem.GetDisplayValue((int)Math.Round((1 - share) * worst, MidpointRounding.AwayFromZero));
+        return (1 - share) * (gradingSystem.GetScale().Count - 1);
     }
+
+    /// <summary>
+    /// A calculated grade rounded to a scale position: half way goes to the worse grade, or to the
+    /// better one with RealPreferBetterGrade (the student's favour); Up always to the worse, Down
+    /// always to the better.
+    /// </summary>
+    public static int GetRoundedGrade(this GradingSystemEnum gradingSystem, double grade, RoundingBehavior roundingBehavior)
+    {
+        // Calculated averages carry float noise, such as 1.4999999999999998 for 1.5.
+        grade = Math.Round(grade, 9);
+        return (int)(roundingBehavior switch
+        {
+            RoundingBehavior.RealPreferBetterGrade => Math.Ceiling(grade - 0.5),
+            RoundingBehavior.Up => Math.Ceiling(grade),
+            RoundingBehavior.Down => Math.Floor(grade),
+            _ => Math.Round(grade, MidpointRounding.AwayFromZero),
+        });
+    }
+
+    /// <summary>
+    /// The format of a calculated grade: as many decimals as the calculation keeps.
+    /// </summary>
+    public static string GetGradeFormat(this GradeCalculationBehavior gradeCalculationBehavior) => gradeCalculationBehavior switch
+    {
+        GradeCalculationBehavior.Round10 or GradeCalculationBehavior.Trunc10 => "{0:0.0}",
+        GradeCalculationBehavior.Exact or GradeCalculationBehavior.Round100 or GradeCalculationBehavior.Trunc100 => "{0:0.00}",
+        _ => "{0:0}",
+    };
 
     private static readonly string[] Hamburg = ["E1", "E2", "E3", "E4", "E5", "E6", "G1", "G2", "G3", "G4", "G5", "G6"];
     private static readonly string[] Austria1vTo5g = ["1v", "2v", "3v", "4v", "1g", "2g", "3g", "4g", "5g"];

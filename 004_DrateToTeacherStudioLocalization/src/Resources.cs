@@ -92,6 +92,16 @@ namespace DrateTo.TeacherStudio.Localization
         public static string CourseTermCurrent => R.GetString(nameof(CourseTermCurrent));
         public static string Courses => R.GetString(nameof(Courses));
         public static string CreateGradingCategory => R.GetString(nameof(CreateGradingCategory));
+        public static string CSVImportStudentAddress => R.GetString(nameof(CSVImportStudentAddress));
+        public static string CSVImportStudentBirthday => R.GetString(nameof(CSVImportStudentBirthday));
+        public static string CSVImportStudentBirthdayDate => R.GetString(nameof(CSVImportStudentBirthdayDate));
+        public static string CSVImportStudentEmail => R.GetString(nameof(CSVImportStudentEmail));
+        public static string CSVImportStudentErrorInvalidFormat => R.GetString(nameof(CSVImportStudentErrorInvalidFormat));
+        public static string CSVImportStudentFirstName => R.GetString(nameof(CSVImportStudentFirstName));
+        public static string CSVImportStudentGender => R.GetString(nameof(CSVImportStudentGender));
+        public static string CSVImportStudentId => R.GetString(nameof(CSVImportStudentId));
+        public static string CSVImportStudentLastName => R.GetString(nameof(CSVImportStudentLastName));
+        public static string CSVImportStudentPhone => R.GetString(nameof(CSVImportStudentPhone));
         public static string DatabaseMigrationErrorCaption => R.DatabaseMigrationErrorCaption;
         public static string DatabaseMigrationErrorMessage => R.DatabaseMigrationErrorMessage;
         public static string DecryptDatabase => R.GetString(nameof(DecryptDatabase));
@@ -245,6 +255,7 @@ namespace DrateTo.TeacherStudio.Localization
         public static string RestoreBackupDecryptionNotPossibleCaption => R.GetString(nameof(RestoreBackupDecryptionNotPossibleCaption));
         public static string RestoreBackupDecryptionNotPossibleMessage => R.GetString(nameof(RestoreBackupDecryptionNotPossibleMessage));
         public static string RestoreFailed => R.GetString(nameof(RestoreFailed));
+        public static string RestoreSuccessfull => R.GetString(nameof(RestoreSuccessfull));
         public static string RestoreSyncDecryptionNotPossibleCaption => R.GetString(nameof(RestoreSyncDecryptionNotPossibleCaption));
         public static string RestoreSyncDecryptionNotPossibleMessage => R.GetString(nameof(RestoreSyncDecryptionNotPossibleMessage));
         public static string RestoreSyncNotPossibleWrongDataModelVersionCaption => R.GetString(nameof(RestoreSyncNotPossibleWrongDataModelVersionCaption));
@@ -276,6 +287,7 @@ namespace DrateTo.TeacherStudio.Localization
         public static string SyncErrorDataNotValid => R.GetString(nameof(SyncErrorDataNotValid));
         public static string SyncErrorLine => R.GetString(nameof(SyncErrorLine));
         public static string SyncErrorNoDataMessage => R.GetString(nameof(SyncErrorNoDataMessage));
+        public static string SyncErrorNoLicense => R.GetString(nameof(SyncErrorNoLicense));
         public static string SyncErrorNoSyncFileCreated => R.GetString(nameof(SyncErrorNoSyncFileCreated));
         public static string SyncFileConfirmationMessage => R.GetString(nameof(SyncFileConfirmationMessage));
         public static string SyncFileConfirmationTitle => R.GetString(nameof(SyncFileConfirmationTitle));

@@ -6,6 +6,7 @@ using DrateTo.TeacherStudio.Models.Factories;
 using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.Services;
 using Microsoft.Extensions.DependencyInjection;
+using TeacherStudio.Core.Services;
 using TeacherStudio.Services;
 
 namespace TeacherStudio.Tests;
@@ -65,7 +66,20 @@ class DataLayerServices : IDisposable
         services.AddSingleton<IApplicationInfoService>(standIns);
         services.AddSingleton<IMessageBoxService>(standIns);
         services.AddSingleton<ILicenseService>(standIns);
-        services.AddSingleton<ISyncState>(standIns);
+        services.AddSingleton<ISyncState, SyncState>();
+        services.AddSingleton<BackupService>();
+        services.AddSingleton<IBackupService>(provider => provider.GetRequiredService<BackupService>());
+        services.AddSingleton<ICSVParserService, CSVParserService>();
+        services.AddSingleton<IExcelService, ExcelService>();
+        var shell = new ShellStandIns();
+        services.AddSingleton<IToastService>(shell);
+        services.AddSingleton<IContentDialogService>(shell);
+        services.AddSingleton<IFileSavePickerService>(shell);
+        services.AddSingleton<IFileOpenPickerService>(shell);
+        services.AddSingleton<INavigationService>(shell);
+        services.AddSingleton<IApiContractService>(shell);
+        services.AddSingleton<IEmailService>(shell);
+        services.AddSingleton<IShareFileService>(shell);
         Provider = services.BuildServiceProvider();
         IoC.Provider = Provider;
         await Data.InitConnection(null);
@@ -81,9 +95,9 @@ class DataLayerServices : IDisposable
 
 /// <summary>
 /// Stands in for the macOS platform and application info, the message box (which shows nothing
-/// and keeps what it was asked to show), the store (nothing bought) and the sync state.
+/// and keeps what it was asked to show) and the store (nothing bought).
 /// </summary>
-class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxService, ILicenseService, ISyncState
+class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxService, ILicenseService
 {
     public List<string> Messages { get; } = [];
 
@@ -111,5 +125,21 @@ class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxServic
     }
 
     public Task<bool> HasLicense(string feature) => Task.FromResult(false);
-    public Task ImportCanceledByLicenseState() => Task.CompletedTask;
+}
+
+/// <summary>
+/// Stands in for the shell the backup service talks to: toasts, dialogs, pickers, mail and
+/// sharing show nothing; text files are read as UTF-8.
+/// </summary>
+class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerService, IFileOpenPickerService, INavigationService, IApiContractService, IEmailService, IShareFileService
+{
+    public void Show(string title, string message = "", ToastDuration duration = ToastDuration.Short, Action onClick = null) { }
+    public Task<DialogResult> ShowAsync(object dataContext, string title, string template, string primaryButtonText, System.Windows.Input.ICommand primaryButtonCommand, string secondaryButtonText, System.Windows.Input.ICommand secondaryButtonCommand, object primaryButtonCommandParameter = null, System.Windows.Input.ICommand tertiaryButtonCommand = null, string tertiaryButtonText = "", bool stayOpenOnPrimaryCommand = false, bool preventClosingOnBackPressed = false, double? maxWidth = null) => Task.FromResult(DialogResult.None);
+    public Task<int> ShowSelectionDialog(string title, string submitText, List<string> entries) => Task.FromResult(-1);
+    public void Cancel(bool force = false) { }
+    public IFileSavePicker CreateFileSavePicker() => throw new NotSupportedException();
+    public IFileOpenPicker CreateFileOpenPicker() => throw new NotSupportedException();
+    public System.Text.Encoding GetSupportedEncoding() => System.Text.Encoding.UTF8;
+    public Task Send(string subject, string content, IStorageFileWrapper[] files) => Task.CompletedTask;
+    public Task ShareFile(IStorageFileWrapper storageFile, string title = "", string description = "") => Task.CompletedTask;
 }

@@ -13,7 +13,7 @@ namespace TeacherStudio.Services;
 /// </summary>
 public class SettingsService : ISettingsService
 {
-    private readonly string _path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TeacherStudio", "settings.json");
+    private readonly string _path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "TeacherStudio", "settings.json");
     private readonly JObject _values;
 
     public SettingsService()

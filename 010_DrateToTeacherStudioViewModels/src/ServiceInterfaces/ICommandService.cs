@@ -5,7 +5,7 @@ namespace DrateTo.TeacherStudio.ServiceInterfaces;
 /// <summary>
 /// The changes the user makes; each one is written at once.
 /// </summary>
-public interface ICommandService
+public partial interface ICommandService
 {
     Task<Course> AddCourse(string title, string color, GradingSystemEnum gradingSystem);
     Task<Course> EditCourse(int courseId, string title, string id, string color);

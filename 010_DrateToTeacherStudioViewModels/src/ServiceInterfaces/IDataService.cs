@@ -6,7 +6,7 @@ namespace DrateTo.TeacherStudio.ServiceInterfaces;
 /// <summary>
 /// The app's SQLite data: opening and upgrading the file, reads, and the writes of the commands.
 /// </summary>
-public interface IDataService
+public partial interface IDataService
 {
     string DBName { get; }
     event EventHandler Initialized;

@@ -9,7 +9,7 @@ namespace DrateTo.TeacherStudio.Services;
 /// A command with a handler in DataService goes there as an event; the others change the rows
 /// through the data service directly.
 /// </summary>
-public class CommandService(IDataService dataService, IEventCreatorService eventCreatorService) : ICommandService
+public partial class CommandService(IDataService dataService, IEventCreatorService eventCreatorService) : ICommandService
 {
     private async Task<T> Send<T>(CommandEvent commandEvent)
     {

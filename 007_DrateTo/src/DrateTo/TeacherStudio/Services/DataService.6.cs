@@ -370,6 +370,9 @@ public partial class DataService : IDataService
             UpdateLessonPreparations(preparations.AppointmentId, preparations.Preparations);
         if (IsEvent<V1.ChangeLessonPlan>(@event, out var lessonPlan))
             ChangeLessonPlan(lessonPlan.AppointmentId, lessonPlan.Topic, lessonPlan.Description, lessonPlan.OneNotePage);
+        ApplyLessonEvents(@event);
+        if (ApplyGradingEvent(@event, out var gradingResult))
+            return gradingResult;
         return null;
     }
 

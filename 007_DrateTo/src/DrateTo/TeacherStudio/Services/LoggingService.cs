@@ -10,7 +10,7 @@ namespace DrateTo.TeacherStudio.Services;
 public class LoggingService : ILoggingService
 {
     private static readonly object _writeLock = new();
-    private readonly string _path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TeacherStudio", "log.txt");
+    private readonly string _path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "TeacherStudio", "log.txt");
 
     public void LogException(Exception e)
     {

@@ -1110,6 +1110,10 @@ public class BackupService :  IBackupService
                                         Resources
                                             .
                                             RestoreBackupDecryptionNotPossibleCaption);
+                                    // Opening the write stream has emptied the database file, so
+                                    // the security copy is put back first.
+                                    destinationStream.Dispose();
+                                    await (await localFolder.GetFileAsync(securityCopy)).CopyAndReplaceAsync(dbFile);
                                     // reopen the database...maybe we need it in the future
                                     await _dataService.OpenConnection();
                                     _syncState.DecryptionFailed();

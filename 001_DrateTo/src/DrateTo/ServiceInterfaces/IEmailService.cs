@@ -1,0 +1,9 @@
+namespace DrateTo.ServiceInterfaces;
+
+public interface IEmailService
+{
+    /// <summary>
+    /// A new mail with the files attached, the recipient left to the user.
+    /// </summary>
+    Task Send(string subject, string content, IStorageFileWrapper[] files);
+}

@@ -1,0 +1,33 @@
+using DrateTo.ServiceInterfaces;
+
+namespace DrateTo.TeacherStudio.ServiceInterfaces;
+
+public interface IBackupService
+{
+    /// <summary>
+    /// Writes the encrypted sync file of all data; without a destination it goes to the
+    /// temporary folder.
+    /// </summary>
+    Task<IStorageFileWrapper> CreateSyncFile(bool anonymize, bool showFeedback, IStorageFileWrapper? syncDestFile = null);
+
+    /// <summary>
+    /// Decrypts, unpacks and imports a sync file lying in the temporary folder.
+    /// </summary>
+    Task Extract(string syncFilename, bool userConfirmation);
+
+    /// <summary>
+    /// Restores a .tssync or .teacherstudio file.
+    /// </summary>
+    Task LoadBackupFromFile(IStorageFileWrapper? importFile);
+    void ShowSyncInProgressDialog();
+}
+
+/// <summary>
+/// Why a database backup is written; its lowercase name goes into the file name.
+/// </summary>
+public enum BackupReason
+{
+    Update,
+    Daily,
+    Restore,
+}

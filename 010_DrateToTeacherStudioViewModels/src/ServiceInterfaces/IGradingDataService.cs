@@ -1,0 +1,9 @@
+using DrateTo.TeacherStudio.Models;
+
+namespace DrateTo.TeacherStudio.ServiceInterfaces;
+
+public interface IGradingDataService
+{
+    CourseGradingTreeAggregate GetCourseGradingTree(Course course);
+    void Invalidate();
+}

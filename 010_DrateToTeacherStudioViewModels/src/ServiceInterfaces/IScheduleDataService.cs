@@ -1,0 +1,8 @@
+namespace DrateTo.TeacherStudio.ServiceInterfaces;
+
+/// <summary>
+/// Registered for the schedule's reads; no caller uses a member yet.
+/// </summary>
+public interface IScheduleDataService
+{
+}
