@@ -4,7 +4,7 @@ namespace DrateTo.TeacherStudio.Localization
     /// Static access to the texts of ResourcesInstance.Instance in its current language. A name
     /// with a property on ResourcesInstance reads that property; the others read the tables by key.
     /// </summary>
-    public static class Resources
+    public static partial class Resources
     {
         private static ResourcesInstance R => ResourcesInstance.Instance;
 

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.Models.Factories;
@@ -296,7 +297,7 @@ namespace DrateTo.TeacherStudio.ViewModels
         {
             // The clash check covers only non-repeating lessons; repeating series are added
             // without it.
-            if (!AppointmentRuleRepetitionExtensions.IsRepeating(_selectedFrequency))
+            if (!AppointmentExtensions.IsRepeating(_selectedFrequency))
             {
                 var blockerEvent = _dataService.GetBlockerEvent(_startsAt + _startsAtTime, _startsAt + _endsAtTime);
                 if (blockerEvent != null)

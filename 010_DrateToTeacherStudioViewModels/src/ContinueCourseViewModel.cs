@@ -22,6 +22,11 @@ namespace DrateTo.TeacherStudio.ViewModels
             _dispatcherService = dispatcherService;
         }
 
+        public void Init(Course course)
+        {
+            _course = course;
+        }
+
         private RelayCommand? _confirmCommand;
         public RelayCommand ConfirmCommand
         {

@@ -120,10 +120,10 @@ public class CourseItemViewModel : ItemViewModel
 
     private async void ShowDeleteFlyoutCommandExecute()
     {
-        // Delete is wired as the close button, so it runs DeleteCommand, while the secondary
+        // Delete is wired as the primary button, so it runs DeleteCommand, while the secondary
         // button only dismisses the dialog.
-        await _contentDialogService.ShowAsync(this, Localization.Resources.DeleteCourseHeader, EditorTemplate: "DeleteCourseTemplate", CloseButtonText: Localization.Resources.Delete, CloseButtonCommand: DeleteCommand,
-            SecondaryButtonText: Localization.Resources.Cancel);
+        await _contentDialogService.ShowAsync(this, Localization.Resources.DeleteCourseHeader, template: "DeleteCourseTemplate", primaryButtonText: Localization.Resources.Delete, primaryButtonCommand: DeleteCommand,
+            secondaryButtonText: Localization.Resources.Cancel);
     }
 
     #endregion

@@ -957,7 +957,7 @@ public class CourseViewModelBase : ObservableRecipient, INavigationViewModel, IH
             // The new term is opened fresh, and listeners are told that the term list changed.
             var newCourse = await _commandService.ContinueCourse(_course.id);
 
-            _navigationService.NavigateToCourse(newCourse, navigateFresh: true);
+            _navigationService.NavigateToCourse(newCourse, switchTo: true);
 
             Messenger.Send(new TermsChangedMessage());
         }
@@ -1007,7 +1007,7 @@ public class CourseViewModelBase : ObservableRecipient, INavigationViewModel, IH
             await _commandService.DeleteTerm(_course.id);
             var terms = _dataService.GetTerms(rootCourse);
 
-            _navigationService.NavigateToCourse(terms.Last(), navigateFresh: true);
+            _navigationService.NavigateToCourse(terms.Last(), switchTo: true);
 
             Messenger.Send(new TermsChangedMessage());
         }

@@ -58,8 +58,8 @@ public class CoursesMasterDetailViewModel : MasterDetailViewModel<Course, Course
     protected override async void AddItemCommandExecute()
     {
         var addCourse = _requestScopeFactory.CreateAddCourse();
-        await _contentDialogService.ShowAsync(addCourse, Resources.AddCourse, EditorTemplate: "AddCourseTemplate", CloseButtonText: Resources.Add, CloseButtonCommand: addCourse.SaveCommand,
-            SecondaryButtonText: Resources.Cancel, SecondaryButtonCommand: addCourse.CancelSaveCommand);
+        await _contentDialogService.ShowAsync(addCourse, Resources.AddCourse, template: "AddCourseTemplate", primaryButtonText: Resources.Add, primaryButtonCommand: addCourse.SaveCommand,
+            secondaryButtonText: Resources.Cancel, secondaryButtonCommand: addCourse.CancelSaveCommand);
     }
 
     protected override async void DeleteSelectedItemsCommandExecute()

@@ -495,7 +495,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                     {
                         var (a, r, g, b) = courseColor.ToRgb();
                         float percent = i * 0.15f;
-                        var (r_var, g_var, b_var) = r.ChangeColorBrightness(g, b, percent);
+                        var (r_var, g_var, b_var) = CourseColorExtensions.ChangeColorBrightness(r, g, b, percent);
                         workbook.SetPaletteColor(i + 10, a, r_var, g_var, b_var);
                     }
                 }
@@ -562,7 +562,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                     CourseBookWorksheet.SetText(row, 4, appointment.DescriptionShort?.Trim());
                     CourseBookWorksheet.SetText(row, 5, appointment.DescriptionLong?.Trim());
 
-                    var attendances = _dataService.GetAttendances(_course.Course, appointment.Appointment).ToList();
+                    var attendances = _dataService.GetStudents(_course.Course).Select(student => (student, _dataService.GetAttendance(_course.Course, student, appointment.Appointment, true))).Where(attendance_ => attendance_.Item2 != null).ToList();
 
                     StringBuilder remarkText = new StringBuilder();
                     // first decides the separator, and firstStudent records that "a)" was written

@@ -121,8 +121,8 @@ public class GradeCellViewModel : LessonDetailStudentCellViewModel
 
         try
         {
-            // An empty close-button text leaves only Cancel as a button in the dialog.
-            await _contentDialogService.ShowAsync(studentInCourse, _gradingCriteria.title, EditorTemplate: "ChooseGradeTemplate", CloseButtonText: string.Empty, SecondaryButtonText: Resources.Cancel);
+            // An empty primary-button text leaves only Cancel as a button in the dialog.
+            await _contentDialogService.ShowAsync(studentInCourse, _gradingCriteria.title, template: "ChooseGradeTemplate", primaryButtonText: string.Empty, primaryButtonCommand: null, secondaryButtonText: Resources.Cancel);
         }
         finally
         {

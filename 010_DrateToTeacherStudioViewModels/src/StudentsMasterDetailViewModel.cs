@@ -205,7 +205,7 @@ namespace DrateTo.TeacherStudio.ViewModels
             // Each reload resets the filter to all courses.
             SelectedFilter = Filters.First();
 
-            Refresh();
+            Refresh(true);
 
             return Task.CompletedTask;
         }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using Core.Services;
 using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio;
@@ -12,11 +13,18 @@ using TeacherStudio.Services;
 namespace TeacherStudio.Tests;
 
 /// <summary>
-/// The data services as IoC.cs and MacOsIoC register them, over a fresh HOME and local folder;
-/// Start opens the database as the app does.
+/// The services as IoC.cs registers them, plus the platform part MacOsIoC adds on the desktop, over
+/// a fresh HOME and local folder; Start opens the database as the app does.
 /// </summary>
 class DataLayerServices : IDisposable
 {
+    static readonly FieldInfo ServiceProviderField = typeof(IoC).GetField("_serviceProvider", BindingFlags.NonPublic | BindingFlags.Static);
+
+    static DataLayerServices()
+    {
+        IoC.Init();
+    }
+
     readonly string _home = Environment.GetEnvironmentVariable("HOME");
     public TempFolderStorage Storage { get; } = new();
     public ServiceProvider Provider { get; private set; }
@@ -31,7 +39,7 @@ class DataLayerServices : IDisposable
     public T Get<T>() => Provider.GetRequiredService<T>();
 
     /// <summary>
-    /// A new container over the same folders, as at the next start of the app.
+    /// A new container over the same folders, as at the next start of the app. IoC hands it out.
     /// </summary>
     public async Task<DataLayerServices> Start()
     {
@@ -39,21 +47,14 @@ class DataLayerServices : IDisposable
         {
             await Data.CloseConnection();
         }
-        var services = new ServiceCollection();
-        services.AddSingleton<ITeacherStudioSettingsService, TeacherStudioSettingsService>();
-        services.AddSingleton<IDataService, DataService>();
-        services.AddSingleton<ICommandService, CommandService>();
-        services.AddSingleton<IQueryService, QueryService>();
-        services.AddSingleton<ICourseDataService, CourseDataService>();
-        services.AddSingleton<ICourseMembershipDataService, CourseMembershipDataService>();
-        services.AddSingleton<IAttendancesDataService, AttendancesDataService>();
-        services.AddSingleton<ILoggingService, LoggingService>();
-        services.AddSingleton<IFeatureFlagService, FeatureFlagService>();
-        services.AddSingleton<ITeacherStudioLicenseService, TeacherStudioLicenseService>();
-        services.AddSingleton<IAnalyticsService, AnalyticsService>();
-        services.AddSingleton<IEventCreatorService, EventCreatorService>();
-        services.AddSingleton<IModelFactory, ModelFactory>();
-        services.AddSingleton<IDemoDataService, DemoDataService>();
+        IServiceCollection services = new ServiceCollection();
+        foreach (var descriptor in IoC.Services)
+        {
+            services.Add(descriptor);
+        }
+        services.AddSingleton(provider => (BackupService)provider.GetRequiredService<IBackupService>());
+        // Registered by no IoC of the first commit yet (XFIoC comes with the desktop start).
+        services.AddSingleton<IExcelService, ExcelService>();
         services.AddSingleton<IAssetsService, AssetsService>();
         services.AddSingleton<IEncryptionService, EncryptionService>();
         services.AddSingleton<ISettingsService, SettingsService>();
@@ -66,11 +67,6 @@ class DataLayerServices : IDisposable
         services.AddSingleton<IApplicationInfoService>(standIns);
         services.AddSingleton<IMessageBoxService>(standIns);
         services.AddSingleton<ILicenseService>(standIns);
-        services.AddSingleton<ISyncState, SyncState>();
-        services.AddSingleton<BackupService>();
-        services.AddSingleton<IBackupService>(provider => provider.GetRequiredService<BackupService>());
-        services.AddSingleton<ICSVParserService, CSVParserService>();
-        services.AddSingleton<IExcelService, ExcelService>();
         var shell = new ShellStandIns();
         services.AddSingleton<IToastService>(shell);
         services.AddSingleton<IContentDialogService>(shell);
@@ -81,7 +77,7 @@ class DataLayerServices : IDisposable
         services.AddSingleton<IEmailService>(shell);
         services.AddSingleton<IShareFileService>(shell);
         Provider = services.BuildServiceProvider();
-        IoC.Provider = Provider;
+        ServiceProviderField.SetValue(null, Provider);
         await Data.InitConnection(null);
         return this;
     }
@@ -142,4 +138,18 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public System.Text.Encoding GetSupportedEncoding() => System.Text.Encoding.UTF8;
     public Task Send(string subject, string content, IStorageFileWrapper[] files) => Task.CompletedTask;
     public Task ShareFile(IStorageFileWrapper storageFile, string title = "", string description = "") => Task.CompletedTask;
+    public Task<DialogResult> ShowAsync(object dataContext, string title, string template, string primaryButtonText, System.Windows.Input.ICommand primaryButtonCommand, bool preventClosingOnBackPressed = false) => Task.FromResult(DialogResult.None);
+    public Task<DialogResult> ShowAsync(IContentDialogViewModel contentDialogViewModel) => Task.FromResult(DialogResult.None);
+    public Task<DialogResult> ShowConfirmationDialog(string title, string text, string submitText, string cancelText) => Task.FromResult(DialogResult.None);
+    public Task<(DialogResult, string)> ShowInputTextDialog(string title, string watermark, string submitText, string cancelText, bool multiline, string initialText = "") => Task.FromResult((DialogResult.None, initialText));
+    public Task ShowProgressDialog(string title) => Task.CompletedTask;
+    public bool IsDialogOpen() => false;
+    public void Navigate(string sourcePageTypeName, object parameter = null, bool forceDispatch = false) { }
+    public void NavigateTo(string sourcePageTypeName, bool forceDispatch = false) { }
+    public void NavigateToCourse(DrateTo.TeacherStudio.Models.Course course, string view = null, bool switchTo = false) { }
+    public Task GoBack() => Task.CompletedTask;
+    public bool IsCurrentPage(string sourcePageTypeName) => false;
+    public void RemoveFromBackStack(string sourcePageTypeName) { }
+    public Task Send(string[] mailAddresses) => Task.CompletedTask;
+    public Task Send(string to, string subject) => Task.CompletedTask;
 }

@@ -4,7 +4,7 @@ namespace DrateTo.TeacherStudio.ServiceInterfaces;
 /// The one shared state of backups and syncs: whether one runs, its current step, and what
 /// the last one ended in.
 /// </summary>
-public interface ISyncState
+public partial interface ISyncState
 {
     bool IsSyncInProgress { get; }
     string SyncStep { get; }

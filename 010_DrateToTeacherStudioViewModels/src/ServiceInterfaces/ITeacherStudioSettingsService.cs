@@ -6,7 +6,7 @@ namespace DrateTo.TeacherStudio.ServiceInterfaces;
 /// The app's stored settings, each read and written as a property. Enum settings are kept as
 /// their int value.
 /// </summary>
-public interface ITeacherStudioSettingsService
+public partial interface ITeacherStudioSettingsService
 {
     // Licence
     bool IsStudentsPlusFeatureActive { get; set; }

@@ -40,7 +40,9 @@ public class GoogleCalendarLists
     public List<GoogleCalendarList> Items { get; set; }
 }
 
-/// <summary>No member of a calendar list entry is read yet.</summary>
 public class GoogleCalendarList
 {
+    public string Id { get; set; }
+
+    public string Summary { get; set; }
 }

@@ -12,6 +12,10 @@ public class Notebooks
 
 public class Notebook
 {
+    public string Id { get; set; }
+
+    public string DisplayName { get; set; }
+
     public List<OneNoteSection> Sections { get; set; }
 
     /// <summary>Section groups come back with the same id and name fields as sections.</summary>
@@ -37,6 +41,8 @@ public class Sections
 
 public class OneNoteSection
 {
+    public string Id { get; set; }
+
     public string DisplayName { get; set; }
 }
 
@@ -50,6 +56,8 @@ public class Pages
 
 public class OneNotePage
 {
+    public string Id { get; set; }
+
     public string Title { get; set; }
 
     public PageLinks Links { get; set; }

@@ -38,7 +38,9 @@ public class OutlookCalendars
     public List<OutlookCalendar> Value { get; set; }
 }
 
-/// <summary>No member of a calendar is read yet.</summary>
 public class OutlookCalendar
 {
+    public string Id { get; set; }
+
+    public string Name { get; set; }
 }

@@ -222,7 +222,7 @@ namespace DrateTo.CrossPlatform.Services
             return null;
         }
 
-        public async Task<(bool hasFile, bool hasNewer, DateTime? latest)> HasNewerFile(string filename, string parentFolder, DateTime dateTime)
+        public async Task<(bool exists, bool newerFile, DateTime? responseDate)> HasNewerFile(string filename, string parentFolder, DateTime dateTime)
         {
             var file = await GetFiles(filename, parentFolder);
             // Throws if the response has no files array, since Count needs a token to iterate.
@@ -238,8 +238,8 @@ namespace DrateTo.CrossPlatform.Services
 
                 if (DateTime.TryParse(newTime, out DateTime newDate))
                 {
-                    // Only a strictly later time counts as newer; an equal time returns hasNewer
-                    // false and no latest value.
+                    // Only a strictly later time counts as newer; an equal time returns newerFile
+                    // false and no responseDate.
                     if (newDate > dateTime)
                     {
                         return (true, true, newDate);
@@ -249,7 +249,7 @@ namespace DrateTo.CrossPlatform.Services
             return (foundFile, false, null);
         }
 
-        public async Task<(bool hasFile, bool hasNewer, DateTime? latest)> HasNewerFile(string parentFolder, string fileExtension, DateTime dateTime, string filePrefix = "")
+        public async Task<(bool exists, bool newerFile, DateTime? responseDate)> HasNewerFile(string parentFolder, string fileExtension, DateTime dateTime, string filePrefix = "")
         {
             // fileExtension is passed as the full-text search term, so any file whose content or
             // name contains it can match; filePrefix is not used.

@@ -83,7 +83,7 @@ namespace DrateTo.CrossPlatform.Services
 
         public async Task<bool> PerformLogout(string clientId, string redirectUri)
         {
-            var httpClient = new HttpClient();
+            var httpClient = new HttpClient(new HttpLoggingHandler());
             // Client id and redirect URI are concatenated without URL encoding, so values
             // containing '&', '=' or spaces change the query.
             var uri = "https://login.live.com/oauth20_logout.srf?client_id=" + clientId + "&redirect_uri=" + redirectUri;

@@ -9,7 +9,7 @@ namespace DrateTo.TeacherStudio.Services;
 /// Shared by the backup and sync services and the views that show their progress; the step
 /// keeps the outcome of the last run until the next one starts.
 /// </summary>
-public class SyncState(IMessageBoxService messageBoxService) : ObservableObject, ISyncState
+public partial class SyncState(IMessageBoxService messageBoxService) : ObservableObject, ISyncState
 {
     private bool _isSyncInProgress;
     private string _syncStep = string.Empty;

@@ -8,7 +8,7 @@ namespace DrateTo.TeacherStudio.Services;
 /// Each setting is kept in the platform's settings store under its property name. Unset values
 /// read as false, 0, an empty string or DateTime.MinValue; the schedule's zoom starts at 1.
 /// </summary>
-public class TeacherStudioSettingsService : ITeacherStudioSettingsService
+public partial class TeacherStudioSettingsService : ITeacherStudioSettingsService
 {
     private readonly ISettingsService _settings;
 

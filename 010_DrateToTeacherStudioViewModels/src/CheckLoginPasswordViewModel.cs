@@ -1,0 +1,7 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace DrateTo.TeacherStudio.ViewModels;
+
+public class CheckLoginPasswordViewModel : ObservableRecipient
+{
+}

@@ -1,0 +1,13 @@
+using DrateTo.ServiceInterfaces;
+using DrateTo.TeacherStudio.ServiceInterfaces;
+
+namespace DrateTo.TeacherStudio.ViewModels;
+
+/// <summary>
+/// An e-mail row of a student's contact details. Registered in IoC; no code or view creates it yet, so
+/// it keeps the base members.
+/// </summary>
+public class EmailContactInfoViewModel(IContentDialogService contentDialogService, IDataService dataService, IRequestScopeFactory requestScopeFactory, ICommandService commandService)
+    : ContactInfoViewModel(contentDialogService, dataService, requestScopeFactory, commandService)
+{
+}

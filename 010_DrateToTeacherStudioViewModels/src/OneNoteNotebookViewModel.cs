@@ -1,0 +1,8 @@
+using DrateTo.ServiceInterfaces;
+
+namespace DrateTo.TeacherStudio.ViewModels;
+
+public class OneNoteNotebookViewModel
+{
+    public Notebook Notebook { get; set; }
+}

@@ -1,0 +1,10 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace DrateTo.TeacherStudio.ViewModels;
+
+/// <summary>
+/// A course term of the student in the student detail. Registered in IoC; no code or view uses it yet, so it has no members.
+/// </summary>
+public class StudentDetailTermViewModel : ObservableObject
+{
+}

@@ -1,0 +1,16 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace DrateTo.TeacherStudio.ViewModels;
+
+/// <summary>
+/// The sorting options of the students master detail; no view offers options yet.
+/// </summary>
+public class StudentSortingViewModel : ObservableObject
+{
+    private IMasterDetail _masterDetail;
+
+    public void Init(IMasterDetail masterDetail)
+    {
+        _masterDetail = masterDetail;
+    }
+}

@@ -1,0 +1,7 @@
+namespace DrateTo.TeacherStudio.ViewModels;
+
+public class TabItemViewModel
+{
+    public string Text { get; set; }
+    public string Icon { get; set; }
+}

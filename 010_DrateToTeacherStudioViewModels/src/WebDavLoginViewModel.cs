@@ -1,0 +1,39 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using DrateTo.ServiceInterfaces;
+using DrateTo.TeacherStudio.ServiceInterfaces;
+
+namespace DrateTo.TeacherStudio.ViewModels;
+
+/// <summary>
+/// The WebDAV sign-in dialog; confirming tries the login, and the sync service reads LoginResult
+/// after the dialog closes.
+/// </summary>
+public partial class WebDavLoginViewModel : ObservableObject
+{
+    private readonly IWebDavService _webDavService;
+    private readonly ITeacherStudioSettingsService _settingsService;
+    private RelayCommand? _confirmWebDavLoginCommand;
+
+    [ObservableProperty] private string _serverUrl = string.Empty;
+    [ObservableProperty] private string _username = string.Empty;
+    [ObservableProperty] private string _password = string.Empty;
+
+    public WebDavLoginViewModel(IWebDavService webDavService, ITeacherStudioSettingsService settingsService)
+    {
+        _webDavService = webDavService;
+        _settingsService = settingsService;
+    }
+
+    public WebDavLoginResult? LoginResult { get; private set; }
+
+    public RelayCommand ConfirmWebDavLoginCommand
+        => _confirmWebDavLoginCommand ??= new RelayCommand(ConfirmWebDavLoginCommandExecute);
+
+    // The dialog closes on the click and its caller reads LoginResult right away, so the login
+    // completes before the command returns (off the UI thread, which it waits for).
+    private void ConfirmWebDavLoginCommandExecute()
+    {
+        LoginResult = Task.Run(() => _webDavService.PerformWebDavLogin(ServerUrl, Username, Password, _settingsService.IgnoreWebDavCertificateErrors)).GetAwaiter().GetResult();
+    }
+}
