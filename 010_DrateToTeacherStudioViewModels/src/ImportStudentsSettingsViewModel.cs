@@ -2,6 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace DrateTo.TeacherStudio.ViewModels;
 
-public class ImportStudentsSettingsViewModel : ObservableRecipient
+public partial class ImportStudentsSettingsViewModel : ObservableRecipient
 {
 }

@@ -6,6 +6,6 @@ namespace DrateTo.TeacherStudio.ViewModels;
 /// The sync settings page, also shown in the sync-in-progress dialog. Its members come with the
 /// settings pages; the backup service only resolves it for that dialog.
 /// </summary>
-public class SyncSettingsViewModel : ObservableObject
+public partial class SyncSettingsViewModel : ObservableObject
 {
 }

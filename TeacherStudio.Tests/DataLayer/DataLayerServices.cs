@@ -53,7 +53,7 @@ class DataLayerServices : IDisposable
             services.Add(descriptor);
         }
         services.AddSingleton(provider => (BackupService)provider.GetRequiredService<IBackupService>());
-        // Registered by no IoC of the first commit yet (XFIoC comes with the desktop start).
+        // XFIoC registers these in the programs; the tests register them here.
         services.AddSingleton<IExcelService, ExcelService>();
         services.AddSingleton<IAssetsService, AssetsService>();
         services.AddSingleton<IEncryptionService, EncryptionService>();
@@ -76,6 +76,7 @@ class DataLayerServices : IDisposable
         services.AddSingleton<IApiContractService>(shell);
         services.AddSingleton<IEmailService>(shell);
         services.AddSingleton<IShareFileService>(shell);
+        services.AddSingleton<IWebAuthenticationService, NoBrowserSignIn>();
         Provider = services.BuildServiceProvider();
         ServiceProviderField.SetValue(null, Provider);
         await Data.InitConnection(null);
@@ -121,6 +122,7 @@ class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxServic
     }
 
     public Task<bool> HasLicense(string feature) => Task.FromResult(false);
+    public Task<DrateTo.TeacherStudio.ServiceInterfaces.LicenseResponse> RequestProductPurchaseAsync(string feature) => Task.FromResult(DrateTo.TeacherStudio.ServiceInterfaces.LicenseResponse.None);
 }
 
 /// <summary>
@@ -143,6 +145,7 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public Task<DialogResult> ShowConfirmationDialog(string title, string text, string submitText, string cancelText) => Task.FromResult(DialogResult.None);
     public Task<(DialogResult, string)> ShowInputTextDialog(string title, string watermark, string submitText, string cancelText, bool multiline, string initialText = "") => Task.FromResult((DialogResult.None, initialText));
     public Task ShowProgressDialog(string title) => Task.CompletedTask;
+    public Task ShowInformationDialog(string title, string text, string submitText) => Task.CompletedTask;
     public bool IsDialogOpen() => false;
     public void Navigate(string sourcePageTypeName, object parameter = null, bool forceDispatch = false) { }
     public void NavigateTo(string sourcePageTypeName, bool forceDispatch = false) { }
@@ -152,4 +155,15 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public void RemoveFromBackStack(string sourcePageTypeName) { }
     public Task Send(string[] mailAddresses) => Task.CompletedTask;
     public Task Send(string to, string subject) => Task.CompletedTask;
+}
+
+/// <summary>
+/// Stands in for the browser sign-in: no browser opens, and no response signs in.
+/// </summary>
+class NoBrowserSignIn : IWebAuthenticationService
+{
+    public (string state, string codeVerifier, string codeChallenge, string codeChallengeMethod) CreatePkceVerifiers() => (string.Empty, string.Empty, string.Empty, string.Empty);
+    public Task<(bool, string state, string codeVerifier)> LaunchBrowserLogin(string authorizeUrl, string clientId, string clientSecret, string redirectUri, string callbackUri, string accessTokenUrl, string scope) => Task.FromResult((false, string.Empty, string.Empty));
+    public Task<WebAuthenticationResponse> AuthenticateAsync(WebAuthenticationOptions webAuthenticationOptions, string authorizeUrl, string clientId, string clientSecret, string redirectUri, string callbackUri, string accessTokenUrl, string scope, Func<string, string> parseResponse, bool isUsingNativeUI = false) => Task.FromResult(new WebAuthenticationResponse());
+    public WebAuthenticationResponse ParseResponse(Uri uri, string state, string codeVerifier) => new WebAuthenticationResponse();
 }

@@ -10,6 +10,7 @@ using CommunityToolkit.Mvvm.Input;
 using TeacherStudio.Services;
 
 namespace TeacherStudio.Controls;
+using Avalonia = global::Avalonia;
 
 /// <summary>
 /// Represents a control that provides a content dialog interface.

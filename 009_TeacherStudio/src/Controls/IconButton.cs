@@ -11,6 +11,7 @@ using Avalonia.Media.TextFormatting;
 using CommunityToolkit.Mvvm.Input;
 
 namespace TeacherStudio.Controls;
+using Avalonia = global::Avalonia;
 
 class HandleClickButton : Button
 {

@@ -13,6 +13,7 @@ using DrateTo.TeacherStudio.ViewModels;
 using TeacherStudio.Controls;
 
 namespace TeacherStudio.Services;
+using Avalonia = global::Avalonia;
 
 /// <summary>
 /// Avalonia implementation of the IContentDialogService interface.

@@ -26,7 +26,7 @@ public class AvaloniaFlyoutService : IFlyoutService
 
     public async Task ShowFlyoutAsync(object frameworkElement, object dataContext, string template, string title = "")
     {
-        await _contentDialogService.ShowAsync(dataContext, title, template);
+        await _contentDialogService.ShowAsync(dataContext, title, template, DrateTo.TeacherStudio.Localization.Resources.Close, null);
     }
 
     public bool CloseFlyout(DialogResult dialogResult)

@@ -51,7 +51,7 @@ public class AvaloniaMessageBoxService : IMessageBoxService
     
     public async Task<MessagingResult> ShowAsync(string message, string title)
     {
-        await _contentDialogService.ShowInformationDialog(title, message);
+        await _contentDialogService.ShowInformationDialog(title, message, "OK");
         return MessagingResult.OK;
     }
 

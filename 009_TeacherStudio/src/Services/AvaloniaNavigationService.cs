@@ -4,6 +4,7 @@ using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Licensing;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ServiceInterfaces;
+using DrateTo.TeacherStudio.ViewModels;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,5 +1,6 @@
 using Avalonia.Platform.Storage;
 using Avalonia.Platform.Storage.FileIO;
+using FilePickerFileType = Avalonia.Platform.Storage.FilePickerFileType;
 using DrateTo.ServiceInterfaces;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
@@ -77,7 +78,7 @@ public class AvaloniaPicturePickerService : IPicturePickerService
                     Patterns = new string[] { "*.png", "*.jpg", "*.jpeg", "*.bmp" },
                     AppleUniformTypeIdentifiers = new string[] { "public.image" },
                 });
-                return await picker.PickSingleFileAsync();
+                return await picker.PickSingleFileAsync(null);
             }
             else
             {

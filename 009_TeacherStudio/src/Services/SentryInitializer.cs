@@ -21,7 +21,8 @@ namespace TeacherStudio.Services
                 {
                     // A Sentry Data Source Name (DSN) is required.
                     // See https://docs.sentry.io/product/sentry-basics/dsn-explainer/
-                    options.Dsn = dsn;
+                    // TEACHERSTUDIO_OUTSIDE_HOST sends the reports to that host instead.
+                    options.Dsn = Uri.TryCreate(dsn, UriKind.Absolute, out var dsnUri) ? DrateTo.CrossPlatform.OutsideAddress.Redirect(dsnUri).ToString() : dsn;
 
                     // Use debug mode if you want to see what the SDK is doing.
                     // Debug messages are written to stdout with Console.Writeline,

@@ -5,6 +5,10 @@ namespace DrateTo.TeacherStudio.ServiceInterfaces;
 /// </summary>
 public interface IAutoSyncService
 {
+    /// <summary>
+    /// Starts the timer when auto sync is on and the provider is signed in.
+    /// </summary>
+    void Activate();
     void Pause();
     void Resume();
     Task ForceAutoSync();

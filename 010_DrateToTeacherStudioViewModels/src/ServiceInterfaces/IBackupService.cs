@@ -20,6 +20,16 @@ public interface IBackupService
     /// </summary>
     Task LoadBackupFromFile(IStorageFileWrapper? importFile);
     void ShowSyncInProgressDialog();
+
+    /// <summary>
+    /// Copies the database file aside.
+    /// </summary>
+    Task BackupDbFile(string reason, bool showFeedback);
+
+    /// <summary>
+    /// The backups due at start: after an update, and once a day.
+    /// </summary>
+    Task<bool> PerformDbBackupsOnInit();
 }
 
 /// <summary>

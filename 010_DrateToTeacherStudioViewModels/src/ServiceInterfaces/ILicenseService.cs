@@ -6,4 +6,14 @@ namespace DrateTo.TeacherStudio.ServiceInterfaces;
 public interface ILicenseService
 {
     Task<bool> HasLicense(string feature);
+    Task<LicenseResponse> RequestProductPurchaseAsync(string feature);
+}
+
+public enum LicenseResponse
+{
+    None,
+    Success,
+    Pending,
+    Purchased,
+    Failed,
 }

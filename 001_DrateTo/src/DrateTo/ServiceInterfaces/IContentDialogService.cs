@@ -36,6 +36,8 @@ public interface IContentDialogService
     /// </summary>
     Task ShowProgressDialog(string title);
 
+    Task ShowInformationDialog(string title, string text, string submitText);
+
     bool IsDialogOpen();
 
     /// <summary>

@@ -1,0 +1,8 @@
+using DrateTo.ServiceInterfaces;
+
+namespace TeacherStudio.Services
+{
+    public class LocalizationService : ILocalizationService
+    {
+    }
+}

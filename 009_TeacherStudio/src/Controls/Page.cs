@@ -1,0 +1,81 @@
+using System.Windows.Input;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Layout;
+
+namespace TeacherStudio.Controls;
+
+/// <summary>
+/// A page layout: the title with the top-right content and an add button (shown when AddCommand is
+/// set) above the inner content.
+/// </summary>
+public class Page : UserControl
+{
+    public static readonly StyledProperty<string> TitleProperty =
+        AvaloniaProperty.Register<Page, string>(nameof(Title));
+
+    public static readonly StyledProperty<object> TopRightContentProperty =
+        AvaloniaProperty.Register<Page, object>(nameof(TopRightContent));
+
+    public static readonly StyledProperty<object> InnerContentProperty =
+        AvaloniaProperty.Register<Page, object>(nameof(InnerContent));
+
+    public static readonly StyledProperty<ICommand> AddCommandProperty =
+        AvaloniaProperty.Register<Page, ICommand>(nameof(AddCommand));
+
+    private readonly Button _addButton;
+
+    public Page()
+    {
+        var title = new TextBlock { FontSize = 24, Margin = new Thickness(10), VerticalAlignment = VerticalAlignment.Center };
+        title[!TextBlock.TextProperty] = this[!TitleProperty];
+        var topRight = new ContentControl { VerticalAlignment = VerticalAlignment.Center };
+        topRight[!ContentProperty] = this[!TopRightContentProperty];
+        _addButton = new Button { Content = "+", Margin = new Thickness(4, 0, 10, 0), VerticalAlignment = VerticalAlignment.Center, IsVisible = false };
+        _addButton[!Button.CommandProperty] = this[!AddCommandProperty];
+        var header = new DockPanel();
+        DockPanel.SetDock(_addButton, Dock.Right);
+        DockPanel.SetDock(topRight, Dock.Right);
+        header.Children.Add(_addButton);
+        header.Children.Add(topRight);
+        header.Children.Add(title);
+
+        var inner = new ContentControl();
+        inner[!ContentProperty] = this[!InnerContentProperty];
+        Grid.SetRow(inner, 1);
+        Content = new Grid { RowDefinitions = new RowDefinitions("Auto,*"), Children = { header, inner } };
+    }
+
+    public string Title
+    {
+        get => GetValue(TitleProperty);
+        set => SetValue(TitleProperty, value);
+    }
+
+    public object TopRightContent
+    {
+        get => GetValue(TopRightContentProperty);
+        set => SetValue(TopRightContentProperty, value);
+    }
+
+    public object InnerContent
+    {
+        get => GetValue(InnerContentProperty);
+        set => SetValue(InnerContentProperty, value);
+    }
+
+    public ICommand AddCommand
+    {
+        get => GetValue(AddCommandProperty);
+        set => SetValue(AddCommandProperty, value);
+    }
+
+    protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
+    {
+        base.OnPropertyChanged(change);
+        if (change.Property == AddCommandProperty)
+        {
+            _addButton.IsVisible = AddCommand != null;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Globalization;
+using Avalonia.Data.Converters;
+using Avalonia.Media;
+
+namespace TeacherStudio.Converters;
+
+/// <summary>
+/// A color string such as "#FF3366" to a brush; an empty or unknown string gives no brush.
+/// </summary>
+public class StringToColorConverter : IValueConverter
+{
+    public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+    {
+        return value is string s && Color.TryParse(s, out var color) ? new SolidColorBrush(color) : null;
+    }
+
+    public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+    {
+        return (value as ISolidColorBrush)?.Color.ToString();
+    }
+}

@@ -1,0 +1,74 @@
+using Avalonia.Controls;
+using Avalonia.Controls.Documents;
+using Avalonia.Interactivity;
+using Avalonia.Media;
+using DrateTo.ServiceInterfaces;
+using DrateTo.TeacherStudio;
+using DrateTo.TeacherStudio.Services;
+using DrateTo.TeacherStudio.ViewModels;
+using TeacherStudio.Avalonia.Services;
+using TeacherStudio.Services;
+
+namespace TeacherStudio.Views;
+
+/// <summary>
+/// The shell: a header for the current page, the page host and the dialog host above it.
+/// </summary>
+public partial class MainView : UserControl
+{
+    private readonly AvaloniaNavigationService _navigationService;
+
+    public MainView()
+    {
+        InitializeComponent();
+        DataContext = IoC.GetService<MainViewModel>();
+
+        ((AvaloniaDialogService)IoC.GetService<IContentDialogService>()).Init(DialogHost, DialogBackdrop, DialogWindow);
+
+        _navigationService = (AvaloniaNavigationService)IoC.GetService<INavigationService>();
+        _navigationService.Frame = PageHost;
+        _navigationService.OnNavigation += (_, _) => UpdateHeader();
+    }
+
+    protected override async void OnLoaded(RoutedEventArgs e)
+    {
+        base.OnLoaded(e);
+        // The storage and folder pickers reach the platform through the TopLevel, which exists
+        // only once the view is shown.
+        var topLevel = TopLevel.GetTopLevel(this);
+        IoC.GetService<IAvaloniaTopLevelService>().TopLevel = topLevel;
+        if (IoC.GetService<IFolderPickerService>() is AvaloniaFolderPickerService folderPicker)
+        {
+            folderPicker.TopLevel = topLevel;
+        }
+        // The data layer starts before the first page reads it.
+        await IoC.GetService<ApplicationStateService>().Start();
+        _navigationService.NavigateTo("Views.HomeView");
+    }
+
+    private void UpdateHeader()
+    {
+        var viewModel = _navigationService.CurrentViewModel;
+        TitleText.Text = viewModel?.Title;
+        SubtitleText.Text = viewModel?.Subtitle;
+        HeaderAvatar.Initials = viewModel?.Initials;
+        HeaderAvatar.ImageSource = viewModel?.ImageSource as IImage;
+        HeaderAvatar.IsVisible = !string.IsNullOrEmpty(viewModel?.Initials) || HeaderAvatar.ImageSource != null;
+        if (Color.TryParse(viewModel?.Color, out var color))
+        {
+            Header.Background = new SolidColorBrush(color);
+            Header.SetValue(TextElement.ForegroundProperty, Brushes.White);
+        }
+        else
+        {
+            Header.ClearValue(Border.BackgroundProperty);
+            Header.ClearValue(TextElement.ForegroundProperty);
+        }
+        BackButton.IsVisible = _navigationService.NavigationStackCount > 1;
+    }
+
+    private void BackButton_OnClick(object? sender, RoutedEventArgs e)
+    {
+        _navigationService.GoBack();
+    }
+}

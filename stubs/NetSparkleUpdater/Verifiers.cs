@@ -1,0 +1,28 @@
+// Stands in for NetSparkleUpdater's Ed25519 signature checker and its security mode. Nothing is
+// downloaded here, so there is nothing to verify.
+using NetSparkleUpdater.Interfaces;
+
+namespace NetSparkleUpdater.Interfaces
+{
+    public interface ISignatureVerifier;
+}
+
+namespace NetSparkleUpdater.Enums
+{
+    public enum SecurityMode
+    {
+        OnlyVerifySoftwareDownloads,
+    }
+
+    public enum UpdateStatus
+    {
+        UpdateAvailable,
+        UpdateNotAvailable,
+        CouldNotDetermine,
+    }
+}
+
+namespace NetSparkleUpdater.SignatureVerifiers
+{
+    public class Ed25519Checker(Enums.SecurityMode mode, string publicKey, string publicKeyFile) : ISignatureVerifier;
+}
