@@ -326,7 +326,7 @@ namespace DrateTo.TeacherStudio.ViewModels
 
                 var vm = RequestScopeFactory.CreateStudentsPicker();
                 var res = await _contentDialogService.ShowAsync(vm, Resources.ImportStudents, "StudentsPickerTemplate", Resources.Choose, vm.SaveCommand, Resources.Cancel, null);
-                if (res == DialogResult.OK)
+                if (res == DialogResult.Primary)
                 {
                     var messagesToSend = new List<(Course course, Student student)>();
 

@@ -274,7 +274,7 @@ namespace DrateTo.TeacherStudio.ViewModels
         {
             var continueCourse = _requestScopeFactory.CreateContinueCourse(_course);
             var result = await _contentDialogService.ShowConfirmationDialog(Resources.ContinueCourse, Resources.ContinueCourseDescription, Resources.ContinueCourseButtonCommand, Resources.Cancel);
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Primary)
             {
                 // The new term is created first. Navigation and the messages below all need
                 // newCourse, and they tell other views to reload and select it.
@@ -314,7 +314,7 @@ namespace DrateTo.TeacherStudio.ViewModels
         {
             var deleteTerm = _requestScopeFactory.CreateDeleteTerm(_course);
             var result = await _contentDialogService.ShowConfirmationDialog(Resources.DeleteTerm, deleteTerm.DeleteTermDescription, Resources.Delete, Resources.Cancel);
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Primary)
             {
                 // The root course is looked up before DeleteTerm runs, while _course still exists
                 // as a term, so the remaining terms can be listed afterwards.
@@ -374,7 +374,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                 ShowImportStudentDialogCommand.NotifyCanExecuteChanged();
                 var studentsPicker = _requestScopeFactory.CreateStudentsPicker();
                 var result = await _contentDialogService.ShowAsync(studentsPicker, Resources.ImportStudents, "StudentsPickerTemplate", Resources.Choose, studentsPicker.SaveCommand, Resources.Cancel, null, null, null, "", false, false, null);
-                if (result == DialogResult.OK)
+                if (result == DialogResult.Primary)
                 {
                     var messagesToSend = new List<(Course, Student)>();
                     var importMode = studentsPicker.ImportMode.ToStudentImportMode();

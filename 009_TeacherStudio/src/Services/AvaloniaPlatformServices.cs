@@ -76,6 +76,9 @@ public class Base64ByteToImageSourceService : IBase64ByteToImageSourceService
 {
     public Task<object> ConvertAsync(string base64, int? decodePixelWidth, int? decodePixelHeight)
     {
+        // A student without a picture has no image source.
+        if (string.IsNullOrEmpty(base64))
+            return Task.FromResult<object>(null!);
         using var stream = new MemoryStream(Convert.FromBase64String(base64));
         Bitmap bitmap = decodePixelWidth != null ? Bitmap.DecodeToWidth(stream, decodePixelWidth.Value)
             : decodePixelHeight != null ? Bitmap.DecodeToHeight(stream, decodePixelHeight.Value)

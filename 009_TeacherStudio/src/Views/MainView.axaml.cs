@@ -67,6 +67,11 @@ public partial class MainView : UserControl
         BackButton.IsVisible = _navigationService.NavigationStackCount > 1;
     }
 
+    private void MenuButton_OnClick(object? sender, RoutedEventArgs e)
+    {
+        _navigationService.NavigateTo((string)((Button)sender!).Tag!);
+    }
+
     private void BackButton_OnClick(object? sender, RoutedEventArgs e)
     {
         _navigationService.GoBack();
