@@ -106,7 +106,7 @@ namespace DrateTo.TeacherStudio.ViewModels
 
                 var (res, todos) = await _contentDialogService.ShowInputTextDialog(Resources.AddPreparations, Resources.TodosWatermark, Resources.Save, Resources.Cancel, true, vm.Todos);
 
-                if (res == DialogResult.OK)
+                if (res == DialogResult.Primary)
                 {
                     vm.Todos = todos;
                     // Saving goes through the view model's command, so the list is reloaded from
@@ -166,6 +166,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                 if (appointment.id != _appointment.id)
                 {
                     _appointment = appointment;
+                    OnPropertyChanged(nameof(Preparations));
                     if (IsLoaded)
                     {
                         UpdateAsync();

@@ -402,6 +402,8 @@ namespace DrateTo.TeacherStudio.ViewModels
             // this screen is replaced only if the facette list is the current page.
             if (_appointment.id == msg.Appointment.id)
             {
+                // The message carries the appointment as read again after the change.
+                _appointment = msg.Appointment;
                 _appointmentCache = null;
                 OnPropertyChanged(nameof(Appointment));
                 OnPropertyChanged(nameof(Subtitle));

@@ -88,6 +88,8 @@ public interface IRequestScopeFactory
     AddGradeDialogViewModel CreateAddGradeDialog(Course course, Appointment? appointment = null);
     AddAttendanceDialogViewModel CreateAddAttendanceDialog(Course course);
     EditAttendanceViewModel CreateNewAttendanceEdit(Course course, Student student, Appointment appointment, Attendance attendance, CourseMembership membership);
+    AttendanceStatusCellViewModel CreateAttendanceStatusCell(Course course, Student student, Appointment appointment, Attendance attendance);
+    GradeCellViewModel CreateGradeCell(Course course, StudentLessonAggregate studentLessonAggregate, GradingSystemEnum gradingSystem, GradingKey gradingKey, GradingCriteria gradingCriteria, GradingRecord gradingRecord);
     StudentInCourseAppointmentGradeViewModel CreateStudentInCourseAppointmentGrade(Course course, Appointment appointment, Student student, Attendance attendance, GradingCriteria gradingCriteria, GradingRecord gradingRecord, CourseMembership membership);
     StudentInCourseRemarkViewModel CreateStudentInCourseRemark(CourseViewModel course, Student student, Appointment appointment, Attendance attendance);
     StudentInCourseRemarksViewModel CreateStudentInCourseRemarks(Course course, Student student);

@@ -11,14 +11,16 @@ public partial class ImportStudentsSettingsViewModel
     private readonly IDataService _dataService;
     private readonly ICommandService _commandService;
     private readonly IContentDialogService _contentDialogService;
+    private readonly IFileOpenPickerService _fileOpenPickerService;
 
     public ImportStudentsSettingsViewModel(ICSVParserService csvParserService, IDataService dataService,
-        ICommandService commandService, IContentDialogService contentDialogService)
+        ICommandService commandService, IContentDialogService contentDialogService, IFileOpenPickerService fileOpenPickerService)
     {
         _csvParserService = csvParserService;
         _dataService = dataService;
         _commandService = commandService;
         _contentDialogService = contentDialogService;
+        _fileOpenPickerService = fileOpenPickerService;
     }
 
     /// <summary>
@@ -26,19 +28,7 @@ public partial class ImportStudentsSettingsViewModel
     /// </summary>
     public async Task ImportFile(IStorageFileWrapper file)
     {
-        var students = await _csvParserService.ParseStudents(file);
-        var courses = _dataService.GetCourses(false, false);
-        var index = await _contentDialogService.ShowSelectionDialog(Resources.ImportStudents, Resources.Choose, courses.Select(c => c.title).ToList());
-        if (index < 0)
-        {
-            return;
-        }
-
-        var course = courses[index];
-        foreach (var s in students)
-        {
-            await _commandService.ImportStudentFromCsv(course.id, s.FirstName, s.LastName, s.StudentId, s.Birthday, s.Address, s.Phone, s.Email, s.Gender);
-        }
-        WeakReferenceMessenger.Default.Send(new CourseChangedMessage(course));
+        await ContinueImport(file);
+        await Import();
     }
 }

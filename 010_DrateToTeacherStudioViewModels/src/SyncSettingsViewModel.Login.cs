@@ -9,14 +9,18 @@ public partial class SyncSettingsViewModel
     private readonly IWebAuthenticationService _webAuthenticationService;
     private readonly IOauthLoginService _oauthLoginService;
     private readonly ISyncService _syncService;
+    private readonly IBackupService _backupService;
+    private readonly IEncryptionService _encryptionService;
 
     public SyncSettingsViewModel(ITeacherStudioSettingsService settingsService, IWebAuthenticationService webAuthenticationService,
-        IOauthLoginService oauthLoginService, ISyncService syncService)
+        IOauthLoginService oauthLoginService, ISyncService syncService, IBackupService backupService, IEncryptionService encryptionService)
     {
         _settingsService = settingsService;
         _webAuthenticationService = webAuthenticationService;
         _oauthLoginService = oauthLoginService;
         _syncService = syncService;
+        _backupService = backupService;
+        _encryptionService = encryptionService;
     }
 
     /// <summary>

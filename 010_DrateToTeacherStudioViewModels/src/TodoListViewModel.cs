@@ -1,4 +1,5 @@
 using DrateTo.TeacherStudio.Models;
+using DrateTo.TeacherStudio.ServiceInterfaces;
 
 namespace DrateTo.TeacherStudio.ViewModels;
 
@@ -7,12 +8,24 @@ namespace DrateTo.TeacherStudio.ViewModels;
 /// </summary>
 public class TodoListViewModel : BaseChecklistViewModel
 {
+    private readonly IDataService _dataService;
+
     private Checklist _todoList;
     private Course _course;
+
+    public TodoListViewModel(IDataService dataService)
+    {
+        _dataService = dataService;
+    }
 
     public void Init(Checklist todoList, Course course)
     {
         _todoList = todoList;
         _course = course;
     }
+
+    /// <summary>
+    /// The entries, one a line.
+    /// </summary>
+    public string Todos => _dataService.GetTodos(_todoList);
 }

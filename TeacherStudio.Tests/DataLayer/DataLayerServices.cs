@@ -77,6 +77,7 @@ class DataLayerServices : IDisposable
         services.AddSingleton<IEmailService>(shell);
         services.AddSingleton<IShareFileService>(shell);
         services.AddSingleton<IWebAuthenticationService, NoBrowserSignIn>();
+        services.AddSingleton<IDispatcherService, AvaloniaDispatcherService>();
         Provider = services.BuildServiceProvider();
         ServiceProviderField.SetValue(null, Provider);
         await Data.InitConnection(null);
@@ -85,7 +86,8 @@ class DataLayerServices : IDisposable
 
     public void Dispose()
     {
-        Data.CloseConnection().Wait();
+        // Off the UI thread: a headless (AvaloniaFact) test would deadlock waiting here.
+        Task.Run(() => Data.CloseConnection()).Wait();
         Environment.SetEnvironmentVariable("HOME", _home);
     }
 }
@@ -150,6 +152,7 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public void Navigate(string sourcePageTypeName, object parameter = null, bool forceDispatch = false) { }
     public void NavigateTo(string sourcePageTypeName, bool forceDispatch = false) { }
     public void NavigateToCourse(DrateTo.TeacherStudio.Models.Course course, string view = null, bool switchTo = false) { }
+    public void NavigateToStudent(DrateTo.TeacherStudio.Models.Course course, DrateTo.TeacherStudio.Models.Student student, string view = null) { }
     public Task GoBack() => Task.CompletedTask;
     public bool IsCurrentPage(string sourcePageTypeName) => false;
     public void RemoveFromBackStack(string sourcePageTypeName) { }

@@ -3,6 +3,7 @@ using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.Services;
+using DrateTo.TeacherStudio.ViewModels;
 using Xunit;
 
 namespace TeacherStudio.Tests;
@@ -174,5 +175,28 @@ public class GradingTests : IDisposable
         Assert.Equal(1.5, system.GetCumulativeGrade(membership, final, false, _app.Data, GradeCalculationBehavior.Exact, RoundingBehavior.Real, null), 9);
 
         Assert.Equal(double.MinValue, system.GetEffectiveGrade(_app.Data.GetCourseMembership(course, ben), final, _app.Data, GradeCalculationBehavior.Exact, RoundingBehavior.Real));
+    }
+
+    /// <summary>
+    /// The grade dialog (ChooseGradeTemplate) of batch grading: the chosen grade is stored and is
+    /// the final score the performance table shows.
+    /// </summary>
+    [Fact]
+    public async Task GradeChosenInTheDialogIsTheFinalScore()
+    {
+        await _app.Start();
+        var course = await _app.Commands.AddCourse("Mathe 7a", "#ff8bc34a", GradingSystemEnum.Germany1To6);
+        var anna = await _app.Commands.AddNewStudentToCourse("Anna", "Berg", course);
+        var quiz = await _app.Commands.AddNewGradeAtDate(Tree(course)[3].id, "Quiz", course.id, _day, -1, -1, 1);
+        var factory = _app.Get<IRequestScopeFactory>();
+        var student = Assert.Single(await _app.Commands.PrepareBatchGrading(course.id, quiz.id, [anna.id]));
+        var grade = factory.CreateStudentInCourseAppointmentGrade(course, student.Appointment, student.Student, student.Attendance, student.GradingCriteria,
+            student.GradingRecord, student.CourseMembership);
+        Assert.Equal(["1", "2", "3", "4", "5", "6"], grade.GradesToChoose.Select(choice => choice.Title));
+
+        grade.ChooseGradeCommand.Execute(grade.GradesToChoose[1]);
+
+        Assert.Equal("2", grade.DisplayGrade);
+        Assert.Equal("2", factory.CreateGrade(course, anna, _app.Data.GetFinalScoreCriteria(course)).DisplayGrade);
     }
 }

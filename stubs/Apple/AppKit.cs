@@ -1,6 +1,9 @@
-// Stands in for AppKit (macOS): the application start, NSWorkspace's URL opening (done by
-// xdg-open on Linux), NSView and the text fields (their text kept in memory).
+// Stands in for AppKit (macOS): the application start (which maps the macOS frameworks to
+// Native/), NSWorkspace's URL opening (done by xdg-open on Linux), NSView and the text fields
+// (their text kept in memory).
 using System.Diagnostics;
+using System.Runtime.InteropServices;
+using System.Runtime.Loader;
 using Foundation;
 
 namespace AppKit;
@@ -8,10 +11,14 @@ namespace AppKit;
 public static class NSApplication
 {
     /// <summary>
-    /// Avalonia runs the application on Linux; AppKit has nothing to set up here.
+    /// Avalonia runs the application on Linux. The macOS frameworks code imports functions from
+    /// (by their /System/Library/Frameworks path) are mapped to libAppleFrameworks.so beside this library.
     /// </summary>
     public static void Init()
     {
+        AssemblyLoadContext.Default.ResolvingUnmanagedDll += (_, name) => name.StartsWith("/System/Library/Frameworks/")
+            ? NativeLibrary.Load(Path.Combine(AppContext.BaseDirectory, "libAppleFrameworks.so"))
+            : IntPtr.Zero;
     }
 }
 

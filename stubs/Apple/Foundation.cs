@@ -45,9 +45,9 @@ public class NSObject : IDisposable
 public class NSString(string value) : NSObject(value)
 {
     /// <summary>
-    /// A CFString handle comes only from macOS frameworks, which this machine lacks.
+    /// The string handles here come from Native/Frameworks.c, which gives UTF-8 text.
     /// </summary>
-    public static string FromHandle(IntPtr handle) => throw new PlatformNotSupportedException();
+    public static string FromHandle(IntPtr handle) => System.Runtime.InteropServices.Marshal.PtrToStringUTF8(handle)!;
 }
 
 public class NSUrl(string urlString) : NSObject(urlString)

@@ -1,9 +1,11 @@
 using Avalonia.Controls;
 using Avalonia.Input;
 using DrateTo.TeacherStudio;
-using ViewModels = DrateTo.TeacherStudio.ViewModels;
 
 namespace TeacherStudio.Controls;
+
+// Inside the namespace, so the alias is not taken for the namespace ViewModels of 010.
+using ViewModels = DrateTo.TeacherStudio.ViewModels;
 
 public partial class LicenseBarInfo : UserControl
 {

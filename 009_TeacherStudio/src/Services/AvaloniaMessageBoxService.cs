@@ -28,9 +28,9 @@ public class AvaloniaMessageBoxService : IMessageBoxService
                 {
                     case DialogResult.None:
                         return MessagingResult.None;
-                    case DialogResult.OK:
+                    case DialogResult.Primary:
                         return MessagingResult.OK;
-                    case DialogResult.Cancel:
+                    case DialogResult.Secondary:
                         return MessagingResult.Cancel;
                 }
                 break;
@@ -39,9 +39,9 @@ public class AvaloniaMessageBoxService : IMessageBoxService
                 {
                     case DialogResult.None:
                         return MessagingResult.None;
-                    case DialogResult.OK:
+                    case DialogResult.Primary:
                         return MessagingResult.Yes;
-                    case DialogResult.Cancel:
+                    case DialogResult.Secondary:
                         return MessagingResult.No;
                 }
                 break;

@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using TeacherStudio.CrossPlatform.Helpers;
 
 namespace TeacherStudio.Views;
+using Avalonia = global::Avalonia;
 
 public partial class CourseDetailStudentsPerformanceView : UserControl
 {
@@ -208,7 +209,7 @@ public partial class CourseDetailStudentsPerformanceView : UserControl
                             };
                             StudentsPerformanceDataGrid.Columns.Add(column);
                         }
-                        if (item.Type == StudentPerformanceCellType.Remark)
+                        if (item.Type == StudentPerformanceCellType.RemarkStatus)
                         {
                             // Remark columns are added only when at least one student is listed.
                             // With an empty class only grade columns appear after the six count

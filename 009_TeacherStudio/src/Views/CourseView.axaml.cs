@@ -3,6 +3,7 @@ using Avalonia.Controls.Templates;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using CommunityToolkit.Mvvm.Messaging;
+using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio;
 using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.ViewModels;
@@ -13,6 +14,7 @@ using TeacherStudio.Extensions;
 using TeacherStudio.Services;
 
 namespace TeacherStudio.Views;
+using Avalonia = global::Avalonia;
 
 public partial class CourseView : UserControl, IPage
 {

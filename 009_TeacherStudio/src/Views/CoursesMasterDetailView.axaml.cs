@@ -2,6 +2,7 @@ using System.ComponentModel;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using CommunityToolkit.Mvvm.Messaging;
+using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio;
 using DrateTo.TeacherStudio.ViewModels;
 using TeacherStudio.Services;
@@ -49,6 +50,13 @@ public partial class CoursesMasterDetailView : UserControl, IPage
             return;
         CourseList.SelectedItems?.Clear();
         CourseList.SelectionMode = Courses.IsMultiSelectionActive ? SelectionMode.Multiple | SelectionMode.Toggle : SelectionMode.Single;
+    }
+
+    // Opens the course page (Views.CourseView).
+    private void ShowCourse_OnClick(object? sender, RoutedEventArgs e)
+    {
+        if (((Control)sender!).DataContext is CourseItemViewModel item)
+            IoC.GetService<INavigationService>().NavigateToCourse(item.Course);
     }
 
     // While several courses can be selected, the list's selection is the view model's multiselection.

@@ -20,5 +20,6 @@ public partial class HomeView : UserControl, IPage
         var schedule = IoC.GetService<ScheduleViewModel>();
         DataContext = schedule;
         await schedule.LoadAgendaDays();
+        await schedule.CheckForHolidays();
     }
 }

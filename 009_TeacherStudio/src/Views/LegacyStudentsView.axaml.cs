@@ -51,4 +51,12 @@ public partial class LegacyStudentsView : UserControl, IPage
             IoC.GetService<INavigationService>().Navigate(ViewConstants.EditStudent, Students.SelectedItem.Student.id.ToString());
         }
     }
+
+    private void Show_Click(object? sender, RoutedEventArgs e)
+    {
+        if (Students.SelectedItem != null)
+        {
+            IoC.GetService<INavigationService>().NavigateToStudent((Students.SelectedFilter as ItemFilterCourseViewModel)?.Course, Students.SelectedItem.Student);
+        }
+    }
 }

@@ -1,6 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Layout;
-using DrateTo.TeacherStudio.Model;
+using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ViewModels;
 using System;
 using System.Linq;

@@ -7,7 +7,9 @@ using DrateTo.TeacherStudio;
 using DrateTo.TeacherStudio.Services;
 using DrateTo.TeacherStudio.ViewModels;
 using TeacherStudio.Avalonia.Services;
+using TeacherStudio.Controls;
 using TeacherStudio.Services;
+using ViewModels;
 
 namespace TeacherStudio.Views;
 
@@ -65,6 +67,17 @@ public partial class MainView : UserControl
             Header.ClearValue(TextElement.ForegroundProperty);
         }
         BackButton.IsVisible = _navigationService.NavigationStackCount > 1;
+        PageMenuButton.IsVisible = viewModel is IHasMenuItems;
+    }
+
+    private void PageMenuButton_OnClick(object? sender, RoutedEventArgs e)
+    {
+        if (_navigationService.CurrentViewModel is not IHasMenuItems page)
+            return;
+        var menu = new MenuFlyout();
+        foreach (var item in AppointmentMenuFlyout.ToMenuItems(page.GetMenuItems()))
+            menu.Items.Add(item);
+        menu.ShowAt(PageMenuButton);
     }
 
     private void MenuButton_OnClick(object? sender, RoutedEventArgs e)

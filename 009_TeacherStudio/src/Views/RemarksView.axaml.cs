@@ -1,5 +1,3 @@
-namespace TeacherStudio.Views;
-
 using System;
 using CommunityToolkit.Mvvm.Messaging;
 using DrateTo.TeacherStudio.ViewModels;
@@ -13,6 +11,8 @@ using Avalonia.Media;
 using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Input.TextInput;
+
+namespace TeacherStudio.Views;
 
 public partial class RemarksView : UserControl
 {

@@ -1,7 +1,7 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Media;
-using TeacherStudio.ViewModels.Schedule;
+using DrateTo.TeacherStudio.ViewModels;
 
 namespace TeacherStudio.Views;
 

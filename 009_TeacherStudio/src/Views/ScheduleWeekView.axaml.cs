@@ -5,6 +5,7 @@ using DrateTo.TeacherStudio;
 using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.ViewModels;
 using SatialInterfaces.Controls.Calendar;
+using CalendarMode = DrateTo.TeacherStudio.ViewModels.CalendarMode;
 
 namespace TeacherStudio.Views;
 
@@ -137,7 +138,7 @@ public partial class ScheduleWeekView : UserControl
                 break;
 
             // The week starts on Monday here, so these six days run Monday to Saturday.
-            case CalendarMode.Timetable:
+            case CalendarMode.SixDayWeek:
                 for (int i = 0; i < 6; i++)
                 {
                     visibleDates.Add(firstVisibleDate.AddDays(i));

@@ -32,4 +32,12 @@ public partial class StudentsInCourseView : UserControl
             IoC.GetService<INavigationService>().Navigate(ViewConstants.EditStudent, student.Student.id.ToString());
         }
     }
+
+    private void Show_Click(object? sender, RoutedEventArgs e)
+    {
+        if (StudentsList.SelectedItem is StudentViewModel student && DataContext is CourseViewModel course)
+        {
+            IoC.GetService<INavigationService>().NavigateToStudent(course.Course, student.Student);
+        }
+    }
 }

@@ -1,4 +1,8 @@
 using Avalonia.Controls;
+using Avalonia.Interactivity;
+using DrateTo.ServiceInterfaces;
+using DrateTo.TeacherStudio;
+using DrateTo.TeacherStudio.ViewModels;
 
 namespace TeacherStudio.Views;
 
@@ -8,4 +12,7 @@ public partial class SyncView : UserControl
     {
         InitializeComponent();
     }
+
+    private void ImportStudents_Click(object? sender, RoutedEventArgs e)
+        => IoC.GetService<INavigationService>().NavigateTo(ViewConstants.ImportStudentsView);
 }

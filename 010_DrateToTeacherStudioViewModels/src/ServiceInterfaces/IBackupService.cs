@@ -19,6 +19,12 @@ public interface IBackupService
     /// Restores a .tssync or .teacherstudio file.
     /// </summary>
     Task LoadBackupFromFile(IStorageFileWrapper? importFile);
+
+    /// <summary>
+    /// Writes the sync file to a place the user picks; LoadBackupFrom restores a file the user picks.
+    /// </summary>
+    Task BackupSyncFileAs(bool anonymize = false);
+    Task LoadBackupFrom();
     void ShowSyncInProgressDialog();
 
     /// <summary>

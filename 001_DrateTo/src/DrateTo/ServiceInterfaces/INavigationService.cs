@@ -19,6 +19,11 @@ public interface INavigationService
     /// </summary>
     void NavigateToCourse(Course course, string view = null, bool switchTo = false);
 
+    /// <summary>
+    /// Opens the student's page, in the course when one is given.
+    /// </summary>
+    void NavigateToStudent(Course course, Student student, string view = null);
+
     Task GoBack();
     bool IsCurrentPage(string sourcePageTypeName);
     void RemoveFromBackStack(string sourcePageTypeName);

@@ -371,6 +371,7 @@ public partial class DataService : IDataService
         if (IsEvent<V1.ChangeLessonPlan>(@event, out var lessonPlan))
             ChangeLessonPlan(lessonPlan.AppointmentId, lessonPlan.Topic, lessonPlan.Description, lessonPlan.OneNotePage);
         ApplyLessonEvents(@event);
+        ApplyLessonAttendanceEvent(@event);
         if (ApplyGradingEvent(@event, out var gradingResult))
             return gradingResult;
         return null;

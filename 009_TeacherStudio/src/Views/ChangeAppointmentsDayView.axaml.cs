@@ -1,0 +1,13 @@
+using Avalonia.Controls;
+
+namespace TeacherStudio.Views;
+
+public partial class ChangeAppointmentsDayView : UserControl
+{
+    public ChangeAppointmentsDayView()
+    {
+        InitializeComponent();
+    }
+}
+
+public class ChangeAppointmentRuleDayView : ChangeAppointmentsDayView;
