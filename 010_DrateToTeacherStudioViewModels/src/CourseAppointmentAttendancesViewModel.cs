@@ -10,7 +10,7 @@ namespace DrateTo.TeacherStudio.ViewModels;
 /// Attendance facet of an appointment screen: the course's students with their attendance in the
 /// lesson.
 /// </summary>
-public class CourseAppointmentAttendancesViewModel : FacetteItemViewModel
+public partial class CourseAppointmentAttendancesViewModel : FacetteItemViewModel
 {
     private readonly IDataService _dataService;
     private readonly IAttendancesDataService _attendancesDataService;
@@ -55,6 +55,7 @@ public class CourseAppointmentAttendancesViewModel : FacetteItemViewModel
         Students = await Task.Run(() => _attendancesDataService.GetStudentLessonAggregates(_course, _appointment).Select(lesson => new LessonDetailStudentRowViewModel
         {
             Lesson = lesson,
+            Attendances = this,
             Attendance = _requestScopeFactory.CreateAttendanceStatusCell(_course, lesson.Student, _appointment, lesson.Attendance)
         }).ToList());
 

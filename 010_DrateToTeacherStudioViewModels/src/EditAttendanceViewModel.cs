@@ -45,7 +45,8 @@ public class EditAttendanceViewModel : ObservableRecipient
 
     public event EventHandler Finished;
 
-    public List<AttendanceStatusViewModel> AttendanceStatuses => Enum.GetValues<AttendanceStatusEnum>()
+    // Skip has no title and is not offered.
+    public List<AttendanceStatusViewModel> AttendanceStatuses => Enum.GetValues<AttendanceStatusEnum>().Where(status => status != AttendanceStatusEnum.Skip)
         .Select(status => new AttendanceStatusViewModel(status, status.GetTitle(), status.GetIcon(), status.GetModifierIcon())).ToList();
 
     public RelayCommand<AttendanceStatusViewModel> ChangeAttendanceStatusCommand =>

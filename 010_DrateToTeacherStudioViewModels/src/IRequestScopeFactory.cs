@@ -116,6 +116,8 @@ public interface IRequestScopeFactory
     DebugSettingsViewModel CreateDebugSettings();
     LicensingSettingsViewModel CreateLicensingSettings();
     ChecklistsSettingsViewModel CreateChecklistsSettings();
+    ChecklistViewModel CreateChecklist(Checklist checklist);
+    AddChecklistViewModel CreateAddChecklist(Course course);
     ChangePasswordViewModel CreateChangePassword(string currentPasswordHash);
     WebDavLoginViewModel CreateWebDavLogin();
 }

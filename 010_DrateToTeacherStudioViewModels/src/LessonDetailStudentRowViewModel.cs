@@ -6,7 +6,7 @@ namespace DrateTo.TeacherStudio.ViewModels;
 /// <summary>
 /// One student's row in a lesson: the student with the attendance, its cell and the grade cells.
 /// </summary>
-public class LessonDetailStudentRowViewModel : ObservableObject
+public partial class LessonDetailStudentRowViewModel : ObservableObject
 {
     public StudentLessonAggregate Lesson { get; set; }
     public AttendanceStatusCellViewModel Attendance { get; set; }

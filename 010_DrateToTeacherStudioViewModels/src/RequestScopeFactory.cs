@@ -142,6 +142,8 @@ public class RequestScopeFactory : IRequestScopeFactory
     public DebugSettingsViewModel CreateDebugSettings() => Create<DebugSettingsViewModel>();
     public LicensingSettingsViewModel CreateLicensingSettings() => Create<LicensingSettingsViewModel>();
     public ChecklistsSettingsViewModel CreateChecklistsSettings() => Create<ChecklistsSettingsViewModel>();
+    public ChecklistViewModel CreateChecklist(Checklist checklist) => Create<ChecklistViewModel>(vm => vm.Init(checklist));
+    public AddChecklistViewModel CreateAddChecklist(Course course) => Create<AddChecklistViewModel>(vm => vm.Init(course));
     public ChangePasswordViewModel CreateChangePassword(string currentPasswordHash) => Create<ChangePasswordViewModel>(vm => vm.Init(currentPasswordHash));
     public WebDavLoginViewModel CreateWebDavLogin() => Create<WebDavLoginViewModel>();
 }

@@ -78,6 +78,9 @@ class DataLayerServices : IDisposable
         services.AddSingleton<IShareFileService>(shell);
         services.AddSingleton<IWebAuthenticationService, NoBrowserSignIn>();
         services.AddSingleton<IDispatcherService, AvaloniaDispatcherService>();
+        services.AddSingleton<ILauncherService, NoLauncher>();
+        services.AddSingleton<ITileService, NoLauncher>();
+        services.AddSingleton<IFlyoutService, AvaloniaFlyoutService>();
         Provider = services.BuildServiceProvider();
         ServiceProviderField.SetValue(null, Provider);
         await Data.InitConnection(null);
@@ -88,6 +91,8 @@ class DataLayerServices : IDisposable
     {
         // Off the UI thread: a headless (AvaloniaFact) test would deadlock waiting here.
         Task.Run(() => Data.CloseConnection()).Wait();
+        // The view models listen on the app-wide messenger; later tests would reach them over this closed database.
+        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
         Environment.SetEnvironmentVariable("HOME", _home);
     }
 }
@@ -169,4 +174,16 @@ class NoBrowserSignIn : IWebAuthenticationService
     public Task<(bool, string state, string codeVerifier)> LaunchBrowserLogin(string authorizeUrl, string clientId, string clientSecret, string redirectUri, string callbackUri, string accessTokenUrl, string scope) => Task.FromResult((false, string.Empty, string.Empty));
     public Task<WebAuthenticationResponse> AuthenticateAsync(WebAuthenticationOptions webAuthenticationOptions, string authorizeUrl, string clientId, string clientSecret, string redirectUri, string callbackUri, string accessTokenUrl, string scope, Func<string, string> parseResponse, bool isUsingNativeUI = false) => Task.FromResult(new WebAuthenticationResponse());
     public WebAuthenticationResponse ParseResponse(Uri uri, string state, string codeVerifier) => new WebAuthenticationResponse();
+}
+
+/// <summary>
+/// Stands in for the launcher and the start tiles (CourseViewModel takes them): nothing opens, nothing is pinned.
+/// </summary>
+class NoLauncher : ILauncherService, ITileService
+{
+    public Task<bool> LaunchUriAsync(Uri uri) => Task.FromResult(false);
+    public Task<bool> LaunchFileAsync(IStorageFileWrapper file) => Task.FromResult(false);
+    public bool IsPinned(string id) => false;
+    public Task PinToStart(string id, string text, string arguments, Uri squareLogo150x150Logo, Uri wide310x150Logo, string backgroundColor) => Task.CompletedTask;
+    public Task Unpin(string id) => Task.CompletedTask;
 }

@@ -1,9 +1,12 @@
+using System.ComponentModel;
 using Avalonia.Controls;
 using Avalonia.Controls.Documents;
+using CommunityToolkit.Mvvm.Messaging;
 using Avalonia.Interactivity;
 using Avalonia.Media;
 using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio;
+using DrateTo.TeacherStudio.Messages;
 using DrateTo.TeacherStudio.Services;
 using DrateTo.TeacherStudio.ViewModels;
 using TeacherStudio.Avalonia.Services;
@@ -19,6 +22,7 @@ namespace TeacherStudio.Views;
 public partial class MainView : UserControl
 {
     private readonly AvaloniaNavigationService _navigationService;
+    private INotifyPropertyChanged? _headerSource;
 
     public MainView()
     {
@@ -30,6 +34,8 @@ public partial class MainView : UserControl
         _navigationService = (AvaloniaNavigationService)IoC.GetService<INavigationService>();
         _navigationService.Frame = PageHost;
         _navigationService.OnNavigation += (_, _) => UpdateHeader();
+        // A page changes its header by raising PropertyChanged or sending UpdateHeaderMessage.
+        WeakReferenceMessenger.Default.Register<UpdateHeaderMessage>(this, (_, _) => UpdateHeader());
     }
 
     protected override async void OnLoaded(RoutedEventArgs e)
@@ -51,6 +57,12 @@ public partial class MainView : UserControl
     private void UpdateHeader()
     {
         var viewModel = _navigationService.CurrentViewModel;
+        if (_headerSource != viewModel as INotifyPropertyChanged)
+        {
+            if (_headerSource != null) _headerSource.PropertyChanged -= HeaderSource_OnPropertyChanged;
+            _headerSource = viewModel as INotifyPropertyChanged;
+            if (_headerSource != null) _headerSource.PropertyChanged += HeaderSource_OnPropertyChanged;
+        }
         TitleText.Text = viewModel?.Title;
         SubtitleText.Text = viewModel?.Subtitle;
         HeaderAvatar.Initials = viewModel?.Initials;
@@ -79,6 +91,8 @@ public partial class MainView : UserControl
             menu.Items.Add(item);
         menu.ShowAt(PageMenuButton);
     }
+
+    private void HeaderSource_OnPropertyChanged(object? sender, PropertyChangedEventArgs e) => UpdateHeader();
 
     private void MenuButton_OnClick(object? sender, RoutedEventArgs e)
     {

@@ -1,0 +1,8 @@
+using DrateTo.TeacherStudio.Models;
+
+namespace DrateTo.TeacherStudio.ServiceInterfaces;
+
+public partial interface IDataService
+{
+    List<Checklist> GetChecklists();
+}
