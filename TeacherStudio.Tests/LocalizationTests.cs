@@ -3,7 +3,7 @@ using Xunit;
 
 namespace TeacherStudio.Tests
 {
-    [Collection("Language")]
+    [Collection("HOME")]
     public class LocalizationTests
     {
         [Fact]

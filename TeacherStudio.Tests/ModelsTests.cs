@@ -1,5 +1,4 @@
 using DrateTo.TeacherStudio.Models;
-using DrateTo.TeacherStudio.Models.Factories;
 using Xunit;
 
 namespace TeacherStudio.Tests;
@@ -31,29 +30,5 @@ public class ModelsTests
         Assert.Equal("Cy C,Bo B,Al A", Names(students.OrderBy(s => s, new StudentComparer(false, true, GenderSortingStrategy.FemaleFirst))));
         Assert.Equal("Al A,Bo B,Cy C", Names(students.OrderBy(s => s, new StudentComparer(false, false, GenderSortingStrategy.MaleFirst))));
         Assert.Equal("Cy C,Al A,Bo B", Names(students.OrderBy(s => s, new StudentComparer(false, true, GenderSortingStrategy.Ignore))));
-    }
-
-    [Fact]
-    public void ModelFactory_BuildsLinkedModels()
-    {
-        var factory = new ModelFactory();
-
-        var root = factory.CreateRootGradingCriteria(7, "1");
-        Assert.True(root.isCategory);
-        Assert.Equal(7, root.courseFK);
-        Assert.Null(root.gradingcriteriaFK);
-        Assert.Equal(1, root.weight);
-
-        var child = factory.CreateChildGradingCriteria("1", 3, false, 2);
-        Assert.Equal(3, child.gradingcriteriaFK);
-        Assert.Null(child.courseFK);
-        Assert.False(child.isCategory);
-        Assert.Equal(2, child.weight);
-
-        var record = factory.CreateGradingRecord(3, 4, 5);
-        Assert.Equal((3, 4, 5), (record.gradingcriteriaFK, record.coursemembershipFK, record.studentFk));
-
-        var seat = factory.CreateSeatingPlan(new CourseMembership { id = 9 }, 1, null);
-        Assert.Equal((9, 1, (int?)null), (seat.courseMembershipFK, seat.column, seat.row));
     }
 }

@@ -72,7 +72,7 @@ public partial class ImportStudentsSettingsViewModel
         {
             await _commandService.ImportStudentFromCsv(course.id, s.FirstName, s.LastName, s.StudentId, s.Birthday, s.Address, s.Phone, s.Email, s.Gender);
         }
-        WeakReferenceMessenger.Default.Send(new CourseChangedMessage(course));
+        Messenger.Send(new CourseChangedMessage(course));
         await _contentDialogService.ShowInformationDialog(Resources.ImportStudents, string.Format(Resources.CSVImportStudentSuccessfull, Students.Count, course.title), Resources.Close);
         Students = [];
     }

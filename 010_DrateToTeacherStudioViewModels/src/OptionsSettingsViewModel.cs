@@ -496,7 +496,7 @@ namespace DrateTo.TeacherStudio.ViewModels
 
 		public bool IsSeatingPlanShowNamesEnabled
 		{
-			// Show-names only applies to the Compact layout.
+			// Show-names only applies to the Horizontal layout.
 			get { return SelectedSeatingPlanLayout == SeatingPlanLayout.Horizontal; }
 		}
 
@@ -522,8 +522,8 @@ namespace DrateTo.TeacherStudio.ViewModels
 		{
 			get
 			{
-				// Wide takes precedence and ignores the show-names flag, which only affects
-				// Compact. The returned strings are template keys.
+				// Vertical takes precedence and ignores the show-names flag, which only affects
+				// Horizontal. The returned strings are template keys.
 				if (SelectedSeatingPlanLayout == SeatingPlanLayout.Vertical) return "EditAttendanceSeatingPlanWideTemplate";
 				if (SeatingPlanShowNames) return "EditAttendanceSeatingPlanWithNameTemplate";
 				return "EditAttendanceSeatingPlanTemplate";

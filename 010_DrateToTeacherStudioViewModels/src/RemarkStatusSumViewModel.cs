@@ -1,4 +1,3 @@
-using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.Models;
 
 namespace DrateTo.TeacherStudio.ViewModels;
@@ -6,7 +5,7 @@ namespace DrateTo.TeacherStudio.ViewModels;
 /// <summary>
 /// How often a student got one remark status in a course, out of the student's lessons there.
 /// </summary>
-public class RemarkStatusSumViewModel(RemarkStatus remarkStatus, int sum, int count)
+public class RemarkStatusSumViewModel(RemarkStatus remarkStatus, string sumWithPercentString)
 {
     public string Icon => remarkStatus.icon;
 
@@ -15,5 +14,5 @@ public class RemarkStatusSumViewModel(RemarkStatus remarkStatus, int sum, int co
     /// <summary>
     /// "3 (25%)"; only the sum without lessons.
     /// </summary>
-    public string SumWithPercentString => count == 0 ? sum.ToString() : $"{sum} ({Math.Round(100.0 * sum / count)}{Resources.Percent})";
+    public string SumWithPercentString => sumWithPercentString;
 }

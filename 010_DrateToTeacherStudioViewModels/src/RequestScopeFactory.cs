@@ -98,7 +98,7 @@ public class RequestScopeFactory : IRequestScopeFactory
     public StudentItemViewModel CreateStudentItem(StudentCourseAggregate studentCourse) => Create<StudentItemViewModel>(vm => vm.Init(studentCourse));
     public StudentDetailViewModel CreateStudentDetail(IMasterDetail masterDetail, StudentCourseAggregate studentCourse) => Create<StudentDetailViewModel>(vm => vm.Init(masterDetail, studentCourse));
     public StudentDetailHeaderViewModel CreateStudentDetailHeader(StudentCourseAggregate studentCourse) => Create<StudentDetailHeaderViewModel>(vm => vm.Init(studentCourse));
-    public StudentSortingViewModel CreateStudentSorting(IMasterDetail masterDetail) => Create<StudentSortingViewModel>(vm => vm.Init(masterDetail));
+    public StudentSortingViewModel CreateStudentSorting(IMasterDetail masterDetail) => Create<StudentSortingViewModel>();
     public StudentAvatarViewModel CreateStudentAvatar(Student student) => Create<StudentAvatarViewModel>(vm => vm.Init(student));
     public EditStudentNameViewModel CreateEditStudentName(Student student) => Create<EditStudentNameViewModel>(vm => vm.Init(student));
     public AddStudentToCourseViewModel CreateAddStudentToCourse(Course? course = null) => Create<AddStudentToCourseViewModel>(vm => vm.Init(course));
@@ -137,7 +137,7 @@ public class RequestScopeFactory : IRequestScopeFactory
     public OptionsSettingsViewModel CreateOptionsSettings() => Create<OptionsSettingsViewModel>();
     public ImportStudentsSettingsViewModel CreateImportStudentsSettings() => Create<ImportStudentsSettingsViewModel>();
     public SyncSettingsViewModel CreateSyncSettings() => Create<SyncSettingsViewModel>();
-    public ShellSyncSettingsViewModel CreateShellSyncSettings(SyncSettingsViewModel syncSettings) => Create<ShellSyncSettingsViewModel>(vm => vm.Init(syncSettings));
+    public ShellSyncSettingsViewModel CreateShellSyncSettings(SyncSettingsViewModel syncSettings) => Create<ShellSyncSettingsViewModel>();
     public NotificationsSettingsViewModel CreateNotificationsSettings() => Create<NotificationsSettingsViewModel>();
     public DebugSettingsViewModel CreateDebugSettings() => Create<DebugSettingsViewModel>();
     public LicensingSettingsViewModel CreateLicensingSettings() => Create<LicensingSettingsViewModel>();

@@ -6,7 +6,7 @@ using DrateTo.TeacherStudio.ServiceInterfaces;
 namespace DrateTo.TeacherStudio.ViewModels;
 
 /// <summary>
-/// The sync button of the shell; it shares the sync settings of the settings page.
+/// The sync button of the shell.
 /// </summary>
 public class ShellSyncSettingsViewModel : ObservableRecipient
 {
@@ -17,13 +17,6 @@ public class ShellSyncSettingsViewModel : ObservableRecipient
     {
         _syncService = syncService;
     }
-
-    public void Init(SyncSettingsViewModel syncSettings)
-    {
-        SyncSettings = syncSettings;
-    }
-
-    public SyncSettingsViewModel SyncSettings { get; private set; }
 
     // Downloads the newest online backup with the progress dialog and asks before restoring it.
     public AsyncRelayCommand DownloadCommand

@@ -1,31 +1,24 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using DrateTo.TeacherStudio.Models;
-using DrateTo.TeacherStudio.ServiceInterfaces;
 
 namespace DrateTo.TeacherStudio.ViewModels;
 
 /// <summary>
-/// Name of the student and the choice among the student's courses.
+/// The choice among the student's courses.
 /// </summary>
 public class StudentDetailHeaderViewModel : ObservableObject
 {
     private readonly IRequestScopeFactory _requestScopeFactory;
-    private readonly ITeacherStudioSettingsService _settingsService;
-    private StudentCourseAggregate _studentCourse;
 
-    public StudentDetailHeaderViewModel(IRequestScopeFactory requestScopeFactory, ITeacherStudioSettingsService settingsService)
+    public StudentDetailHeaderViewModel(IRequestScopeFactory requestScopeFactory)
     {
         _requestScopeFactory = requestScopeFactory;
-        _settingsService = settingsService;
     }
 
     public void Init(StudentCourseAggregate studentCourse)
     {
-        _studentCourse = studentCourse;
         CourseSelection = _requestScopeFactory.CreateCourseSelection(studentCourse.Courses);
     }
-
-    public string DisplayName => _studentCourse.Student.GetDisplayName(_settingsService);
 
     public CourseSelectionViewModel CourseSelection { get; private set; }
 

@@ -18,13 +18,10 @@ public class StudentDetailViewModel : DetailViewModel
     public void Init(IMasterDetail masterDetail, StudentCourseAggregate studentCourse)
     {
         Init(masterDetail);
-        StudentCourse = studentCourse;
         Header = _requestScopeFactory.CreateStudentDetailHeader(studentCourse);
         // The master detail sends this when its course filter points to another of the student's courses.
         Messenger.Register<StudentDetailSelectedCourseChangedMessage>(this, (r, m) => Header.SelectCourse(m.Course));
     }
-
-    public StudentCourseAggregate StudentCourse { get; private set; }
 
     public StudentDetailHeaderViewModel Header { get; private set; }
 }

@@ -84,7 +84,7 @@ public class StudentInCourseViewModel : StudentViewModel
         NoHomeworkCount = DataService.GetNoHomeworkCount(_attendances);
         NoMaterialCount = DataService.GetNoMaterialCount(_attendances);
         RemarkStatuus = DataService.GetRemarkStatuus()
-            .Select(remarkStatus => new RemarkStatusSumViewModel(remarkStatus, DataService.GetAttendanceRemarksSum(Student, _courseMembership, remarkStatus), _attendances.Count))
+            .Select(remarkStatus => new RemarkStatusSumViewModel(remarkStatus, CountPercent(DataService.GetAttendanceRemarksSum(Student, _courseMembership, remarkStatus))))
             .ToList();
         // Every sum and percentage above changed at once.
         OnPropertyChanged(string.Empty);

@@ -7,10 +7,4 @@ namespace DrateTo.TeacherStudio.ViewModels;
 /// </summary>
 public class StudentSortingViewModel : ObservableObject
 {
-    private IMasterDetail _masterDetail;
-
-    public void Init(IMasterDetail masterDetail)
-    {
-        _masterDetail = masterDetail;
-    }
 }

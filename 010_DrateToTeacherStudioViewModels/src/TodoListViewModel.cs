@@ -11,7 +11,6 @@ public class TodoListViewModel : BaseChecklistViewModel
     private readonly IDataService _dataService;
 
     private Checklist _todoList;
-    private Course _course;
 
     public TodoListViewModel(IDataService dataService)
     {
@@ -21,7 +20,6 @@ public class TodoListViewModel : BaseChecklistViewModel
     public void Init(Checklist todoList, Course course)
     {
         _todoList = todoList;
-        _course = course;
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ public class AttendanceTests : IDisposable
 }
 
 /// <summary>
-/// Lessons for the grading, attendance and planning tests, written as rows.
+/// Lessons for the tests, written as rows.
 /// </summary>
 static class GradingTestData
 {

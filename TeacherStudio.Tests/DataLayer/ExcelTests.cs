@@ -25,10 +25,9 @@ public class ExcelTests : IDisposable
         var course = await _app.Commands.AddCourse("Physik", "#ff388e3c", GradingSystemEnum.Germany1To6);
         var anna = await _app.Commands.AddNewStudentToCourse("Anna", "Meyer", course);
         var ben = await _app.Commands.AddNewStudentToCourse("Ben", "Schulz", course);
-        var rule = new AppointmentRule { courseFK = course.id, firstDay = day, lastDay = day, startTime = new TimeSpan(8, 0, 0), endTime = new TimeSpan(8, 45, 0), frequency = (int)AppointmentRuleRepetitionEnum.Once };
-        _app.Data.InsertObject(rule);
-        var lesson = new Appointment { appointmentruleFK = rule.id, courseFK = course.id, firstDay = day, lastDay = day, startTime = rule.startTime, endTime = rule.endTime, descriptionShort = "Optik" };
-        _app.Data.InsertObject(lesson);
+        var lesson = _app.Data.AddLesson(course, day);
+        lesson.descriptionShort = "Optik";
+        _app.Data.UpdateObject(lesson);
         _app.Data.InsertObject(new Attendance { appointmentFK = lesson.id, coursemembershipFK = _app.Data.GetCourseMembership(course, anna).id, attendancestatusFK = AttendanceStatusEnum.Missing.GetDBId() });
         var criteria = _app.Data.GetGradingCriterias(course).Last();
         _app.Data.InsertObject(new GradingRecord { gradingcriteriaFK = criteria.id, coursemembershipFK = _app.Data.GetCourseMembership(course, ben).id, studentFk = ben.id, date = day, grade = 2 });

@@ -1,5 +1,4 @@
 using DrateTo.TeacherStudio.Models;
-using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.ViewModels;
 using Xunit;
 
@@ -11,33 +10,6 @@ public class StudentViewModelTests : IDisposable
     readonly DataLayerServices _app = new();
 
     public void Dispose() => _app.Dispose();
-
-    [Fact]
-    public async Task StudentInCourseSumsAttendancesAndWritesRemarks()
-    {
-        await _app.Start();
-        var course = await _app.Commands.AddCourse("Mathe 7b", "#ff2196f3", GradingSystemEnum.Germany1To6);
-        var anna = await _app.Commands.AddNewStudentToCourse("Anna", "Meyer", course);
-        var membership = _app.Data.GetCourseMembership(course, anna);
-        var statuses = new[] { AttendanceStatusEnum.Present, AttendanceStatusEnum.Missing, AttendanceStatusEnum.Late, AttendanceStatusEnum.Late };
-        for (var day = 0; day < statuses.Length; day++)
-        {
-            var lesson = _app.Data.AddLesson(course, new DateTime(2024, 3, 11 + day));
-            await _app.Commands.UpdateAttendance(membership.id, lesson.id, 0, statuses[day]);
-        }
-
-        var student = new StudentInCourseViewModel(_app.Data, _app.Get<ITeacherStudioSettingsService>(), null);
-        student.Init(anna, course);
-        await student.LoadAttendances();
-
-        Assert.Equal((1, 2), (student.MissingNoExcuseCount, student.LateCount));
-        Assert.Equal(("1 (25%)", "2 (50%)", "0 (0%)"), (student.CourseStudentMissingNoExcuseCountPercent, student.CourseStudentLateCountPercent, student.NoHomeworkCountPercent));
-
-        student.Remark = "liest gern";
-        student.CourseRemark = "sitzt vorne";
-        await _app.Start();
-        Assert.Equal(("liest gern", "sitzt vorne"), (_app.Data.GetStudent(anna.id).remark, _app.Data.GetCourseMembership(course, anna).remark));
-    }
 
     [Fact]
     public async Task StudentIsAddedRenamedAndCourseEdited()

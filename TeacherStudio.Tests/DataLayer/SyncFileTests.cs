@@ -25,10 +25,9 @@ public class SyncFileTests
         var course = await app.Commands.AddCourse(title, "#ff388e3c", GradingSystemEnum.Germany1To6);
         var anna = await app.Commands.AddNewStudentToCourse("Anna", "Meyer", course);
         var ben = await app.Commands.AddNewStudentToCourse("Ben", "Schulz", course);
-        var rule = new AppointmentRule { courseFK = course.id, firstDay = Day, lastDay = Day, startTime = new TimeSpan(8, 0, 0), endTime = new TimeSpan(8, 45, 0), frequency = (int)AppointmentRuleRepetitionEnum.Once };
-        app.Data.InsertObject(rule);
-        var lesson = new Appointment { appointmentruleFK = rule.id, courseFK = course.id, firstDay = Day, lastDay = Day, startTime = rule.startTime, endTime = rule.endTime, descriptionShort = "Optik" };
-        app.Data.InsertObject(lesson);
+        var lesson = app.Data.AddLesson(course, Day);
+        lesson.descriptionShort = "Optik";
+        app.Data.UpdateObject(lesson);
         var annaInCourse = app.Data.GetCourseMembership(course, anna);
         app.Data.InsertObject(new Attendance { appointmentFK = lesson.id, coursemembershipFK = annaInCourse.id, attendancestatusFK = AttendanceStatusEnum.Missing.GetDBId(), remark = "krank" });
         var criteria = app.Data.GetGradingCriterias(course).Last();

@@ -17,7 +17,6 @@ namespace TeacherStudio.Tests;
 public class LegacyCoursesViewTests : IDisposable
 {
     readonly DataLayerServices _app = new();
-    CoursesViewModel _courses;
 
     public void Dispose() => _app.Dispose();
 
@@ -29,7 +28,7 @@ public class LegacyCoursesViewTests : IDisposable
         var chemistry = await _app.Commands.AddCourse("Chemie 9a", "#ff2196f3", GradingSystemEnum.Germany1To6);
         await _app.Commands.HideCourse(chemistry.id);
 
-        var courses = _courses = ActivatorUtilities.CreateInstance<CoursesViewModel>(_app.Provider);
+        var courses = ActivatorUtilities.CreateInstance<CoursesViewModel>(_app.Provider);
         var page = new LegacyCoursesView { DataContext = courses };
         new Window { Content = page }.Show();
         var toggle = page.GetVisualDescendants().OfType<IconToggleButton>().Single();

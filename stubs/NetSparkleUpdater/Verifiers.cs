@@ -1,5 +1,5 @@
-// Stands in for NetSparkleUpdater's Ed25519 signature checker and its security mode. Nothing is
-// downloaded here, so there is nothing to verify.
+// Stands in for NetSparkleUpdater's Ed25519 signature checker, its security mode and the update
+// check's status. Nothing is downloaded here, so there is nothing to verify.
 using NetSparkleUpdater.Interfaces;
 
 namespace NetSparkleUpdater.Interfaces

@@ -1,6 +1,8 @@
 using System.Windows.Input;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
 using Avalonia.Layout;
 
 namespace TeacherStudio.Controls;
@@ -23,20 +25,19 @@ public class Page : UserControl
     public static readonly StyledProperty<ICommand> AddCommandProperty =
         AvaloniaProperty.Register<Page, ICommand>(nameof(AddCommand));
 
-    private readonly Button _addButton;
-
     public Page()
     {
         var title = new TextBlock { FontSize = 24, Margin = new Thickness(10), VerticalAlignment = VerticalAlignment.Center };
         title[!TextBlock.TextProperty] = this[!TitleProperty];
         var topRight = new ContentControl { VerticalAlignment = VerticalAlignment.Center };
         topRight[!ContentProperty] = this[!TopRightContentProperty];
-        _addButton = new Button { Content = "+", Margin = new Thickness(4, 0, 10, 0), VerticalAlignment = VerticalAlignment.Center, IsVisible = false };
-        _addButton[!Button.CommandProperty] = this[!AddCommandProperty];
+        var addButton = new Button { Content = "+", Margin = new Thickness(4, 0, 10, 0), VerticalAlignment = VerticalAlignment.Center };
+        addButton[!Button.CommandProperty] = this[!AddCommandProperty];
+        addButton[!IsVisibleProperty] = new Binding(nameof(AddCommand)) { Source = this, Converter = ObjectConverters.IsNotNull };
         var header = new DockPanel();
-        DockPanel.SetDock(_addButton, Dock.Right);
+        DockPanel.SetDock(addButton, Dock.Right);
         DockPanel.SetDock(topRight, Dock.Right);
-        header.Children.Add(_addButton);
+        header.Children.Add(addButton);
         header.Children.Add(topRight);
         header.Children.Add(title);
 
@@ -68,14 +69,5 @@ public class Page : UserControl
     {
         get => GetValue(AddCommandProperty);
         set => SetValue(AddCommandProperty, value);
-    }
-
-    protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
-    {
-        base.OnPropertyChanged(change);
-        if (change.Property == AddCommandProperty)
-        {
-            _addButton.IsVisible = AddCommand != null;
-        }
     }
 }

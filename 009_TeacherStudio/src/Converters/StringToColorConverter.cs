@@ -16,6 +16,6 @@ public class StringToColorConverter : IValueConverter
 
     public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
     {
-        return (value as ISolidColorBrush)?.Color.ToString();
+        throw new NotSupportedException();
     }
 }

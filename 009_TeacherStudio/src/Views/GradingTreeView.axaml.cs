@@ -17,7 +17,6 @@ public partial class GradingTreeView : UserControl
     public GradingTreeView()
     {
         InitializeComponent();
-        DataContextChanged += (s, e) => Categories.ItemsSource = (DataContext as GradingTreeViewModel)?.AllGradingCategoriesFlat;
     }
 
     private void CreateGradingCriteriaFlyout_Opening(object? sender, EventArgs e)

@@ -98,7 +98,6 @@ public partial interface IDataService
     bool HasBeenExaminedInThisLesson(GradingCriteria gradingCriteria, Attendance attendance);
     bool HasGrades(Course course, Appointment appointment);
     AddNewGradeResult AddNewGrade(int parentGradingCategoryId, string title, int appointmentId, IList<int> studentIds, int courseId, bool gradeMissingStudents, int gradingKeyId = -1, int maxPoints = -1, int weight = 1);
-    void GradeAdditionalStudents(List<int> studentIds, List<int> attendanceIds, int courseId, int gradingCriteriaId, int appointmentId, double? preallocatedGrade);
 
     List<Holiday> GetHolidaysFromDb();
 }

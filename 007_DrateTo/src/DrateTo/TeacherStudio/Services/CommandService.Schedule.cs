@@ -2,9 +2,10 @@ using DrateTo.TeacherStudio.Models;
 
 namespace DrateTo.TeacherStudio.Services;
 
-// Appointments without a course, deleting (a whole series: from DateTime.MinValue on), and the double-lesson and blocking flags change the rows
-// through the data service directly. An appointment's title and notes are its descriptionShort and
-// descriptionLong, the series' its title and description.
+// Appointments without a course, deleting (a whole series: from DateTime.MinValue on), and the
+// double-lesson and blocking flags change the rows through the data service directly. An
+// appointment's title and notes are its descriptionShort and descriptionLong, the series' its
+// title and description.
 public partial class CommandService
 {
     public Task AddAppointments(string title, string location, DateTime startsAt, DateTime lastDay, TimeSpan startsAtTime, TimeSpan endsAtTime, AppointmentRuleRepetitionEnum repeat)

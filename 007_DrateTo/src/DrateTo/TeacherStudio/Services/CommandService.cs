@@ -173,12 +173,7 @@ public partial class CommandService(IDataService dataService, IEventCreatorServi
     public Task UpdateLessonPlan(int appointmentId, string topic, string description)
         => Send(new V1.ChangeLessonPlan(appointmentId, topic, description, dataService.GetAppointment(appointmentId).oneNotePage));
 
-    public async Task<Appointment> RemoveOneNotePage(int appointmentId)
-    {
-        var appointment = dataService.GetAppointment(appointmentId);
-        await Send(new V1.ChangeLessonPlan(appointmentId, appointment.descriptionShort, appointment.descriptionLong, null));
-        return dataService.GetAppointment(appointmentId);
-    }
+    public Task<Appointment> RemoveOneNotePage(int appointmentId) => ChangeOneNotePage(appointmentId, null);
 
     public Task<List<PrepareBatchGradeStudent>> PrepareBatchGrading(int courseId, int gradingCriteriaId, List<int> studentIds)
         => Send<List<PrepareBatchGradeStudent>>(new V1.PrepareBatchGrading(courseId, gradingCriteriaId, studentIds));

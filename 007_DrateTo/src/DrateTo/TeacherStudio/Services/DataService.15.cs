@@ -17,18 +17,10 @@ public partial class DataService : IDataService
 
     private void ChangeHomeworkMaterialMissing(int courseMembershipId, int appointmentId, int attendanceId, bool homeworkMissing, bool materialsMissing)
     {
-        var attendance = attendanceId != 0
-            ? _connection.Get<Attendance>(attendanceId)
-            : GetAttendance(_connection.Get<CourseMembership>(courseMembershipId), _connection.Get<Appointment>(appointmentId));
-        attendance.homeworkMissing = homeworkMissing;
-        attendance.materialsMissing = materialsMissing;
-        if (attendance.IsNew)
+        ChangeAttendance(courseMembershipId, appointmentId, attendanceId, attendance =>
         {
-            InsertObject(attendance);
-        }
-        else
-        {
-            UpdateObject(attendance);
-        }
+            attendance.homeworkMissing = homeworkMissing;
+            attendance.materialsMissing = materialsMissing;
+        });
     }
 }

@@ -28,11 +28,17 @@ public partial class DataService : IDataService
     }
 
     private Attendance UpdateAttendance(int courseMembershipId, int appointmentId, int attendanceId, AttendanceStatusEnum status)
+        => ChangeAttendance(courseMembershipId, appointmentId, attendanceId, attendance => attendance.attendancestatusFK = status.GetDBId());
+
+    /// <summary>
+    /// With attendanceId 0 the student's attendance in the lesson, stored when it is new.
+    /// </summary>
+    private Attendance ChangeAttendance(int courseMembershipId, int appointmentId, int attendanceId, Action<Attendance> change)
     {
         var attendance = attendanceId != 0
             ? _connection.Get<Attendance>(attendanceId)
             : GetAttendance(_connection.Get<CourseMembership>(courseMembershipId), _connection.Get<Appointment>(appointmentId));
-        attendance.attendancestatusFK = status.GetDBId();
+        change(attendance);
         if (attendance.IsNew)
         {
             InsertObject(attendance);
