@@ -20,6 +20,7 @@ public partial class CourseAppointmentAttendancesViewModel : FacetteItemViewMode
     private Course _course;
     private Appointment _appointment;
     private List<LessonDetailStudentRowViewModel> _students;
+    private LessonDetailSeatingPlanViewModel _seatingPlan;
     private RelayCommand<LessonDetailStudentRowViewModel> _changeHomeworkMissingCommand;
     private RelayCommand<LessonDetailStudentRowViewModel> _changeMaterialMissingCommand;
 
@@ -50,6 +51,15 @@ public partial class CourseAppointmentAttendancesViewModel : FacetteItemViewMode
         private set => SetProperty(ref _students, value);
     }
 
+    /// <summary>
+    /// The same rows on the course's seating plan.
+    /// </summary>
+    public LessonDetailSeatingPlanViewModel SeatingPlan
+    {
+        get => _seatingPlan;
+        private set => SetProperty(ref _seatingPlan, value);
+    }
+
     protected override async Task LoadInternalAsync()
     {
         Students = await Task.Run(() => _attendancesDataService.GetStudentLessonAggregates(_course, _appointment).Select(lesson => new LessonDetailStudentRowViewModel
@@ -59,6 +69,7 @@ public partial class CourseAppointmentAttendancesViewModel : FacetteItemViewMode
             Attendance = _requestScopeFactory.CreateAttendanceStatusCell(_course, lesson.Student, _appointment, lesson.Attendance)
         }).ToList());
 
+        SeatingPlan = _requestScopeFactory.CreateLessonDetailSeatingPlan(_course, Students);
         IsLoadedHasItems = Students.Count > 0;
         IsLoadedHasNoItems = !IsLoadedHasItems;
     }

@@ -18,6 +18,7 @@ public class CourseAppointmentGradingViewModel : FacetteItemViewModel
     private Course _course;
     private Appointment _appointment;
     private List<LessonDetailStudentRowViewModel> _students;
+    private LessonDetailSeatingPlanViewModel _seatingPlan;
 
     public CourseAppointmentGradingViewModel(IDataService dataService, IAttendancesDataService attendancesDataService, IRequestScopeFactory requestScopeFactory)
     {
@@ -46,6 +47,15 @@ public class CourseAppointmentGradingViewModel : FacetteItemViewModel
     }
 
     /// <summary>
+    /// The same rows on the course's seating plan.
+    /// </summary>
+    public LessonDetailSeatingPlanViewModel SeatingPlan
+    {
+        get => _seatingPlan;
+        private set => SetProperty(ref _seatingPlan, value);
+    }
+
+    /// <summary>
     /// The lesson's grades are the criteria with a record on one of its attendances.
     /// </summary>
     protected override async Task LoadInternalAsync()
@@ -64,6 +74,7 @@ public class CourseAppointmentGradingViewModel : FacetteItemViewModel
             }).ToList();
         });
 
+        SeatingPlan = _requestScopeFactory.CreateLessonDetailSeatingPlan(_course, Students);
         IsLoadedHasItems = Students.Any(student => student.Grades.Count > 0);
         IsLoadedHasNoItems = !IsLoadedHasItems;
     }

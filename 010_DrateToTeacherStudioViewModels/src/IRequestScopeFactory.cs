@@ -89,6 +89,7 @@ public interface IRequestScopeFactory
     AddAttendanceDialogViewModel CreateAddAttendanceDialog(Course course);
     EditAttendanceViewModel CreateNewAttendanceEdit(Course course, Student student, Appointment appointment, Attendance attendance, CourseMembership membership);
     AttendanceStatusCellViewModel CreateAttendanceStatusCell(Course course, Student student, Appointment appointment, Attendance attendance);
+    LessonDetailSeatingPlanViewModel CreateLessonDetailSeatingPlan(Course course, List<LessonDetailStudentRowViewModel> students);
     GradeCellViewModel CreateGradeCell(Course course, StudentLessonAggregate studentLessonAggregate, GradingSystemEnum gradingSystem, GradingKey gradingKey, GradingCriteria gradingCriteria, GradingRecord gradingRecord);
     StudentInCourseAppointmentGradeViewModel CreateStudentInCourseAppointmentGrade(Course course, Appointment appointment, Student student, Attendance attendance, GradingCriteria gradingCriteria, GradingRecord gradingRecord, CourseMembership membership);
     StudentInCourseRemarkViewModel CreateStudentInCourseRemark(CourseViewModel course, Student student, Appointment appointment, Attendance attendance);

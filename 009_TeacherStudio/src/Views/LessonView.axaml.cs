@@ -1,4 +1,6 @@
 using Avalonia.Controls;
+using Avalonia.Interactivity;
+using CommunityToolkit.Mvvm.Messaging;
 using DrateTo.TeacherStudio;
 using DrateTo.TeacherStudio.ViewModels;
 using TeacherStudio.Services;
@@ -13,6 +15,7 @@ public partial class LessonView : UserControl, IPage
     public LessonView()
     {
         InitializeComponent();
+        UseSeatingPlanTemplates();
     }
 
     public async Task Init(object parameter)
@@ -25,5 +28,37 @@ public partial class LessonView : UserControl, IPage
         {
             await facette.LoadAsync();
         }
+    }
+
+    /// <summary>
+    /// The seating plan may have been edited meanwhile.
+    /// </summary>
+    public async Task Reinit()
+    {
+        if (DataContext is CourseAppointmentViewModel courseAppointment)
+        {
+            await courseAppointment.Attendances.UpdateAsync();
+            await courseAppointment.Grading.UpdateAsync();
+        }
+    }
+
+    // The seats take the templates the seating plan options name.
+    private void UseSeatingPlanTemplates()
+    {
+        var options = IoC.GetService<OptionsSettingsViewModel>();
+        Resources["AttendanceSeatTemplate"] = Resources[options.SeatingPlanAttendanceDataTemplate];
+        Resources["GradingSeatTemplate"] = Resources[options.SeatingPlanGradingDataTemplate];
+    }
+
+    protected override void OnLoaded(RoutedEventArgs e)
+    {
+        base.OnLoaded(e);
+        WeakReferenceMessenger.Default.Register<SeatingPlanOptionsChangedMessage>(this, (r, m) => UseSeatingPlanTemplates());
+    }
+
+    protected override void OnUnloaded(RoutedEventArgs e)
+    {
+        base.OnUnloaded(e);
+        WeakReferenceMessenger.Default.UnregisterAll(this);
     }
 }
