@@ -15,7 +15,6 @@ public partial class LessonView : UserControl, IPage
     public LessonView()
     {
         InitializeComponent();
-        UseSeatingPlanTemplates();
     }
 
     public async Task Init(object parameter)
@@ -53,6 +52,7 @@ public partial class LessonView : UserControl, IPage
     protected override void OnLoaded(RoutedEventArgs e)
     {
         base.OnLoaded(e);
+        UseSeatingPlanTemplates();
         WeakReferenceMessenger.Default.Register<SeatingPlanOptionsChangedMessage>(this, (r, m) => UseSeatingPlanTemplates());
     }
 
