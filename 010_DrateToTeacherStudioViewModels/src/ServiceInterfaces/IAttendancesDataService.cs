@@ -7,4 +7,6 @@ public interface IAttendancesDataService
     void Invalidate();
     StudentAttendanceSumAggregate GetStudentAttendanceSumAggregate(Course course, StudentCourseAggregate studentCourse);
     List<StudentLessonAggregate> GetStudentLessonAggregates(Course course, Appointment appointment);
+    List<RemarkStatus> GetVisibleRemarkStatuus();
+    string GetRemarkStatusIcon(RemarkStatus remarkStatus);
 }
