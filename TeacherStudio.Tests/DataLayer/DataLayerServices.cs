@@ -134,7 +134,7 @@ class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxServic
 
 /// <summary>
 /// Stands in for the shell the backup service talks to: toasts, dialogs, pickers, mail and
-/// sharing show nothing; text files are read as UTF-8.
+/// sharing show nothing (a test may hand in a save picker); navigations are kept; text files are read as UTF-8.
 /// </summary>
 class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerService, IFileOpenPickerService, INavigationService, IApiContractService, IEmailService, IShareFileService
 {
@@ -142,7 +142,8 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public Task<DialogResult> ShowAsync(object dataContext, string title, string template, string primaryButtonText, System.Windows.Input.ICommand primaryButtonCommand, string secondaryButtonText, System.Windows.Input.ICommand secondaryButtonCommand, object primaryButtonCommandParameter = null, System.Windows.Input.ICommand tertiaryButtonCommand = null, string tertiaryButtonText = "", bool stayOpenOnPrimaryCommand = false, bool preventClosingOnBackPressed = false, double? maxWidth = null) => Task.FromResult(DialogResult.None);
     public Task<int> ShowSelectionDialog(string title, string submitText, List<string> entries) => Task.FromResult(-1);
     public void Cancel(bool force = false) { }
-    public IFileSavePicker CreateFileSavePicker() => throw new NotSupportedException();
+    public IFileSavePicker SavePicker { get; set; }
+    public IFileSavePicker CreateFileSavePicker() => SavePicker ?? throw new NotSupportedException();
     public IFileOpenPicker CreateFileOpenPicker() => throw new NotSupportedException();
     public System.Text.Encoding GetSupportedEncoding() => System.Text.Encoding.UTF8;
     public Task Send(string subject, string content, IStorageFileWrapper[] files) => Task.CompletedTask;
@@ -154,7 +155,8 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public Task ShowProgressDialog(string title) => Task.CompletedTask;
     public Task ShowInformationDialog(string title, string text, string submitText) => Task.CompletedTask;
     public bool IsDialogOpen() => false;
-    public void Navigate(string sourcePageTypeName, object parameter = null, bool forceDispatch = false) { }
+    public List<(string Page, object Parameter)> Navigations { get; } = [];
+    public void Navigate(string sourcePageTypeName, object parameter = null, bool forceDispatch = false) => Navigations.Add((sourcePageTypeName, parameter));
     public void NavigateTo(string sourcePageTypeName, bool forceDispatch = false) { }
     public void NavigateToCourse(DrateTo.TeacherStudio.Models.Course course, string view = null, bool switchTo = false) { }
     public void NavigateToStudent(DrateTo.TeacherStudio.Models.Course course, DrateTo.TeacherStudio.Models.Student student, string view = null) { }

@@ -19,6 +19,6 @@ public partial class AttendanceLegendView : UserControl
             .Select(status => new AttendanceStatusViewModel(status, status.GetTitle(), status.GetIcon(), status.GetModifierIcon())).ToList();
         var attendancesDataService = IoC.GetService<IAttendancesDataService>();
         RemarkStatuses.ItemsSource = attendancesDataService.GetVisibleRemarkStatuus()
-            .Select(remarkStatus => new StudentRemarkStatusAggregate { RemarkStatus = remarkStatus, HasIcon = remarkStatus.HasIcon, Icon = attendancesDataService.GetRemarkStatusIcon(remarkStatus) }).ToList();
+            .Select(remarkStatus => new StudentRemarkStatusAggregate { RemarkStatus = remarkStatus, Icon = attendancesDataService.GetRemarkStatusIcon(remarkStatus) }).ToList();
     }
 }
