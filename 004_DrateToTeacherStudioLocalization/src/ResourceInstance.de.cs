@@ -333,6 +333,7 @@ namespace DrateTo.TeacherStudio.Localization
 { "ExportToExcel", "Nach Excel exportieren" },
 { "ExportToHtml", "Als HTML exportieren" },
 { "Feedback", "Feedback" },
+{ "Facebook", "Facebook" },
 { "FeedbackLogMailContent", "Bitte umschreibe kurz, was du getan hast, bevor der Fehler auftrat. Nur so können wir diesen beheben." },
 { "FeedbackMessage", "Wir würden uns sehr über Feedback auf einem dieser Netzwerke oder per Mail freuen." },
 { "FinalScore", "Endnote" },

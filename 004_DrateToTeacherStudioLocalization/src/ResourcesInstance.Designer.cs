@@ -330,6 +330,7 @@ namespace DrateTo.TeacherStudio.Localization
    {"ExportToExcel", "Export to Excel"},
    {"ExportToHtml", "Export to HTML"},
    {"Feedback", "Feedback"},
+   {"Facebook", "Facebook"},
    {"FeedbackLogMailContent", "Please elaborate what you did at the time the error happened. This way we have a good chance to fix it."},
    {"FeedbackMessage", "We appreciate any feedback."},
    {"FinalScore", "Final score"},
