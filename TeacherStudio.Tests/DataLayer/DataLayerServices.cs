@@ -134,10 +134,14 @@ class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxServic
 
 /// <summary>
 /// Stands in for the shell the backup service talks to: toasts, dialogs, pickers, mail and
-/// sharing show nothing; text files are read as UTF-8.
+/// sharing show nothing; text files are read as UTF-8. The pages asked for and the mails to an
+/// address are kept.
 /// </summary>
 class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerService, IFileOpenPickerService, INavigationService, IApiContractService, IEmailService, IShareFileService
 {
+    public List<string> Pages { get; } = [];
+    public List<string> Mails { get; } = [];
+
     public void Show(string title, string message = "", ToastDuration duration = ToastDuration.Short, Action onClick = null) { }
     public Task<DialogResult> ShowAsync(object dataContext, string title, string template, string primaryButtonText, System.Windows.Input.ICommand primaryButtonCommand, string secondaryButtonText, System.Windows.Input.ICommand secondaryButtonCommand, object primaryButtonCommandParameter = null, System.Windows.Input.ICommand tertiaryButtonCommand = null, string tertiaryButtonText = "", bool stayOpenOnPrimaryCommand = false, bool preventClosingOnBackPressed = false, double? maxWidth = null) => Task.FromResult(DialogResult.None);
     public Task<int> ShowSelectionDialog(string title, string submitText, List<string> entries) => Task.FromResult(-1);
@@ -154,15 +158,19 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public Task ShowProgressDialog(string title) => Task.CompletedTask;
     public Task ShowInformationDialog(string title, string text, string submitText) => Task.CompletedTask;
     public bool IsDialogOpen() => false;
-    public void Navigate(string sourcePageTypeName, object parameter = null, bool forceDispatch = false) { }
+    public void Navigate(string sourcePageTypeName, object parameter = null, bool forceDispatch = false) => Pages.Add($"{sourcePageTypeName} {parameter}");
     public void NavigateTo(string sourcePageTypeName, bool forceDispatch = false) { }
-    public void NavigateToCourse(DrateTo.TeacherStudio.Models.Course course, string view = null, bool switchTo = false) { }
-    public void NavigateToStudent(DrateTo.TeacherStudio.Models.Course course, DrateTo.TeacherStudio.Models.Student student, string view = null) { }
+    public void NavigateToCourse(DrateTo.TeacherStudio.Models.Course course, string view = null, bool switchTo = false) => Pages.Add($"course {course.id}");
+    public void NavigateToStudent(DrateTo.TeacherStudio.Models.Course course, DrateTo.TeacherStudio.Models.Student student, string view = null) => Pages.Add($"student {student.id}");
     public Task GoBack() => Task.CompletedTask;
     public bool IsCurrentPage(string sourcePageTypeName) => false;
     public void RemoveFromBackStack(string sourcePageTypeName) { }
     public Task Send(string[] mailAddresses) => Task.CompletedTask;
-    public Task Send(string to, string subject) => Task.CompletedTask;
+    public Task Send(string to, string subject)
+    {
+        Mails.Add($"{to} {subject}");
+        return Task.CompletedTask;
+    }
 }
 
 /// <summary>
