@@ -87,7 +87,7 @@ public class CourseDialogsTests : IDisposable
 
         // The navigation service opens the lesson page (LessonView) for this page name.
         var secondLesson = _app.Data.GetAppointments(course, true).OrderBy(lesson => lesson.firstDay).ElementAt(1);
-        Assert.Equal(("Views.CourseDetailView", $"{course.id}___{secondLesson.id}"), Assert.Single(Shell.Navigations));
+        Assert.Equal($"Views.CourseDetailView {course.id}___{secondLesson.id}", Assert.Single(Shell.Pages));
     }
 
     [AvaloniaFact]
@@ -109,13 +109,13 @@ public class CourseDialogsTests : IDisposable
     {
         var (_, courseViewModel) = await StartCourse();
         courseViewModel.ShowPrintPreviewCommand.Execute(null);
-        for (var tries = 0; tries < 100 && Shell.Navigations.Count == 0; tries++)
+        for (var tries = 0; tries < 100 && Shell.Pages.Count == 0; tries++)
             await Task.Delay(20);
-        var (page, parameter) = Assert.Single(Shell.Navigations);
-        Assert.Equal("Views.CoursePrintPreviewView", page);
+        var page = Assert.Single(Shell.Pages);
+        Assert.StartsWith("Views.CoursePrintPreviewView ", page);
 
         var preview = new CoursePrintPreviewView();
-        await preview.Init(parameter);
+        await preview.Init(page["Views.CoursePrintPreviewView ".Length..]);
         Shell.SavePicker = new FolderSavePicker(await _app.Storage.GetLocalFolder());
         await preview.Save();
         var document = await File.ReadAllTextAsync(Path.Combine(_app.Storage.Path, DateTime.Today.ToString("yyyyMMdd") + "_Mathe 7b.html"));
