@@ -102,6 +102,8 @@ public class AvaloniaPicturePickerService : IPicturePickerService
     /// </summary>
     public async Task<MemoryStream?> CreateThumbnaiImage(Stream sourceStream, int requestedMinSide)
     {
+        try
+        {
         IImage image = PlatformImage.FromStream(sourceStream, ImageFormat.Png);
         if (image != null)
         {
@@ -109,6 +111,18 @@ public class AvaloniaPicturePickerService : IPicturePickerService
             MemoryStream destStream = new MemoryStream();
             destStream.Seek(0, SeekOrigin.Begin);
             await scaledImage.SaveAsync(destStream, ImageFormat.Png);
+            return destStream;
+        }
+        }
+        catch (PlatformNotSupportedException)
+        {
+            // Maui.Graphics scales images only in its platform builds; elsewhere Avalonia does it.
+            sourceStream.Seek(0, SeekOrigin.Begin);
+            using var bitmap = new global::Avalonia.Media.Imaging.Bitmap(sourceStream);
+            var scale = Math.Min(1.0, (double)requestedMinSide / Math.Max(bitmap.PixelSize.Width, bitmap.PixelSize.Height));
+            using var scaledBitmap = bitmap.CreateScaledBitmap(new global::Avalonia.PixelSize(Math.Max(1, (int)(bitmap.PixelSize.Width * scale)), Math.Max(1, (int)(bitmap.PixelSize.Height * scale))));
+            MemoryStream destStream = new MemoryStream();
+            scaledBitmap.Save(destStream);
             return destStream;
         }
 
