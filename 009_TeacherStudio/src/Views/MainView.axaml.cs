@@ -49,6 +49,8 @@ public partial class MainView : UserControl
         {
             folderPicker.TopLevel = topLevel;
         }
+        // With the startup password on, nothing is opened before it is entered.
+        await IoC.GetService<CheckLoginPasswordViewModel>().CheckLoginPassword();
         // The data layer starts before the first page reads it.
         await IoC.GetService<ApplicationStateService>().Start();
         _navigationService.NavigateTo("Views.HomeView");
