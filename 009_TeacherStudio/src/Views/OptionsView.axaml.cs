@@ -1,4 +1,6 @@
+using System.ComponentModel;
 using Avalonia.Controls;
+using DrateTo.TeacherStudio.ViewModels;
 
 namespace TeacherStudio.Views;
 
@@ -7,5 +9,24 @@ public partial class OptionsView : UserControl
     public OptionsView()
     {
         InitializeComponent();
+    }
+
+    protected override void OnDataContextChanged(EventArgs e)
+    {
+        base.OnDataContextChanged(e);
+        if (DataContext is OptionsSettingsViewModel options)
+        {
+            options.PropertyChanged += Options_OnPropertyChanged;
+        }
+    }
+
+    // ProtectStartup turns itself back off while and after a cancelled password dialog; the binding
+    // doesn't pass that on to a switch the user just turned on, so the switch reads it here.
+    private void Options_OnPropertyChanged(object? sender, PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName == nameof(OptionsSettingsViewModel.ProtectStartup) && sender == DataContext)
+        {
+            ProtectStartupSwitch.SetCurrentValue(ToggleSwitch.IsCheckedProperty, ((OptionsSettingsViewModel)sender).ProtectStartup);
+        }
     }
 }
