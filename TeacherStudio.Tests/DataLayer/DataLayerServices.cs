@@ -56,6 +56,7 @@ class DataLayerServices : IDisposable
         // XFIoC registers these in the programs; the tests register them here.
         services.AddSingleton<IExcelService, ExcelService>();
         services.AddSingleton<IAssetsService, AssetsService>();
+        services.AddSingleton<ICultureService, CultureService>();
         services.AddSingleton<IEncryptionService, EncryptionService>();
         services.AddSingleton<ISettingsService, SettingsService>();
         services.AddSingleton<IStorageService>(Storage);
