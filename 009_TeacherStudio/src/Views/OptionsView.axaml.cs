@@ -6,6 +6,8 @@ namespace TeacherStudio.Views;
 
 public partial class OptionsView : UserControl
 {
+    private OptionsSettingsViewModel? _options;
+
     public OptionsView()
     {
         InitializeComponent();
@@ -14,19 +16,18 @@ public partial class OptionsView : UserControl
     protected override void OnDataContextChanged(EventArgs e)
     {
         base.OnDataContextChanged(e);
-        if (DataContext is OptionsSettingsViewModel options)
-        {
-            options.PropertyChanged += Options_OnPropertyChanged;
-        }
+        if (_options != null) _options.PropertyChanged -= Options_OnPropertyChanged;
+        _options = DataContext as OptionsSettingsViewModel;
+        if (_options != null) _options.PropertyChanged += Options_OnPropertyChanged;
     }
 
     // ProtectStartup turns itself back off while and after a cancelled password dialog; the binding
     // doesn't pass that on to a switch the user just turned on, so the switch reads it here.
     private void Options_OnPropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
-        if (e.PropertyName == nameof(OptionsSettingsViewModel.ProtectStartup) && sender == DataContext)
+        if (e.PropertyName == nameof(OptionsSettingsViewModel.ProtectStartup))
         {
-            ProtectStartupSwitch.SetCurrentValue(ToggleSwitch.IsCheckedProperty, ((OptionsSettingsViewModel)sender).ProtectStartup);
+            ProtectStartupSwitch.SetCurrentValue(ToggleSwitch.IsCheckedProperty, _options!.ProtectStartup);
         }
     }
 }
