@@ -102,9 +102,13 @@ public class AvaloniaPicturePickerService : IPicturePickerService
     /// </summary>
     public async Task<MemoryStream?> CreateThumbnaiImage(Stream sourceStream, int requestedMinSide)
     {
+        // A copy, as Maui.Graphics' plain build closes the stream before it finds it can't scale.
+        var source = new MemoryStream();
+        await sourceStream.CopyToAsync(source);
+        source.Seek(0, SeekOrigin.Begin);
         try
         {
-        IImage image = PlatformImage.FromStream(sourceStream, ImageFormat.Png);
+        IImage image = PlatformImage.FromStream(source, ImageFormat.Png);
         if (image != null)
         {
             IImage scaledImage = image.Downsize(requestedMinSide, true) ;
@@ -117,8 +121,7 @@ public class AvaloniaPicturePickerService : IPicturePickerService
         catch (PlatformNotSupportedException)
         {
             // Maui.Graphics scales images only in its platform builds; elsewhere Avalonia does it.
-            sourceStream.Seek(0, SeekOrigin.Begin);
-            using var bitmap = new global::Avalonia.Media.Imaging.Bitmap(sourceStream);
+            using var bitmap = new global::Avalonia.Media.Imaging.Bitmap(new MemoryStream(source.ToArray()));
             var scale = Math.Min(1.0, (double)requestedMinSide / Math.Max(bitmap.PixelSize.Width, bitmap.PixelSize.Height));
             using var scaledBitmap = bitmap.CreateScaledBitmap(new global::Avalonia.PixelSize(Math.Max(1, (int)(bitmap.PixelSize.Width * scale)), Math.Max(1, (int)(bitmap.PixelSize.Height * scale))));
             MemoryStream destStream = new MemoryStream();
