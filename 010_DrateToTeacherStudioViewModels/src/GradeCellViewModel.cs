@@ -105,6 +105,9 @@ public class GradeCellViewModel : LessonDetailStudentCellViewModel
         else
         {
             await ShowChooseGradeDialog(studentInCourse);
+
+            // As after the flyout: a grade made in the dialog creates a record this cell did not have.
+            _gradingRecord ??= _dataService.GetGradingRecord(_gradingCriteria, membership);
         }
 
         UpdateUi();

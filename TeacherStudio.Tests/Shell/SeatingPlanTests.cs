@@ -57,4 +57,36 @@ public class SeatingPlanTests : IDisposable
             await Task.Delay(20);
         Assert.Equal(AttendanceStatusEnum.Missing, bensSeat().Lesson.Attendance.AttendanceStatus);
     }
+
+    /// <summary>
+    /// The lesson's grading tab: after "Grade now" a student missing in the lesson has no record; a
+    /// grade given in the dialog of that student's cell shows in the cell once the dialog closes.
+    /// </summary>
+    [Fact]
+    public async Task GradeChosenForAStudentWithoutRecordShowsInTheLessonsGradeCell()
+    {
+        await _app.Start();
+        var course = await _app.Commands.AddCourse("Mathe 7c", "#ff2196f3", GradingSystemEnum.Germany1To6);
+        await _app.Commands.AddNewStudentToCourse("Anna", "Meyer", course);
+        var ben = await _app.Commands.AddNewStudentToCourse("Ben", "Kurz", course);
+        var lesson = _app.Data.AddLesson(course, DateTime.Today);
+        await _app.Commands.UpdateAttendance(_app.Data.GetCourseMembership(course, ben).id, lesson.id, 0, AttendanceStatusEnum.Missing);
+        var factory = _app.Get<IRequestScopeFactory>();
+        var grading = factory.CreateCourseAppointmentGrading(course, lesson);
+        await grading.LoadAsync();
+
+        var gradeNow = factory.CreateAddGradeDialog(course, lesson);
+        gradeNow.PreventNavigation = true;
+        gradeNow.SaveCommand.Execute(null);
+        await grading.LoadAsync();
+        var row = grading.Students.Single(student => student.Lesson.Student.id == ben.id);
+        var cell = Assert.Single(row.Grades);
+        Assert.Equal("-", cell.DisplayGrade);
+
+        // The stand-in dialog closes at once: the grade is given first, as the cell's dialog gives it.
+        var dialog = factory.CreateStudentInCourseAppointmentGrade(course, lesson, ben, row.Lesson.Attendance, cell.GradingCriteria, null, _app.Data.GetCourseMembership(course, ben));
+        dialog.ChooseGradeCommand.Execute(dialog.GradesToChoose[3]);
+        cell.ClickedCommand.Execute(null);
+        Assert.Equal("4", cell.DisplayGrade);
+    }
 }
