@@ -6,6 +6,7 @@ using Xunit;
 
 namespace TeacherStudio.Tests;
 
+[Collection("HOME")] // sets the outside host, as the cloud sync tests do
 public class LicensingTests
 {
     static TeacherStudioLicenseService CreateService(TempFolderStorage storage)

@@ -40,8 +40,9 @@ class DataLayerServices : IDisposable
 
     /// <summary>
     /// A new container over the same folders, as at the next start of the app. IoC hands it out.
+    /// A test may put its own stand-ins in (replace).
     /// </summary>
-    public async Task<DataLayerServices> Start()
+    public async Task<DataLayerServices> Start(Action<IServiceCollection> replace = null)
     {
         if (Provider != null)
         {
@@ -82,6 +83,7 @@ class DataLayerServices : IDisposable
         services.AddSingleton<ILauncherService, NoLauncher>();
         services.AddSingleton<ITileService, NoLauncher>();
         services.AddSingleton<IFlyoutService, AvaloniaFlyoutService>();
+        replace?.Invoke(services);
         Provider = services.BuildServiceProvider();
         ServiceProviderField.SetValue(null, Provider);
         await Data.InitConnection(null);

@@ -9,4 +9,5 @@ public interface ISyncService
     Task<bool> Upload(ICloudDriveService cloudService, bool showProgressDialog);
     Task<bool> Download(ICloudDriveService cloudService, bool showProgressDialog, bool userConfirmation);
     Task CheckForNewerOnlineBackup();
+    Task SignOut(ICloudDriveService cloudService);
 }

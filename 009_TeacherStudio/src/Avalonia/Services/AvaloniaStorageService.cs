@@ -45,11 +45,12 @@ public abstract class AvaloniaStorageService : IStorageService, IDownloadFolder
     }
 
     /// <summary>
-    /// Downloaded files to import go to the temporary folder.
+    /// Downloaded files to import go to the temporary folder, also the sync downloads
+    /// (LocalDevice), which BackupService.Extract reads from there.
     /// </summary>
     public Task<IStorageFolderWrapper> GetFolder(StorageFolderType folderType)
     {
-        return folderType == StorageFolderType.LocalDevice ? GetLocalFolder() : GetTemporaryFolder();
+        return GetTemporaryFolder();
     }
 
     public async Task<IStorageFolderWrapper?> GetFolderFromPathAsync(string path)
