@@ -144,7 +144,19 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public List<string> Mails { get; } = [];
 
     public void Show(string title, string message = "", ToastDuration duration = ToastDuration.Short, Action onClick = null) { }
-    public Task<DialogResult> ShowAsync(object dataContext, string title, string template, string primaryButtonText, System.Windows.Input.ICommand primaryButtonCommand, string secondaryButtonText, System.Windows.Input.ICommand secondaryButtonCommand, object primaryButtonCommandParameter = null, System.Windows.Input.ICommand tertiaryButtonCommand = null, string tertiaryButtonText = "", bool stayOpenOnPrimaryCommand = false, bool preventClosingOnBackPressed = false, double? maxWidth = null) => Task.FromResult(DialogResult.None);
+    /// <summary>
+    /// A test may answer dialogs: it is handed the dialog's view model, and true clicks the primary button.
+    /// </summary>
+    public Func<object, bool> Answer { get; set; }
+    public Task<DialogResult> ShowAsync(object dataContext, string title, string template, string primaryButtonText, System.Windows.Input.ICommand primaryButtonCommand, string secondaryButtonText, System.Windows.Input.ICommand secondaryButtonCommand, object primaryButtonCommandParameter = null, System.Windows.Input.ICommand tertiaryButtonCommand = null, string tertiaryButtonText = "", bool stayOpenOnPrimaryCommand = false, bool preventClosingOnBackPressed = false, double? maxWidth = null)
+    {
+        if (Answer?.Invoke(dataContext) != true)
+        {
+            return Task.FromResult(DialogResult.None);
+        }
+        primaryButtonCommand?.Execute(primaryButtonCommandParameter);
+        return Task.FromResult(DialogResult.Primary);
+    }
     public Task<int> ShowSelectionDialog(string title, string submitText, List<string> entries) => Task.FromResult(-1);
     public void Cancel(bool force = false) { }
     public IFileSavePicker SavePicker { get; set; }

@@ -210,7 +210,7 @@ namespace TeacherStudio.Core.Services
             // The dialog's confirm command performs the login itself. Its outcome is read back
             // from model.LoginResult after the dialog closes.
             var result = await _contentDialogService.ShowAsync(model, Resources.WebDavAccount, "WebDavLoginTemplate", Resources.Login, model.ConfirmWebDavLoginCommand, Resources.Cancel);
-            if (result == DialogResult.Yes)
+            if (result == DialogResult.Primary)
             {
                 _settingsService.WebDavServerUrl = model.ServerUrl;
                 if (_settingsService.DontSaveCredentials)
