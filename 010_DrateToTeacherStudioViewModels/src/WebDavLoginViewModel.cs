@@ -25,15 +25,19 @@ public partial class WebDavLoginViewModel : ObservableObject
         _settingsService = settingsService;
     }
 
-    public WebDavLoginResult? LoginResult { get; private set; }
+    private WebDavLoginResult? _loginResult;
+
+    // The dialog service hands back the primary button's result before the button runs its
+    // command, so whichever comes first, reading LoginResult or the command, tries the login once
+    // (off the UI thread, which it waits for).
+    public WebDavLoginResult? LoginResult
+        => _loginResult ??= Task.Run(() => _webDavService.PerformWebDavLogin(ServerUrl, Username, Password, _settingsService.IgnoreWebDavCertificateErrors)).GetAwaiter().GetResult();
 
     public RelayCommand ConfirmWebDavLoginCommand
         => _confirmWebDavLoginCommand ??= new RelayCommand(ConfirmWebDavLoginCommandExecute);
 
-    // The dialog closes on the click and its caller reads LoginResult right away, so the login
-    // completes before the command returns (off the UI thread, which it waits for).
     private void ConfirmWebDavLoginCommandExecute()
     {
-        LoginResult = Task.Run(() => _webDavService.PerformWebDavLogin(ServerUrl, Username, Password, _settingsService.IgnoreWebDavCertificateErrors)).GetAwaiter().GetResult();
+        _ = LoginResult;
     }
 }

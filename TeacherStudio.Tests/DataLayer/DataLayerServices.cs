@@ -145,18 +145,12 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
 
     public void Show(string title, string message = "", ToastDuration duration = ToastDuration.Short, Action onClick = null) { }
     /// <summary>
-    /// A test may answer dialogs: it is handed the dialog's view model, and true clicks the primary button.
+    /// A test may answer dialogs: it is handed the dialog's view model, and true closes the dialog with
+    /// its primary button (the result comes back before the button's command runs, as in AvaloniaDialogService).
     /// </summary>
     public Func<object, bool> Answer { get; set; }
     public Task<DialogResult> ShowAsync(object dataContext, string title, string template, string primaryButtonText, System.Windows.Input.ICommand primaryButtonCommand, string secondaryButtonText, System.Windows.Input.ICommand secondaryButtonCommand, object primaryButtonCommandParameter = null, System.Windows.Input.ICommand tertiaryButtonCommand = null, string tertiaryButtonText = "", bool stayOpenOnPrimaryCommand = false, bool preventClosingOnBackPressed = false, double? maxWidth = null)
-    {
-        if (Answer?.Invoke(dataContext) != true)
-        {
-            return Task.FromResult(DialogResult.None);
-        }
-        primaryButtonCommand?.Execute(primaryButtonCommandParameter);
-        return Task.FromResult(DialogResult.Primary);
-    }
+        => Task.FromResult(Answer?.Invoke(dataContext) == true ? DialogResult.Primary : DialogResult.None);
     public Task<int> ShowSelectionDialog(string title, string submitText, List<string> entries) => Task.FromResult(-1);
     public void Cancel(bool force = false) { }
     public IFileSavePicker SavePicker { get; set; }

@@ -45,11 +45,12 @@ public abstract class AvaloniaStorageService : IStorageService, IDownloadFolder
     }
 
     /// <summary>
-    /// Downloaded files to import go to the temporary folder.
+    /// Downloaded files to import go to the temporary folder, whatever the type: the sync download
+    /// asks for LocalDevice and the backup service extracts it from the temporary folder.
     /// </summary>
     public Task<IStorageFolderWrapper> GetFolder(StorageFolderType folderType)
     {
-        return folderType == StorageFolderType.LocalDevice ? GetLocalFolder() : GetTemporaryFolder();
+        return GetTemporaryFolder();
     }
 
     public async Task<IStorageFolderWrapper?> GetFolderFromPathAsync(string path)
