@@ -691,6 +691,7 @@ namespace DrateTo.TeacherStudio.Localization
 { "SyncUploadOverwriteConfirmationMessage", "Sollen die Daten vom {0} in der Cloud überschrieben werden?" },
 { "SyncUploadSuccessfulCaption", "Hochladen erfolgreich" },
 { "SyncUploadSuccessfulMessage", "Die Daten in der Cloud sind jetzt aktuell." },
+{ "LastSyncDate", "Letzte Synchronisierung:" },
 { "TeacherStudioBackupFile", "TeacherStudio Backup" },
 { "Tests", "Tests" },
 { "ThisWeekAgenda", "Diese Woche" },

@@ -688,6 +688,7 @@ namespace DrateTo.TeacherStudio.Localization
    {"SyncUploadOverwriteConfirmationMessage", "Do you want to overwrite your data from {0}?"},
    {"SyncUploadSuccessfulCaption", "Upload successful"},
    {"SyncUploadSuccessfulMessage", "Your online data is now up to date."},
+   {"LastSyncDate", "Last synchronization:"},
    {"TeacherStudioBackupFile", "TeacherStudio Backup"},
    {"Tests", "Tests"},
    {"ThisWeekAgenda", "This week"},

@@ -113,6 +113,7 @@ public interface IRequestScopeFactory
     ImportStudentsSettingsViewModel CreateImportStudentsSettings();
     SyncSettingsViewModel CreateSyncSettings();
     ShellSyncSettingsViewModel CreateShellSyncSettings(SyncSettingsViewModel syncSettings);
+    SetupAutoSyncViewModel CreateSetupAutoSync(ICloudDriveService cloudService);
     NotificationsSettingsViewModel CreateNotificationsSettings();
     DebugSettingsViewModel CreateDebugSettings();
     LicensingSettingsViewModel CreateLicensingSettings();

@@ -139,6 +139,7 @@ public class RequestScopeFactory : IRequestScopeFactory
     public ImportStudentsSettingsViewModel CreateImportStudentsSettings() => Create<ImportStudentsSettingsViewModel>();
     public SyncSettingsViewModel CreateSyncSettings() => Create<SyncSettingsViewModel>();
     public ShellSyncSettingsViewModel CreateShellSyncSettings(SyncSettingsViewModel syncSettings) => Create<ShellSyncSettingsViewModel>();
+    public SetupAutoSyncViewModel CreateSetupAutoSync(ICloudDriveService cloudService) => Create<SetupAutoSyncViewModel>(vm => vm.Init(cloudService));
     public NotificationsSettingsViewModel CreateNotificationsSettings() => Create<NotificationsSettingsViewModel>();
     public DebugSettingsViewModel CreateDebugSettings() => Create<DebugSettingsViewModel>();
     public LicensingSettingsViewModel CreateLicensingSettings() => Create<LicensingSettingsViewModel>();

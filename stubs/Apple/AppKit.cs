@@ -1,6 +1,6 @@
 // Stands in for AppKit (macOS): the application start (which maps the macOS frameworks to
-// Native/), NSWorkspace's URL opening (done by xdg-open on Linux), NSView and the text fields
-// (their text kept in memory).
+// Native/), NSWorkspace's URL opening (done by xdg-open on Linux; web addresses go to the outside
+// host when one is set, see OpenUrlEvents.cs), NSView and the text fields (their text kept in memory).
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Runtime.Loader;
@@ -13,12 +13,14 @@ public static class NSApplication
     /// <summary>
     /// Avalonia runs the application on Linux. The macOS frameworks code imports functions from
     /// (by their /System/Library/Frameworks path) are mapped to libAppleFrameworks.so beside this library.
+    /// The app's activation lifetime is registered, which the addresses it is opened with reach.
     /// </summary>
     public static void Init()
     {
         AssemblyLoadContext.Default.ResolvingUnmanagedDll += (_, name) => name.StartsWith("/System/Library/Frameworks/")
             ? NativeLibrary.Load(Path.Combine(AppContext.BaseDirectory, "libAppleFrameworks.so"))
             : IntPtr.Zero;
+        AppActivation.Register();
     }
 }
 
@@ -28,10 +30,14 @@ public class NSWorkspace : NSObject
 
     /// <summary>
     /// Opens the URL (web address, mail link, file or folder) in the desktop's default program;
-    /// throws when xdg-open is missing.
+    /// throws when xdg-open is missing. With an outside host set, web addresses go there.
     /// </summary>
     public bool OpenUrl(NSUrl url)
     {
+        if (BrowserSignIn.TryOpen(url.ToString()))
+        {
+            return true;
+        }
         using var process = Process.Start(new ProcessStartInfo("xdg-open") { ArgumentList = { url.ToString() }, UseShellExecute = false });
         return true;
     }

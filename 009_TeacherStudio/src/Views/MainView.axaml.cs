@@ -28,6 +28,7 @@ public partial class MainView : UserControl
     {
         InitializeComponent();
         DataContext = IoC.GetService<MainViewModel>();
+        SyncButton.DataContext = IoC.GetService<ShellSyncSettingsViewModel>();
 
         ((AvaloniaDialogService)IoC.GetService<IContentDialogService>()).Init(DialogHost, DialogBackdrop, DialogWindow);
 
@@ -98,7 +99,7 @@ public partial class MainView : UserControl
 
     private void MenuButton_OnClick(object? sender, RoutedEventArgs e)
     {
-        _navigationService.NavigateTo((string)((Button)sender!).Tag!);
+        _navigationService.NavigateTo((string)((Control)sender!).Tag!);
     }
 
     private void BackButton_OnClick(object? sender, RoutedEventArgs e)

@@ -1,4 +1,6 @@
 using Avalonia.Controls;
+using DrateTo.TeacherStudio;
+using DrateTo.TeacherStudio.ServiceInterfaces;
 
 namespace TeacherStudio.Views;
 
@@ -7,8 +9,32 @@ namespace TeacherStudio.Views;
 /// </summary>
 public partial class MainWindow : Window
 {
+    private bool _uploadedOnClose;
+
     public MainWindow()
     {
         InitializeComponent();
+    }
+
+    /// <summary>
+    /// With auto sync on, the window stays open until the last changes are uploaded (or a running
+    /// sync ends).
+    /// </summary>
+    protected override async void OnClosing(WindowClosingEventArgs e)
+    {
+        base.OnClosing(e);
+        if (_uploadedOnClose)
+        {
+            return;
+        }
+        _uploadedOnClose = true;
+        var upload = IoC.GetService<IAutoSyncService>().EnsureAutoSyncUploadOnClose(true);
+        if (upload.IsCompleted)
+        {
+            return;
+        }
+        e.Cancel = true;
+        await upload;
+        Close();
     }
 }

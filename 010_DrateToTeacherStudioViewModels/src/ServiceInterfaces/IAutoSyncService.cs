@@ -9,7 +9,13 @@ public interface IAutoSyncService
     /// Starts the timer when auto sync is on and the provider is signed in.
     /// </summary>
     void Activate();
+    void Deactivate();
     void Pause();
     void Resume();
     Task ForceAutoSync();
+
+    /// <summary>
+    /// The upload due when the app closes; waits for a sync still running.
+    /// </summary>
+    Task EnsureAutoSyncUploadOnClose(bool showUI);
 }

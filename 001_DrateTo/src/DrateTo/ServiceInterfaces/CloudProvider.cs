@@ -14,4 +14,6 @@ public enum CloudProvider
 public interface ICloudProvider
 {
     CloudProvider CloudProvider { get; }
+    string DisplayName { get; }
+    string AccountDisplayName { get; }
 }

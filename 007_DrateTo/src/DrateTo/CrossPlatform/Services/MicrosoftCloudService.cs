@@ -1,4 +1,5 @@
 using DrateTo.ServiceInterfaces;
+using DrateTo.TeacherStudio.Localization;
 
 namespace DrateTo.CrossPlatform.Services;
 
@@ -14,6 +15,8 @@ public class MicrosoftCloudService(IWebAuthenticationService webAuthenticationSe
 
     public CloudProvider CloudProvider => CloudProvider.Microsoft;
     public bool IsOAuth => true;
+    public string DisplayName => Resources.MicrosoftAccount;
+    public string AccountDisplayName => Resources.MicrosoftAccountShortDisplayName;
 
     public string ClientId => "YOUR_MICROSOFT_CLIENT_ID";
     public string AuthorizeUri => "https://login.microsoftonline.com/common/oauth2/v2.0/authorize";

@@ -10,21 +10,26 @@ public class ApplicationStateService
     private readonly IDataService _dataService;
     private readonly IBackupService _backupService;
     private readonly IAutoSyncService _autoSyncService;
+    private readonly ISyncService _syncService;
 
-    public ApplicationStateService(IDataService dataService, IBackupService backupService, IAutoSyncService autoSyncService)
+    public ApplicationStateService(IDataService dataService, IBackupService backupService, IAutoSyncService autoSyncService, ISyncService syncService)
     {
         _dataService = dataService;
         _backupService = backupService;
         _autoSyncService = autoSyncService;
+        _syncService = syncService;
     }
 
     /// <summary>
-    /// Opens (or creates) the database, makes the backups due at start and starts auto sync.
+    /// Opens (or creates) the database, makes the backups due at start, starts auto sync and
+    /// looks for a newer online backup.
     /// </summary>
     public async Task Start()
     {
         await _dataService.InitConnection(_backupService.BackupDbFile);
         await _backupService.PerformDbBackupsOnInit();
+        // Auto sync first: without an active licence it is turned off before the check reads it.
         _autoSyncService.Activate();
+        await _syncService.CheckForNewerOnlineBackup();
     }
 }
