@@ -7,7 +7,6 @@ public interface ISyncService
     List<ICloudProvider> GetCloudProviders();
     ICloudProvider GetSelectedCloudProvider();
     Task Login(ICloudDriveService cloudService, OAuthLoginCause cause);
-    Task SignOut(ICloudDriveService cloudService);
     Task<bool> LoadSignInState(ICloudDriveService cloudService, OAuthLoginCause cause = OAuthLoginCause.None);
     Task<bool> Upload(ICloudDriveService cloudService, bool showProgressDialog);
     Task<bool> Download(ICloudDriveService cloudService, bool showProgressDialog, bool userConfirmation);
