@@ -60,6 +60,7 @@ class DataLayerServices : IDisposable
         services.AddSingleton<ICultureService, CultureService>();
         services.AddSingleton<IEncryptionService, EncryptionService>();
         services.AddSingleton<ISettingsService, SettingsService>();
+        services.AddSingleton<ITimerService, DrateTo.TeacherStudio.XamarinForms.Services.TimerService>();
         services.AddSingleton<IStorageService>(Storage);
         var device = new FixedDevice();
         services.AddSingleton<IDeviceService>(device);
