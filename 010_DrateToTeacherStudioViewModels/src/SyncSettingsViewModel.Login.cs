@@ -18,12 +18,14 @@ public partial class SyncSettingsViewModel
     private readonly IAutoSyncService _autoSyncService;
     private readonly IContentDialogService _contentDialogService;
     private readonly IRequestScopeFactory _requestScopeFactory;
+    private readonly IDispatcherService _dispatcherService;
     private AsyncRelayCommand? _loginCommand;
     private AsyncRelayCommand? _logoutCommand;
 
     public SyncSettingsViewModel(ITeacherStudioSettingsService settingsService, IWebAuthenticationService webAuthenticationService,
         IOauthLoginService oauthLoginService, ISyncService syncService, IBackupService backupService, IEncryptionService encryptionService,
-        ISyncState syncState, IAutoSyncService autoSyncService, IContentDialogService contentDialogService, IRequestScopeFactory requestScopeFactory)
+        ISyncState syncState, IAutoSyncService autoSyncService, IContentDialogService contentDialogService, IRequestScopeFactory requestScopeFactory,
+        IDispatcherService dispatcherService)
     {
         _settingsService = settingsService;
         _webAuthenticationService = webAuthenticationService;
@@ -35,10 +37,12 @@ public partial class SyncSettingsViewModel
         _autoSyncService = autoSyncService;
         _contentDialogService = contentDialogService;
         _requestScopeFactory = requestScopeFactory;
+        _dispatcherService = dispatcherService;
 
-        // Sign-ins and sign-outs (also the one the browser returns from), and auto sync turned on or off.
+        // Sign-ins and sign-outs (also the one the browser returns from), and auto sync turned on or
+        // off; the latter after the check box's own change, which it may undo.
         WeakReferenceMessenger.Default.Register<SyncSettingsViewModel, UpdateSignInStatusMessage>(this, (r, m) => r.UpdateSignInState());
-        WeakReferenceMessenger.Default.Register<SyncSettingsViewModel, UpdateAutoSyncMessage>(this, (r, m) => r.OnPropertyChanged(nameof(IsAutoSyncActive)));
+        WeakReferenceMessenger.Default.Register<SyncSettingsViewModel, UpdateAutoSyncMessage>(this, (r, m) => r._dispatcherService.BeginInvoke(() => r.OnPropertyChanged(nameof(IsAutoSyncActive)), true));
     }
 
     /// <summary>

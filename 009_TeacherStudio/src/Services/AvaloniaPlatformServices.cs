@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Avalonia.Controls.Notifications;
 using Avalonia.Media.Imaging;
+using Avalonia.Threading;
 using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Localization;
 using TeacherStudio.Avalonia.Services;
@@ -26,7 +27,13 @@ public class ToastService : IToastService
 
     public void Show(string title, string message = "", ToastDuration duration = ToastDuration.Short, Action? onClick = null)
     {
-        _manager ??= new WindowNotificationManager(_topLevelService.TopLevel) { Position = NotificationPosition.BottomRight };
+        if (_manager == null)
+        {
+            _manager = new WindowNotificationManager(_topLevelService.TopLevel) { Position = NotificationPosition.BottomRight };
+            // The new manager takes toasts once its template is applied, at the next layout pass.
+            Dispatcher.UIThread.Post(() => Show(title, message, duration, onClick), DispatcherPriority.Background);
+            return;
+        }
         _manager.Show(new Notification(title, message, NotificationType.Information,
             duration == ToastDuration.Short ? TimeSpan.FromSeconds(3) : TimeSpan.FromSeconds(7), onClick));
     }
