@@ -125,6 +125,7 @@ public partial class SyncSettingsViewModel : ObservableObject
             if (value)
             {
                 _settingsService.IsAutoSyncActive = true;
+                OnPropertyChanged();
                 _autoSyncService.Activate();
                 if (_settingsService.IsAutoSyncActive && !_settingsService.IsAutoSyncSetup)
                 {
@@ -134,8 +135,8 @@ public partial class SyncSettingsViewModel : ObservableObject
             else
             {
                 _autoSyncService.Deactivate();
+                OnPropertyChanged();
             }
-            OnPropertyChanged();
         }
     }
 
