@@ -29,7 +29,8 @@ public class ApplicationStateService
         await _dataService.InitConnection(_backupService.BackupDbFile);
         await _backupService.PerformDbBackupsOnInit();
         // Auto sync first: without an active licence it is turned off before the check reads it.
+        // The check runs beside the first page, which a slow network must not hold up.
         _autoSyncService.Activate();
-        await _syncService.CheckForNewerOnlineBackup();
+        _ = _syncService.CheckForNewerOnlineBackup();
     }
 }
