@@ -30,11 +30,28 @@ public partial class ScheduleView : UserControl, IPage
         base.OnLoaded(e);
         WeakReferenceMessenger.Default.Register<ChangeCalendarModeMessage>(this, async (r, m) => await WeekView.UpdateCalendarMode(m.Mode));
         WeakReferenceMessenger.Default.Register<UpdateScheduleMessage>(this, async (r, m) => await WeekView.UpdateVisibleDates());
+        if (DataContext is ScheduleViewModel schedule)
+        {
+            schedule.PropertyChanged += Schedule_PropertyChanged;
+        }
+    }
+
+    // Signed out of the cloud calendar: its events leave the week.
+    private async void Schedule_PropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName == nameof(ScheduleViewModel.IsSignedIn) && sender is ScheduleViewModel { IsSignedIn: false })
+        {
+            await WeekView.UpdateVisibleDates();
+        }
     }
 
     protected override void OnUnloaded(RoutedEventArgs e)
     {
         base.OnUnloaded(e);
         WeakReferenceMessenger.Default.UnregisterAll(this);
+        if (DataContext is ScheduleViewModel schedule)
+        {
+            schedule.PropertyChanged -= Schedule_PropertyChanged;
+        }
     }
 }
