@@ -120,9 +120,9 @@ public class Calendars(string root, SignIn signIn)
     static IEnumerable<(Event Event, DateTime Start, DateTime End, bool AllDay)> Within(List<Event> events, DateTime? from, DateTime? to)
         => events.Select(e => (Event: e, Start: Parse(e.Start), End: Parse(e.End)))
             .Where(e => e.Start != null && e.End != null)
-            .Select(e => (e.Event, e.Start!.Value.Time, e.End!.Value.Time, e.Start.Value.AllDay))
-            .Where(e => (from == null || e.Item3 > from) && (to == null || e.Item2 < to))
-            .OrderBy(e => e.Item2);
+            .Select(e => (e.Event, Start: e.Start!.Value.Time, End: e.End!.Value.Time, e.Start.Value.AllDay))
+            .Where(e => (from == null || e.End > from) && (to == null || e.Start < to))
+            .OrderBy(e => e.Start);
 
     IResult CalendarView(HttpRequest request, string? name)
     {
