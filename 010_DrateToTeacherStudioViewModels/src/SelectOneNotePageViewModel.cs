@@ -8,8 +8,9 @@ using DrateTo.TeacherStudio.ServiceInterfaces;
 namespace DrateTo.TeacherStudio.ViewModels;
 
 /// <summary>
-/// Picks a page of the signed-in user's OneNote notebooks: notebook, then section, then page.
-/// SavePage links the chosen page to the lesson.
+/// Picks a page of the signed-in user's OneNote notebooks, then of the root site's and the joined
+/// teams' notebooks: notebook, then section, then page. SavePage links the chosen page to the
+/// lesson, a site's or team's page with its "|site|" or "|team|" part.
 /// </summary>
 public class SelectOneNotePageViewModel : ObservableObject
 {
@@ -33,6 +34,14 @@ public class SelectOneNotePageViewModel : ObservableObject
         foreach (var notebook in await _oneNoteService.GetHierarchy())
         {
             Notebooks.Add(new OneNoteNotebookViewModel { Notebook = notebook });
+        }
+        var site = await _oneNoteService.GetRootSite();
+        if (site != null)
+        {
+            foreach (var notebook in await _oneNoteService.GetHierarchyBySite(site.Id))
+            {
+                Notebooks.Add(new OneNoteNotebookViewModel { Notebook = notebook });
+            }
         }
     }
 
@@ -86,7 +95,12 @@ public class SelectOneNotePageViewModel : ObservableObject
     public RelayCommand ConfirmOneNoteSelectionCommand
         => _confirmOneNoteSelectionCommand ??= new RelayCommand(() => { }, () => SelectedPage != null);
 
-    public Task<Appointment> SavePage() => _commandService.ChangeOneNotePage(_appointment.id, SelectedPage!.Page.Id);
+    public Task<Appointment> SavePage()
+    {
+        var notebook = SelectedNotebook!.Notebook;
+        var page = SelectedPage!.Page.Id + (notebook.IsSiteNotebook ? "|site|" + notebook.SiteId : notebook.IsTeamsNotebook ? "|team|" + notebook.TeamsId : "");
+        return _commandService.ChangeOneNotePage(_appointment.id, page);
+    }
 
     private async void LoadPages(OneNoteSectionViewModel? section)
     {
@@ -94,7 +108,11 @@ public class SelectOneNotePageViewModel : ObservableObject
         SelectedPage = null;
         if (section != null)
         {
-            foreach (var page in await _oneNoteService.GetPagesFromSection(section.Section.Id))
+            var notebook = SelectedNotebook!.Notebook;
+            var pages = notebook.IsSiteNotebook ? await _oneNoteService.GetPagesFromSectionInSite(notebook.SiteId, section.Section.Id)
+                : notebook.IsTeamsNotebook ? await _oneNoteService.GetPagesFromSectionInTeam(notebook.TeamsId, section.Section.Id)
+                : await _oneNoteService.GetPagesFromSection(section.Section.Id);
+            foreach (var page in pages)
             {
                 Pages.Add(new OneNotePageViewModel { Page = page });
             }

@@ -1,6 +1,8 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
+using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Messaging;
+using DrateTo.TeacherStudio.Messages;
 using DrateTo.TeacherStudio;
 using DrateTo.TeacherStudio.ViewModels;
 using TeacherStudio.Services;
@@ -54,6 +56,25 @@ public partial class LessonView : UserControl, IPage
         base.OnLoaded(e);
         UseSeatingPlanTemplates();
         WeakReferenceMessenger.Default.Register<SeatingPlanOptionsChangedMessage>(this, (r, m) => UseSeatingPlanTemplates());
+        // The OneNote sign-in comes back from the browser while the lesson is open.
+        WeakReferenceMessenger.Default.Register<ContinueOneNoteLoginMessage>(this, async (r, m) => await ((CourseAppointmentViewModel)DataContext!).Planning.ContinueBrowserLogin(m.Uri));
+        WeakReferenceMessenger.Default.Register<UpdateOneNotePreviewMessage>(this, (r, m) => Dispatcher.UIThread.Post(() => ShowOneNotePage(m.AppointmentId)));
+        WeakReferenceMessenger.Default.Register<ClearOneNotePreviewMessage>(this, (r, m) => Dispatcher.UIThread.Post(() => OneNoteContent.Html = string.Empty));
+        if (DataContext is CourseAppointmentViewModel { Planning: not null } courseAppointment)
+        {
+            ShowOneNotePage(courseAppointment.Planning.Appointment.id);
+        }
+    }
+
+    // The planning's page content and attachments, once it has loaded them for its lesson.
+    private void ShowOneNotePage(int appointmentId)
+    {
+        var planning = (DataContext as CourseAppointmentViewModel)?.Planning;
+        if (planning != null && planning.Appointment.id == appointmentId)
+        {
+            OneNoteContent.Html = planning.PreviewHtml;
+            OneNoteFilesList.ItemsSource = planning.HasOneNoteFiles ? planning.OneNoteFiles : null;
+        }
     }
 
     protected override void OnUnloaded(RoutedEventArgs e)

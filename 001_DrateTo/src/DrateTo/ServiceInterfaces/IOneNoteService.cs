@@ -6,6 +6,10 @@ public interface IOneNoteService : IOAuthService
     Task LaunchClient(string pageId);
     Task<List<Notebook>> GetHierarchy(bool force = false);
     Task<List<OneNotePage>> GetPagesFromSection(string sectionId);
+    Task<Sharepoint.Site?> GetRootSite();
+    Task<List<Notebook>> GetHierarchyBySite(string id, bool force = false);
+    Task<List<OneNotePage>> GetPagesFromSectionInSite(string siteId, string sectionId);
+    Task<List<OneNotePage>> GetPagesFromSectionInTeam(string teamId, string sectionId);
     Task<OneNotePage> GetPage(string id);
     Task<OneNotePage> GetPageBySite(string siteId, string id);
     Task<OneNotePage> GetPageByTeam(string teamId, string id);

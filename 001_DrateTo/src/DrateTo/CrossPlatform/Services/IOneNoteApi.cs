@@ -112,10 +112,7 @@ public interface IOneNoteApi
     [Get("/me/onenote/pages/{id}")]
     Task<OneNotePage> GetPage(string id);
 
-    /// <summary>
-    /// This route begins with /site/ while every other site route here begins with /sites/.
-    /// </summary>
-    [Get("/site/{siteId}/onenote/pages/{id}")]
+    [Get("/sites/{siteId}/onenote/pages/{id}")]
     Task<OneNotePage> GetPageBySite(string siteId, string id);
 
     [Get("/groups/{groupId}/onenote/pages/{id}")]

@@ -5,6 +5,7 @@ namespace DrateTo.ServiceInterfaces.Sharepoint;
 
 public class Site
 {
+    public string Id { get; set; }
 }
 
 public class Organization
