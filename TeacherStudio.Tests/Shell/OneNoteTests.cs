@@ -81,7 +81,7 @@ public class OneNoteTests : IAsyncLifetime
             return true;
         };
         planning.LinkOneNotePageCommand.Execute(null);
-        await Until(() => planning.HasOneNoteLink && !planning.IsLoadingHtml);
+        await Until(() => planning.PreviewHtml != null && !planning.IsLoadingHtml);
         return planning;
     }
 
