@@ -112,6 +112,9 @@ public interface IOneNoteApi
     [Get("/me/onenote/pages/{id}")]
     Task<OneNotePage> GetPage(string id);
 
+    /// <summary>
+    /// This route began with /site/, which Graph does not serve; it begins with /sites/ like every other site route here.
+    /// </summary>
     [Get("/sites/{siteId}/onenote/pages/{id}")]
     Task<OneNotePage> GetPageBySite(string siteId, string id);
 
