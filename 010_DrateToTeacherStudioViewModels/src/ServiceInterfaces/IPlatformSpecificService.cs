@@ -1,8 +1,12 @@
 namespace DrateTo.TeacherStudio.ServiceInterfaces;
 
 /// <summary>
-/// Work only one platform does; no shared code calls a member of it.
+/// Work only one platform does.
 /// </summary>
 public interface IPlatformSpecificService
 {
+    /// <summary>
+    /// Android: imports the file another app handed over (ActivityHelper.OpenFile).
+    /// </summary>
+    Task AndroidOpenFile();
 }
