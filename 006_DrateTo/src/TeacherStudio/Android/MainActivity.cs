@@ -26,7 +26,7 @@ public partial class MainActivity : AvaloniaMainActivity<App>
 {
     protected override AppBuilder CustomizeAppBuilder(AppBuilder builder)
     {
-        Services.SentryInitializer.Init("YOUR_SENTRY_DSN");
+        Services.SentryInitializer.Init("https://YOUR_SENTRY_KEY@o0.ingest.de.sentry.io/0");
 
         // IoC registration is skipped in the designer.
         if (global::Avalonia.Controls.Design.IsDesignMode == false)
