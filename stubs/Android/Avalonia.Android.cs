@@ -24,8 +24,9 @@ public class AvaloniaMainActivity<TApp> : AndroidX.AppCompat.App.AppCompatActivi
 }
 
 /// <summary>
-/// The activity's content: a phone-sized window that holds the main view. Avalonia lets only its
-/// own code implement ISingleViewApplicationLifetime, so this is a proxy of it (its MainView).
+/// The activity's content: a window the size of a tablet's screen that holds the main view.
+/// Avalonia lets only its own code implement ISingleViewApplicationLifetime, so this is a proxy of
+/// it (its MainView).
 /// </summary>
 public class SingleViewLifetime : DispatchProxy
 {
@@ -37,7 +38,7 @@ public class SingleViewLifetime : DispatchProxy
     {
         if (targetMethod?.Name == "set_MainView")
         {
-            _window ??= new Window { Title = Title, Width = 480, Height = 860 };
+            _window ??= new Window { Title = Title, Width = 1280, Height = 860 };
             _window.Content = args![0];
             _window.Show();
             return null;

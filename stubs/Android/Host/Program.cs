@@ -1,7 +1,8 @@
 // Stands in for what Android does when the user starts the app: it creates the activity the
-// program marks MainLauncher and calls its OnCreate; a file named on the command line is handed to
-// the running activity as Android hands an "open with" intent (OnNewIntent with the file's
-// address as its data). The UI thread then runs until the window is closed.
+// program marks MainLauncher and calls its OnCreate. A file named on the command line is opened
+// with the app as from another app a few seconds after the start, once the first page shows: Android
+// hands the running activity an "open with" intent (OnNewIntent with the file's address as its
+// data). The UI thread runs until the window is closed.
 using System.Reflection;
 using Android.App;
 using Android.Content;
@@ -19,7 +20,6 @@ window.Closed += (_, _) => closed.Cancel();
 if (args.Length > 0)
 {
     var data = Android.Net.Uri.Parse(new Uri(Path.GetFullPath(args[0])).AbsoluteUri);
-    window.Opened += (_, _) => Dispatcher.UIThread.Post(() =>
-        Application.Context.StartActivity(new Intent(Application.Context, mainLauncher).SetDataAndType(data, null)), DispatcherPriority.Background);
+    DispatcherTimer.RunOnce(() => Application.Context.StartActivity(new Intent(Application.Context, mainLauncher).SetDataAndType(data, null)), TimeSpan.FromSeconds(3));
 }
 Dispatcher.UIThread.MainLoop(closed.Token);
