@@ -44,7 +44,8 @@ public static class MauiPlatformShim
         }
 
         static Android.Content.Intent FileIntent(ShareFile file) =>
-            new Android.Content.Intent(Android.Content.Intent.ActionSend).SetType(file.ContentType)
+            new Android.Content.Intent(Android.Content.Intent.ActionSend)
+                .SetType(Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(Android.Webkit.MimeTypeMap.GetFileExtensionFromUrl(file.FullPath)) ?? "*/*")
                 .PutExtra(Android.Content.Intent.ExtraStream, new Uri(file.FullPath).AbsoluteUri);
 
         static void Send(Android.Content.Intent intent, string? title)

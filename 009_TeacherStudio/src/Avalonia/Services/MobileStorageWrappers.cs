@@ -38,7 +38,15 @@ public class MobileStorageFileWrapper : IStorageFileWrapper
 
     public Task<Stream> OpenStreamForReadAsync() => Task.FromResult<Stream>(File.OpenRead(Path));
 
-    public Task<Stream> OpenStreamForWriteAsync() => Task.FromResult<Stream>(new FileStream(Path, FileMode.Create));
+    /// <summary>
+    /// Makes the file's folder if it is missing (Android's storage service names a downloads
+    /// folder without making it).
+    /// </summary>
+    public Task<Stream> OpenStreamForWriteAsync()
+    {
+        Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Path));
+        return Task.FromResult<Stream>(new FileStream(Path, FileMode.Create));
+    }
 
     public Task<string> ReadTextAsync() => File.ReadAllTextAsync(Path);
 
