@@ -51,7 +51,7 @@ class NoStoreBillingClient : BillingClient
         Task.FromResult(new QueryProductDetailsResult
         {
             Result = Result(BillingResponseCode.Ok),
-            ProductDetails = queryProductDetailsParams.Products.Select(p => new ProductDetails { ProductId = p.ProductId }).ToList(),
+            ProductDetails = queryProductDetailsParams.Products.Select(p => new ProductDetails { ProductId = p.ProductId ?? "" }).ToList(),
         });
 
     public override BillingResult LaunchBillingFlow(Android.App.Activity? activity, BillingFlowParams billingFlowParams) => Result(BillingResponseCode.BillingUnavailable);
