@@ -22,11 +22,11 @@ namespace TeacherStudio.Android;
     MainLauncher = true,
     LaunchMode = LaunchMode.SingleTask,
     ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Navigation | ConfigChanges.Orientation | ConfigChanges.ScreenLayout | ConfigChanges.UiMode | ConfigChanges.ScreenSize | ConfigChanges.SmallestScreenSize)]
-public class MainActivity : AvaloniaMainActivity<App>
+public partial class MainActivity : AvaloniaMainActivity<App>
 {
     protected override AppBuilder CustomizeAppBuilder(AppBuilder builder)
     {
-        Services.SentryInitializer.Init("YOUR_SENTRY_DSN");
+        Services.SentryInitializer.Init("https://YOUR_SENTRY_KEY@o0.ingest.de.sentry.io/0");
 
         // IoC registration is skipped in the designer.
         if (global::Avalonia.Controls.Design.IsDesignMode == false)
