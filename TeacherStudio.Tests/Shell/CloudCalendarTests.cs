@@ -2,13 +2,11 @@ using System.Net.Http.Json;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using DrateTo.Common;
-using DrateTo.CrossPlatform;
 using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.ViewModels;
 using DrateTo.TeacherStudio.XamarinForms.Services;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using SatialInterfaces.Controls.Calendar;
 using TeacherStudio.Views;
@@ -25,31 +23,24 @@ namespace TeacherStudio.Tests;
 [Collection("HOME")]
 public class CloudCalendarTests : IAsyncLifetime
 {
-    readonly string _outsideHost = Environment.GetEnvironmentVariable(OutsideAddress.Variable);
     readonly DataLayerServices _app = new();
     readonly Browser _browser = new();
     readonly List<DateTime> _week = Enumerable.Range(0, 7).Select(i => DateTime.Today.StartOfWeek(DayOfWeek.Monday).AddDays(i)).ToList();
-    WebApplication _server;
+    LocalCloud _cloud;
 
-    public async Task InitializeAsync()
-    {
-        _server = CloudServer.Server.Create(["--urls", "http://127.0.0.1:0", "--folder", Directory.CreateTempSubdirectory("ts-calendars").FullName]);
-        await _server.StartAsync();
-        Environment.SetEnvironmentVariable(OutsideAddress.Variable, new Uri(_server.Urls.Single()).Authority);
-    }
+    public async Task InitializeAsync() => _cloud = await LocalCloud.Start();
 
     public async Task DisposeAsync()
     {
         _app.Dispose();
-        Environment.SetEnvironmentVariable(OutsideAddress.Variable, _outsideHost);
-        await _server.DisposeAsync();
+        await _cloud.DisposeAsync();
     }
 
     // Puts a one-hour event on the week's given day into a calendar of the server (README's call).
     async Task AddEvent(string provider, string calendar, string title, int day)
     {
         var start = new DateTimeOffset(_week[day].AddHours(10), TimeZoneInfo.Local.GetUtcOffset(_week[day]));
-        using var client = new HttpClient { BaseAddress = new Uri(_server.Urls.Single()) };
+        using var client = new HttpClient { BaseAddress = new Uri(_cloud.Server.Urls.Single()) };
         (await client.PostAsJsonAsync($"/calendar-events/{provider}/{calendar}", new { title, start = start.ToString("o"), end = start.AddHours(1).ToString("o") })).EnsureSuccessStatusCode();
     }
 
@@ -149,8 +140,7 @@ public class CloudCalendarTests : IAsyncLifetime
 
         public async Task<bool> LaunchUriAsync(Uri uri)
         {
-            using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            Redirect = (await browser.GetAsync(OutsideAddress.Redirect(uri))).Headers.Location;
+            Redirect = await LocalCloud.SignIn(uri);
             return true;
         }
 

@@ -1,11 +1,9 @@
-using DrateTo.CrossPlatform;
 using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.ViewModels;
 using DrateTo.TeacherStudio.XamarinForms.Services;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -20,22 +18,11 @@ namespace TeacherStudio.Tests;
 [Collection("HOME")]
 public class CloudSyncTests : IAsyncLifetime
 {
-    readonly string _folder = Directory.CreateTempSubdirectory("ts-cloud").FullName;
-    readonly string _outsideHost = Environment.GetEnvironmentVariable(OutsideAddress.Variable);
-    WebApplication _server;
+    LocalCloud _cloud;
 
-    public async Task InitializeAsync()
-    {
-        _server = CloudServer.Server.Create(["--urls", "http://127.0.0.1:0", "--folder", _folder]);
-        await _server.StartAsync();
-        Environment.SetEnvironmentVariable(OutsideAddress.Variable, new Uri(_server.Urls.Single()).Authority);
-    }
+    public async Task InitializeAsync() => _cloud = await LocalCloud.Start();
 
-    public async Task DisposeAsync()
-    {
-        Environment.SetEnvironmentVariable(OutsideAddress.Variable, _outsideHost);
-        await _server.DisposeAsync();
-    }
+    public async Task DisposeAsync() => await _cloud.DisposeAsync();
 
     static ICloudDriveService Cloud(DataLayerServices app) => (ICloudDriveService)app.Get<ISyncService>().GetSelectedCloudProvider();
 
@@ -78,7 +65,7 @@ public class CloudSyncTests : IAsyncLifetime
 
         await UploadChangeAndDownload(app);
 
-        Assert.Single(Directory.GetFiles(Path.Combine(_folder, "onedrive", "TeacherStudio", "Sync"), "teacherstudio-sync-*.tssync"));
+        Assert.Single(Directory.GetFiles(Path.Combine(_cloud.Folder, "onedrive", "TeacherStudio", "Sync"), "teacherstudio-sync-*.tssync"));
     }
 
     [Fact]
@@ -88,7 +75,7 @@ public class CloudSyncTests : IAsyncLifetime
 
         await UploadChangeAndDownload(app);
 
-        Assert.Single(Directory.GetFiles(Path.Combine(_folder, "googledrive", "appDataFolder"), "teacherstudio-sync-*.tssync"));
+        Assert.Single(Directory.GetFiles(Path.Combine(_cloud.Folder, "googledrive", "appDataFolder"), "teacherstudio-sync-*.tssync"));
     }
 
     [Fact]
@@ -131,8 +118,7 @@ public class CloudSyncTests : IAsyncLifetime
 
         public async Task<bool> LaunchUriAsync(Uri uri)
         {
-            using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            Redirect = (await browser.GetAsync(OutsideAddress.Redirect(uri))).Headers.Location;
+            Redirect = await LocalCloud.SignIn(uri);
             return true;
         }
 

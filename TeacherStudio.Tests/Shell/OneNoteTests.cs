@@ -1,10 +1,8 @@
-using DrateTo.CrossPlatform;
 using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.ViewModels;
 using DrateTo.TeacherStudio.XamarinForms.Services;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using TeacherStudio.Services;
 using Xunit;
@@ -19,20 +17,16 @@ namespace TeacherStudio.Tests;
 [Collection("HOME")]
 public class OneNoteTests : IAsyncLifetime
 {
-    readonly string _folder = Directory.CreateTempSubdirectory("ts-cloud").FullName;
-    readonly string _outsideHost = Environment.GetEnvironmentVariable(OutsideAddress.Variable);
     readonly DataLayerServices _app = new();
     readonly Device _device = new();
-    WebApplication _server;
+    LocalCloud _cloud;
 
     public async Task InitializeAsync()
     {
-        _server = CloudServer.Server.Create(["--urls", "http://127.0.0.1:0", "--folder", _folder]);
-        await _server.StartAsync();
-        Environment.SetEnvironmentVariable(OutsideAddress.Variable, new Uri(_server.Urls.Single()).Authority);
+        _cloud = await LocalCloud.Start();
         Page("me/Mathe/Klasse 7/Brüche.html", "<p>Erweitern &amp; Kürzen</p><img src=\"tafel.png\"><object data-attachment=\"blatt.pdf\" type=\"application/pdf\" data=\"blatt.pdf\">");
-        File.WriteAllBytes(Path.Combine(_folder, "onenote/me/Mathe/Klasse 7/tafel.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg=="));
-        File.WriteAllText(Path.Combine(_folder, "onenote/me/Mathe/Klasse 7/blatt.pdf"), "%PDF");
+        File.WriteAllBytes(Path.Combine(_cloud.Folder, "onenote/me/Mathe/Klasse 7/tafel.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg=="));
+        File.WriteAllText(Path.Combine(_cloud.Folder, "onenote/me/Mathe/Klasse 7/blatt.pdf"), "%PDF");
         Page("teams/Fachschaft Mathe/Material/Geometrie/Dreiecke.html", "<p>Winkelsumme</p>");
         await _app.Start(services => services.AddSingleton<ILauncherService>(_device).AddSingleton<IMessageBoxService>(_device)
             .AddSingleton<IWebAuthenticationService, WebAuthenticationService>().AddSingleton<AvaloniaMediaFileConverter>().AddSingleton<IPicturePickerService, AvaloniaPicturePickerService>());
@@ -41,14 +35,13 @@ public class OneNoteTests : IAsyncLifetime
     public async Task DisposeAsync()
     {
         _app.Dispose();
-        Environment.SetEnvironmentVariable(OutsideAddress.Variable, _outsideHost);
-        await _server.DisposeAsync();
+        await _cloud.DisposeAsync();
     }
 
     void Page(string path, string html)
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(_folder, "onenote", path))!);
-        File.WriteAllText(Path.Combine(_folder, "onenote", path), html);
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(_cloud.Folder, "onenote", path))!);
+        File.WriteAllText(Path.Combine(_cloud.Folder, "onenote", path), html);
     }
 
     static async Task Until(Func<bool> done)
@@ -165,8 +158,7 @@ public class OneNoteTests : IAsyncLifetime
                 Launched = uri;
                 return true;
             }
-            using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            Redirect = (await browser.GetAsync(OutsideAddress.Redirect(uri))).Headers.Location;
+            Redirect = await LocalCloud.SignIn(uri);
             return true;
         }
 

@@ -1,4 +1,3 @@
-using DrateTo.CrossPlatform;
 using DrateTo.TeacherStudio.Licensing;
 using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.ServiceInterfaces;
@@ -21,25 +20,15 @@ public class SyncPageTests : IDisposable
     [Fact]
     public async Task AutoSyncStaysOffWhileTheLicenceServerRefuses()
     {
-        var outsideHost = Environment.GetEnvironmentVariable(OutsideAddress.Variable);
-        await using var server = CloudServer.Server.Create(["--urls", "http://127.0.0.1:0", "--folder", _app.Storage.Path]);
-        await server.StartAsync();
-        Environment.SetEnvironmentVariable(OutsideAddress.Variable, new Uri(server.Urls.Single()).Authority);
-        try
-        {
-            await _app.Start();
-            Assert.False((await _app.Get<ITeacherStudioLicenseService>().ActivateMachine("A Teacher", "KEY")).IsSuccessful);
-            var page = _app.Get<SettingsViewModel>().SyncSettings;
+        await using var cloud = await LocalCloud.Start();
+        await _app.Start();
+        Assert.False((await _app.Get<ITeacherStudioLicenseService>().ActivateMachine("A Teacher", "KEY")).IsSuccessful);
+        var page = _app.Get<SettingsViewModel>().SyncSettings;
 
-            page.IsAutoSyncActive = true;
+        page.IsAutoSyncActive = true;
 
-            Assert.False(page.IsAutoSyncActive);
-            Assert.False(_app.Get<ITeacherStudioSettingsService>().IsAutoSyncActive);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable(OutsideAddress.Variable, outsideHost);
-        }
+        Assert.False(page.IsAutoSyncActive);
+        Assert.False(_app.Get<ITeacherStudioSettingsService>().IsAutoSyncActive);
     }
 
     [Fact]
