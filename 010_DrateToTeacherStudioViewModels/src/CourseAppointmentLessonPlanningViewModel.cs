@@ -682,6 +682,8 @@ namespace DrateTo.TeacherStudio.ViewModels
             OnPropertyChanged("ShowWebView");
             LinkOneNotePageCommand.NotifyCanExecuteChanged();
             RemoveOneNotePageCommand.NotifyCanExecuteChanged();
+            OpenOneNotePageCommand.NotifyCanExecuteChanged();
+            RefreshOneNotePageCommand.NotifyCanExecuteChanged();
             _dispatcherService.BeginInvoke(async () =>
             {
                 await LoadHtml(false, _appointment.oneNotePage, _appointment.id);

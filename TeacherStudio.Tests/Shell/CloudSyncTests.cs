@@ -94,6 +94,18 @@ public class CloudSyncTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task TheShellsSyncMenuNeedsTheSyncPassword()
+    {
+        using var app = await SignedIn(CloudProvider.Microsoft);
+        var menu = app.Get<ShellSyncSettingsViewModel>();
+        Assert.True(menu.UploadCommand.CanExecute(null) && menu.DownloadCommand.CanExecute(null));
+
+        app.Get<SyncSettingsViewModel>().SyncPassword = "";
+
+        Assert.False(menu.UploadCommand.CanExecute(null) || menu.DownloadCommand.CanExecute(null));
+    }
+
+    [Fact]
     public async Task SignOutDropsTheTokens()
     {
         using var app = await SignedIn(CloudProvider.NewGoogle);

@@ -109,6 +109,28 @@ public class OneNoteTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task SteppingOntoALessonWithALinkedPageEnablesLaunch()
+    {
+        var linked = await Linked("Mathe", "Brüche");
+        var course = _app.Data.GetCourse(linked.Appointment.courseFK.Value);
+        await _app.Commands.AddLessons(course.id, "R101", new(2027, 1, 11), new(2027, 1, 11), new(8, 0, 0), new(8, 45, 0), AppointmentRuleRepetitionEnum.Once, false);
+        var next = _app.Data.GetAppointments(course, false).Single(lesson => lesson.id != linked.Appointment.id);
+        // The lesson page (LessonView) on the lesson without a page, then what ‹ does on the UI thread.
+        var page = _app.Get<CourseAppointmentViewModel>();
+        page.Init($"Views.CourseDetailView___{course.id}___{next.id}");
+        await page.LoadItems();
+        var enabled = page.Planning.OpenOneNotePageCommand.CanExecute(null);
+        page.Planning.OpenOneNotePageCommand.CanExecuteChanged += (sender, args) => enabled = page.Planning.OpenOneNotePageCommand.CanExecute(null);
+        Assert.False(enabled);
+
+        page.SelectedItem = page.Items[page.SelectedItemIndex - 1];
+
+        Assert.True(enabled);
+        page.Planning.OpenOneNotePageCommand.Execute(null);
+        await Until(() => _device.Launched?.Scheme == "onenote");
+    }
+
+    [Fact]
     public async Task RefreshShowsThePageAsItIsNow()
     {
         var planning = await Linked("Mathe", "Brüche");

@@ -30,7 +30,7 @@ public class NSWorkspace : NSObject
 
     /// <summary>
     /// Opens the URL (web address, mail link, file or folder) in the desktop's default program;
-    /// throws when xdg-open is missing. With an outside host set, web addresses go there.
+    /// throws when xdg-open is missing. With an outside host set, sign-in pages go there.
     /// </summary>
     public bool OpenUrl(NSUrl url)
     {

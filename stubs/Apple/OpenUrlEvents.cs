@@ -57,14 +57,15 @@ static class BrowserSignIn
     static readonly HttpClient Client = new(new HttpClientHandler { AllowAutoRedirect = false });
 
     /// <summary>
-    /// False when the address is not for the outside host (no host set, or not a web address).
+    /// False when the address is not for the outside host (no host set, or not a sign-in page:
+    /// a web address whose query carries redirect_uri).
     /// Otherwise a plain GET there, in the background as a browser would; a redirect to an address
     /// of another scheme is handed to the app.
     /// </summary>
     public static bool TryOpen(string url)
     {
         var host = Environment.GetEnvironmentVariable("TEACHERSTUDIO_OUTSIDE_HOST");
-        if (string.IsNullOrEmpty(host) || !Uri.TryCreate(url, UriKind.Absolute, out var uri) || (uri.Scheme != "http" && uri.Scheme != "https"))
+        if (string.IsNullOrEmpty(host) || !Uri.TryCreate(url, UriKind.Absolute, out var uri) || (uri.Scheme != "http" && uri.Scheme != "https") || !uri.Query.Contains("redirect_uri="))
         {
             return false;
         }
