@@ -196,11 +196,18 @@ class NoBrowserSignIn : IWebAuthenticationService
 }
 
 /// <summary>
-/// Stands in for the launcher and the start tiles (CourseViewModel takes them): nothing opens, nothing is pinned.
+/// Stands in for the launcher and the start tiles (CourseViewModel takes them): nothing opens (the
+/// addresses are kept), nothing is pinned.
 /// </summary>
 class NoLauncher : ILauncherService, ITileService
 {
-    public Task<bool> LaunchUriAsync(Uri uri) => Task.FromResult(false);
+    public List<Uri> Launched { get; } = [];
+
+    public Task<bool> LaunchUriAsync(Uri uri)
+    {
+        Launched.Add(uri);
+        return Task.FromResult(false);
+    }
     public Task<bool> LaunchFileAsync(IStorageFileWrapper file) => Task.FromResult(false);
     public bool IsPinned(string id) => false;
     public Task PinToStart(string id, string text, string arguments, Uri squareLogo150x150Logo, Uri wide310x150Logo, string backgroundColor) => Task.CompletedTask;

@@ -4,6 +4,7 @@ using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio;
+using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.ViewModels;
@@ -97,6 +98,21 @@ public class SearchFeedbackPhotoTests : IDisposable
         feedback.FindControl<Button>("SendMailButton").Command.Execute(null);
 
         Assert.Equal("support@app.example TeacherStudio-Feedback-MacOS-1.0", Assert.Single(Shell.Mails));
+    }
+
+    [AvaloniaFact]
+    public async Task TheAboutPagesLicenceLinkOpensThroughTheLauncher()
+    {
+        await _app.Start();
+        var about = new AboutView();
+        new Window { DataContext = _app.Get<SettingsViewModel>(), Content = about }.Show();
+        for (var tries = 0; tries < 50 && !about.GetLogicalDescendants().OfType<HyperlinkButton>().Any(); tries++)
+            await Task.Delay(20);
+
+        var eula = about.GetLogicalDescendants().OfType<HyperlinkButton>().Single(link => (string)link.Content == Resources.Eula);
+        eula.Command.Execute(eula.CommandParameter);
+
+        Assert.Equal("http://app-vendor.example/end-user-license-agreement-englisch/", Assert.Single(((NoLauncher)_app.Get<ILauncherService>()).Launched).AbsoluteUri);
     }
 
     [AvaloniaFact]
