@@ -14,6 +14,7 @@ namespace DrateTo.TeacherStudio.Localization
         public static string AddCourse => R.GetString(nameof(AddCourse));
         public static string AddEmail => R.AddEmail;
         public static string AddExistingStudent => R.GetString(nameof(AddExistingStudent));
+        public static string AddGrade => R.GetString(nameof(AddGrade));
         public static string AddGradingKey => R.AddGradingKey;
         public static string AddLesson => R.GetString(nameof(AddLesson));
         public static string AddPhone => R.AddPhone;

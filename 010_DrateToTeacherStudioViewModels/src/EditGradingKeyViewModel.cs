@@ -16,7 +16,8 @@ public class EditGradingKeyViewModel : AddGradingKeyViewModel
     public void Init(Course course, GradingKey gradingKey)
     {
         _course = course;
-        _gradingKey = gradingKey;
+        // A copy, so that only Save changes the key the list shows.
+        _gradingKey = new GradingKey { id = gradingKey.id, courseFK = gradingKey.courseFK, name = gradingKey.name, maxPoints = gradingKey.maxPoints, usePercent = gradingKey.usePercent };
     }
 
     public override string ConfirmDialogLabel => Resources.Save;

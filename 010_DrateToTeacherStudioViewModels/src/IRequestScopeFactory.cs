@@ -86,6 +86,7 @@ public interface IRequestScopeFactory
 
     // Grading, attendance and remarks
     AddGradeDialogViewModel CreateAddGradeDialog(Course course, Appointment? appointment = null);
+    AddGradeAtDateDialogViewModel CreateAddGradeAtDateDialog(Course course, GradingCriteria gradingCriteria);
     AddAttendanceDialogViewModel CreateAddAttendanceDialog(Course course);
     EditAttendanceViewModel CreateNewAttendanceEdit(Course course, Student student, Appointment appointment, Attendance attendance, CourseMembership membership);
     AttendanceStatusCellViewModel CreateAttendanceStatusCell(Course course, Student student, Appointment appointment, Attendance attendance);

@@ -112,6 +112,7 @@ public class RequestScopeFactory : IRequestScopeFactory
 
     // Grading, attendance and remarks
     public AddGradeDialogViewModel CreateAddGradeDialog(Course course, Appointment? appointment = null) => Create<AddGradeDialogViewModel>(vm => vm.Init(course, appointment));
+    public AddGradeAtDateDialogViewModel CreateAddGradeAtDateDialog(Course course, GradingCriteria gradingCriteria) => Create<AddGradeAtDateDialogViewModel>(vm => vm.Init(course, gradingCriteria));
     public AddAttendanceDialogViewModel CreateAddAttendanceDialog(Course course) => Create<AddAttendanceDialogViewModel>(vm => vm.Init(course));
     public EditAttendanceViewModel CreateNewAttendanceEdit(Course course, Student student, Appointment appointment, Attendance attendance, CourseMembership membership) => Create<EditAttendanceViewModel>(vm => vm.Init(course, student, appointment, attendance, membership));
     public AttendanceStatusCellViewModel CreateAttendanceStatusCell(Course course, Student student, Appointment appointment, Attendance attendance) => Create<AttendanceStatusCellViewModel>(vm => vm.Init(course, student, appointment, attendance));

@@ -97,9 +97,11 @@ public class StudentsPerformanceViewModel : ObservableRecipient
                 GradingCriteria = gradingCriteria,
                 Color = _course.courseColor,
                 ColorOpacity = gradingCriteria.isCategory ? 1 : 0.4,
-                MenuItems = gradingCriteria.isCategory
-                    ? new List<MenuItemViewModel>()
-                    : new List<MenuItemViewModel> { new MenuItemViewModel(Resources.GradeNow, new AsyncRelayCommand(() => PerformBatchGrading(_course, gradingCriteria))) },
+                MenuItems = !gradingCriteria.isCategory
+                    ? new List<MenuItemViewModel> { new MenuItemViewModel(Resources.GradeNow, new AsyncRelayCommand(() => PerformBatchGrading(_course, gradingCriteria))) }
+                    : gradingCriteria.gradingcriteriaFK != null && !_dataService.GetGradingCriterias(gradingCriteria).Any(child => child.isCategory)
+                        ? new List<MenuItemViewModel> { new MenuItemViewModel(Resources.AddGrade, new AsyncRelayCommand(() => AddGradeAtDate(gradingCriteria))) }
+                        : new List<MenuItemViewModel>(),
             });
         }
 
@@ -110,7 +112,16 @@ public class StudentsPerformanceViewModel : ObservableRecipient
     }
 
     /// <summary>
-    /// Without force, rows that are already loaded are kept.
+    /// A new grade of the category at a chosen date, with a grading key.
+    /// </summary>
+    private async Task AddGradeAtDate(GradingCriteria gradingCategory)
+    {
+        var dialog = _requestScopeFactory.CreateAddGradeAtDateDialog(_course, gradingCategory);
+        await _contentDialogService.ShowAsync(dialog, Resources.AddGrade, "AddGradeAtDateDialogTemplate", Resources.Save, dialog.SaveNewGradeCommand, Resources.Cancel, null);
+    }
+
+    /// <summary>
+    /// Without force, rows that are already loaded are kept; with force the columns are read again too.
     /// </summary>
     public Task LoadStudents(bool force)
     {
@@ -119,7 +130,7 @@ public class StudentsPerformanceViewModel : ObservableRecipient
             return Task.CompletedTask;
         }
 
-        if (_headerItems == null)
+        if (_headerItems == null || force)
         {
             LoadHeaderCells();
         }

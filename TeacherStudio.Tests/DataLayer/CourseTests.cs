@@ -46,6 +46,7 @@ public class CourseTests : IDisposable
         await _app.Start();
         var course = await _app.Commands.AddCourse("Geschichte", "#ff9c27b0", GradingSystemEnum.Germany1To6);
         var student = await _app.Commands.AddNewStudentToCourse("Leon", "Park", course);
+        await _app.Commands.AddNewGradeAtDate(_app.Data.GetGradingCriterias(course).Last().id, "Quiz", course.id, DateTime.Today, -1, -1, 1);
 
         var term = await _app.Commands.ContinueCourse(course.id);
 
@@ -57,6 +58,7 @@ public class CourseTests : IDisposable
         Assert.Equal("Geschichte", term.title);
         Assert.Equal(student.id, Assert.Single(_app.Data.GetStudents(term)).id);
         Assert.Equal(7, _app.Data.GetGradingCriterias(term).Count);
+        Assert.All(_app.Data.GetGradingCriterias(term), gradingCriteria => Assert.True(gradingCriteria.isCategory));
         Assert.Equal(term.id, Assert.Single(_app.Get<ICourseDataService>().GetCourseTree().RunningCourses).RunningCourse.id);
 
         await _app.Commands.DeleteTerm(term.id);

@@ -1,4 +1,5 @@
 using System.Globalization;
+using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ServiceInterfaces;
@@ -198,5 +199,36 @@ public class GradingTests : IDisposable
 
         Assert.Equal("2", grade.DisplayGrade);
         Assert.Equal("2", factory.CreateGrade(course, anna, _app.Data.GetFinalScoreCriteria(course)).DisplayGrade);
+    }
+
+    /// <summary>
+    /// The course table's category header "Add grade": the grade is stored under the category with the
+    /// grading key chosen in its dialog; the final score's header offers no grade.
+    /// </summary>
+    [Fact]
+    public async Task CategoryHeaderAddsAGradeWithTheChosenKey()
+    {
+        await _app.Start();
+        var course = await _app.Commands.AddCourse("Mathe 7a", "#ff8bc34a", GradingSystemEnum.Germany1To6);
+        var gradingKey = new GradingKey { courseFK = course.id, name = "KA 20P", maxPoints = 20 };
+        _app.Data.InsertObject(gradingKey);
+        var category = Tree(course).Last();
+        var table = _app.Get<IRequestScopeFactory>().CreateStudentsPerformance(course);
+        table.LoadHeaderCells();
+        ((ShellStandIns)_app.Get<IContentDialogService>()).Answer = dialog =>
+        {
+            var addGrade = (AddGradeAtDateDialogViewModel)dialog;
+            addGrade.SelectedGradingKey = addGrade.GradingKeys[1];
+            addGrade.SaveNewGradeCommand.Execute(null);
+            return true;
+        };
+
+        Assert.Empty(table.HeaderItems.Single(header => header.GradingCriteria?.id == Tree(course)[0].id).MenuItems);
+        var addGradeEntry = Assert.Single(table.HeaderItems.Single(header => header.GradingCriteria?.id == category.id).MenuItems);
+        await ((CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)addGradeEntry.Command).ExecuteAsync(null);
+
+        var grade = Assert.Single(_app.Data.GetGradingCriterias(category));
+        Assert.Equal(gradingKey.id, grade.gradingKeyFk);
+        Assert.Equal(string.Format(Resources.NewGradeName, category.title), grade.title);
     }
 }

@@ -686,12 +686,12 @@ public partial class DataService : IDataService
     }
 
     /// <summary>
-    /// Copies the grading tree of one course to another, parents before their children.
+    /// Copies the grading categories of one course to another, parents before their children.
     /// </summary>
     public void CopyGradingTree(Course fromCourse, Course toCourse)
     {
         var newIds = new Dictionary<int, int>();
-        foreach (var gradingCriteria in GetGradingCriterias(fromCourse))
+        foreach (var gradingCriteria in GetGradingCriterias(fromCourse).Where(gradingCriteria => gradingCriteria.isCategory))
         {
             var oldId = gradingCriteria.id;
             gradingCriteria.id = 0;
