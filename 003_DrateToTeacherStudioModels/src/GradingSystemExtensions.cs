@@ -81,6 +81,19 @@ public static class GradingSystemExtensions
     }
 
     /// <summary>
+    /// A calculated scale position as a grade of the system: between numeric neighbours on the
+    /// scale the value between them (Germany 1–6: 0.5 gives 1.5), otherwise the position counted from 1.
+    /// </summary>
+    public static double GetGradeOnScale(this GradingSystemEnum gradingSystem, double grade)
+    {
+        var scale = gradingSystem.GetScale();
+        int lower = (int)Math.Floor(grade), upper = (int)Math.Ceiling(grade);
+        return lower >= 0 && upper < scale.Count && double.TryParse(scale[lower], out var first) && double.TryParse(scale[upper], out var last)
+            ? first + (grade - lower) * (last - first)
+            : grade + 1;
+    }
+
+    /// <summary>
     /// The record's grade as shown; "-" without one.
     /// </summary>
     public static string GetDisplayValue(this GradingSystemEnum gradingSystem, GradingCriteria gradingCriteria,

@@ -110,8 +110,12 @@ namespace DrateTo.TeacherStudio.ViewModels
                 {
                     vm.Todos = todos;
                     // Saving goes through the view model's command, so the list is reloaded from
-                    // its Saved event and not here.
-                    vm.SaveCommand.Execute(null);
+                    // its Saved event and not here. Execute does not ask CanExecute, which refuses
+                    // an empty text.
+                    if (vm.SaveCommand.CanExecute(null))
+                    {
+                        vm.SaveCommand.Execute(null);
+                    }
                 }                
             }
             finally

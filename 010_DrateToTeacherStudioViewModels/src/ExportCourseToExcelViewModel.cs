@@ -840,7 +840,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                                 GradeCalculationBehavior gradeCalculationBehavior = (GradeCalculationBehavior)_settingsService.GradeCalculationBehavior;
                                 var gradingKey_ = _dataService.GetGradingKey(gradingCriteria);
                                 double cumulativeGrade = gradingSystem.GetCumulativeGrade(courseMembership, gradingCriteria, true, _dataService, gradeCalculationBehavior, roundingBehavior, gradingKey_);
-                                string cumulativeString = (cumulativeGrade != double.NegativeInfinity && cumulativeGrade != double.MinValue) ? string.Format(gradingCriteria.isCategory ? gradeCalculationBehavior.GetGradeFormat() : "{0:0.00}", cumulativeGrade) : string.Empty;
+                                string cumulativeString = (cumulativeGrade != double.NegativeInfinity && cumulativeGrade != double.MinValue) ? string.Format(gradingCriteria.isCategory ? gradeCalculationBehavior.GetGradeFormat() : "{0:0.00}", gradingSystem.GetGradeOnScale(cumulativeGrade)) : string.Empty;
                                 gradeString = gradeString + " (" + cumulativeString + ")";
                             }
                             GradesAndCategoryOverviewWorksheet.SetText(row, column, gradeString);

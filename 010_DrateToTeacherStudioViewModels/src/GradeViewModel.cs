@@ -69,7 +69,7 @@ public class GradeViewModel : ObservableObject
             {
                 return "-";
             }
-            return string.Format(_gradingCriteria.isCategory ? ((GradeCalculationBehavior)_settingsService.GradeCalculationBehavior).GetGradeFormat() : "{0:0.00}", effectiveGrade);
+            return string.Format(_gradingCriteria.isCategory ? ((GradeCalculationBehavior)_settingsService.GradeCalculationBehavior).GetGradeFormat() : "{0:0.00}", GradingSystem.GetGradeOnScale(effectiveGrade));
         }
     }
 

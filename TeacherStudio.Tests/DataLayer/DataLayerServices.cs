@@ -148,7 +148,7 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
 
     public void Show(string title, string message = "", ToastDuration duration = ToastDuration.Short, Action onClick = null) { }
     /// <summary>
-    /// A test may answer dialogs: it is handed the dialog's view model, and true closes the dialog with
+    /// A test may answer dialogs: it is handed the dialog's view model (an input text dialog its text), and true closes the dialog with
     /// its primary button (the result comes back before the button's command runs, as in AvaloniaDialogService).
     /// </summary>
     public Func<object, bool> Answer { get; set; }
@@ -165,7 +165,7 @@ class ShellStandIns : IToastService, IContentDialogService, IFileSavePickerServi
     public Task<DialogResult> ShowAsync(object dataContext, string title, string template, string primaryButtonText, System.Windows.Input.ICommand primaryButtonCommand, bool preventClosingOnBackPressed = false) => Task.FromResult(DialogResult.None);
     public Task<DialogResult> ShowAsync(IContentDialogViewModel contentDialogViewModel) => Task.FromResult(DialogResult.None);
     public Task<DialogResult> ShowConfirmationDialog(string title, string text, string submitText, string cancelText) => Task.FromResult(DialogResult.None);
-    public Task<(DialogResult, string)> ShowInputTextDialog(string title, string watermark, string submitText, string cancelText, bool multiline, string initialText = "") => Task.FromResult((DialogResult.None, initialText));
+    public Task<(DialogResult, string)> ShowInputTextDialog(string title, string watermark, string submitText, string cancelText, bool multiline, string initialText = "") => Task.FromResult((Answer?.Invoke(initialText) == true ? DialogResult.Primary : DialogResult.None, initialText));
     public Task ShowProgressDialog(string title) => Task.CompletedTask;
     public Task ShowInformationDialog(string title, string text, string submitText) => Task.CompletedTask;
     public bool IsDialogOpen() => false;

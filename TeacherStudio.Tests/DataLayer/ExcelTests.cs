@@ -3,6 +3,7 @@ using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.Models;
 using DrateTo.TeacherStudio.ServiceInterfaces;
+using DrateTo.TeacherStudio.ViewModels;
 using TeacherStudio.Avalonia.Services;
 using Xunit;
 
@@ -95,5 +96,8 @@ public class ExcelTests : IDisposable
         Assert.NotEmpty(grade);
         Assert.Equal((day, grade), (readGrades.Cell(2, 3).GetDateTime(), readGrades.Cell(5, 3).GetString()));
         Assert.Equal(XLColor.FromArgb(255, 56, 142, 60), readGrades.Cell(5, 3).Style.Fill.BackgroundColor);
+        // "Show calculated Grades" adds the calculated grade in brackets, on the scale (position 2 is a 3).
+        var calculated = _app.Get<IRequestScopeFactory>().CreateGrade(course, ben, criteria);
+        Assert.Equal("3 (3.00)", calculated.DisplayGrade + " (" + calculated.DisplayRealGrade + ")");
     }
 }

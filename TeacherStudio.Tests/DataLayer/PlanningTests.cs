@@ -1,4 +1,6 @@
+using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Models;
+using DrateTo.TeacherStudio.ViewModels;
 using Xunit;
 
 namespace TeacherStudio.Tests;
@@ -44,5 +46,19 @@ public class PlanningTests : IDisposable
         Assert.Equal((null, null, "Kreide"), (general.courseFK, general.appointmentFK, _app.Data.GetTodos(general)));
         var checklist = await _app.Commands.AddChecklist(course.id, "Einverständniserklärung", new DateTime(2024, 3, 20));
         Assert.Equal((course.id, "Einverständniserklärung", ""), (checklist.courseFK, checklist.title, _app.Data.GetTodos(checklist)));
+    }
+
+    // "Enter preparations" saved with nothing typed: the dialog's Save is refused, nothing is stored.
+    [Fact]
+    public async Task AnEmptyPreparationsSaveStoresNoList()
+    {
+        await _app.Start();
+        var course = await _app.Commands.AddCourse("Biologie", "#ff8bc34a", GradingSystemEnum.Germany1To6);
+        var lesson = _app.Data.AddLesson(course, new DateTime(2024, 3, 12));
+        ((ShellStandIns)_app.Get<IContentDialogService>()).Answer = text => true;
+
+        _app.Get<IRequestScopeFactory>().CreateCourseAppointmentPreparations(course, lesson).ShowAddTodosCommand.Execute(null);
+
+        Assert.Null(_app.Data.GetTodoList(lesson));
     }
 }
