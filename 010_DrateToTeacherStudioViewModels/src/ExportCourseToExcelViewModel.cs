@@ -440,7 +440,9 @@ namespace DrateTo.TeacherStudio.ViewModels
                         }
                         else
                         {
-                            await _messageBoxService.ShowAsync(Resources.ExcelExportNoData, Resources.ExcelExportFailed);
+                            _dispatcherService.BeginInvoke(new Action(async () => {
+                                await _messageBoxService.ShowAsync(Resources.ExcelExportNoData, Resources.ExcelExportFailed);
+                            }));
                         }
 
                     }, _cancellationTokenSource.Token);
