@@ -113,9 +113,9 @@ public interface IOneNoteApi
     Task<OneNotePage> GetPage(string id);
 
     /// <summary>
-    /// This route begins with /site/ while every other site route here begins with /sites/.
+    /// This route begins with /sites/ like every other site route here.
     /// </summary>
-    [Get("/site/{siteId}/onenote/pages/{id}")]
+    [Get("/sites/{siteId}/onenote/pages/{id}")]
     Task<OneNotePage> GetPageBySite(string siteId, string id);
 
     [Get("/groups/{groupId}/onenote/pages/{id}")]
@@ -158,11 +158,14 @@ public interface IOneNoteApi
 
     /// <summary>
     /// uri fills the whole path, so a full next link has to be reduced to the part after the base
-    /// address first; Refit escapes slashes in a plain placeholder.
+    /// address first; the round-trip placeholder keeps its slashes, and the unescaped format its
+    /// query.
     /// </summary>
-    [Get("/{uri}")]
+    [Get("/{**uri}")]
+    [QueryUriFormat(UriFormat.Unescaped)]
     Task<Pages> GetPagesFromSectionViaNextLink(string uri);
 
-    [Get("/{uri}")]
+    [Get("/{**uri}")]
+    [QueryUriFormat(UriFormat.Unescaped)]
     Task<Sections> GetSectionsFromNotebookViaNextLink(string uri);
 }
