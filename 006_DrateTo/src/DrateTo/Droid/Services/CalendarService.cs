@@ -19,10 +19,10 @@ namespace DrateTo.Droid.Services
         /// </summary>
         public async Task ShowAppointment(DateTime dateTime)
         {
-            // The epoch is UTC, but subtraction ignores Kind, so a local dateTime is read as if it
-            // were UTC.
+            // The epoch is UTC and subtraction ignores Kind, so dateTime is converted to UTC
+            // first.
             var unixDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            var timespan = dateTime - unixDate;
+            var timespan = dateTime.ToUniversalTime() - unixDate;
 
             // TotalMilliseconds is a double and may carry a fraction, e.g. 1.5 ms renders as "1.5"
             // in the path.
