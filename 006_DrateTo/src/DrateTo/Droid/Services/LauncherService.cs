@@ -29,6 +29,7 @@ namespace DrateTo.Droid.Services
             var uri = Android.Net.Uri.Parse(path.ToString());
 
             activityIntent.SetDataAndType(uri, mimeType);
+            activityIntent.AddFlags(ActivityFlags.NewTask);
             global::Android.App.Application.Context.StartActivity(activityIntent);
 
             return true;
