@@ -68,6 +68,7 @@ public interface ISharedPreferences
     int GetInt(string key, int defValue);
     long GetLong(string key, long defValue);
     float GetFloat(string key, float defValue);
+    bool Contains(string key);
     ISharedPreferencesEditor Edit();
 }
 
@@ -109,6 +110,8 @@ class SharedPreferences : ISharedPreferences, ISharedPreferencesEditor
     public int GetInt(string key, int defValue) => Get(key) is { } s ? int.Parse(s) : defValue;
     public long GetLong(string key, long defValue) => Get(key) is { } s ? long.Parse(s) : defValue;
     public float GetFloat(string key, float defValue) => Get(key) is { } s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defValue;
+
+    public bool Contains(string key) => _values.ContainsKey(key);
 
     public ISharedPreferencesEditor Edit() => this;
 

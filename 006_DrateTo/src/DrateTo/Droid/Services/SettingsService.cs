@@ -170,9 +170,9 @@ namespace DrateTo.Droid.Services
 			else if (value is int)
 			{
 				var i = Convert.ToInt32(value);
-                // Comparing against a default of 0 means that storing 0 for a missing key returns
-                // false and writes nothing.
-                if (_preferences.GetInt(propName, 0) != i)
+                // A missing key is always written, so storing 0 for it is not skipped by the
+                // default of 0 used in the comparison.
+                if (!_preferences.Contains(propName) || _preferences.GetInt(propName, 0) != i)
                 {
                     editor.PutInt(propName, i);
                     editor.Commit();
@@ -184,7 +184,7 @@ namespace DrateTo.Droid.Services
 			else if (value is long)
 			{
                 var l = Convert.ToInt64(value);
-                if (_preferences.GetLong(propName, 0) != l)
+                if (!_preferences.Contains(propName) || _preferences.GetLong(propName, 0) != l)
                 {
                     editor.PutLong(propName, l);
                     editor.Commit();
@@ -195,7 +195,7 @@ namespace DrateTo.Droid.Services
 			else if (value is float)
 			{
                 var f = Convert.ToSingle(value);
-                if (_preferences.GetFloat(propName, 0) != f)
+                if (!_preferences.Contains(propName) || _preferences.GetFloat(propName, 0) != f)
                 {            
                     editor.PutFloat(propName, f);
                     editor.Commit();
