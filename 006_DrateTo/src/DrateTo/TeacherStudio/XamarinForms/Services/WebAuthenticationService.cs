@@ -138,7 +138,7 @@ public class WebAuthenticationService : DrateTo.ServiceInterfaces.IWebAuthentica
         return new WebAuthenticationResponse()
         {
             Code = code,
-            IsAuthenticated = true
+            IsAuthenticated = !string.IsNullOrEmpty(code)
         };
     }
 
