@@ -179,7 +179,7 @@ public class MicrosoftOneDriveService : MicrosoftCloudService, IMicrosoftLiveSer
 
     public async Task<JToken> GetFileById(string id)
     {
-        var uri = _oneDriveUri + id;
+        var uri = _oneDriveUri + "drive/items/" + id;
         var response =
             await Get(uri);
 
@@ -230,6 +230,7 @@ public class MicrosoftOneDriveService : MicrosoftCloudService, IMicrosoftLiveSer
                     var fold = folders.First();
                     folders.Remove(fold);
                     result =
+                        await GetFolder(fold, currentParentDriveUri) ??
                         await CreatPartOfFolder(fold, currentParentDriveUri);
                     if (result == null)
                         return null;
@@ -254,7 +255,7 @@ public class MicrosoftOneDriveService : MicrosoftCloudService, IMicrosoftLiveSer
     {
         //Creating link
         var requestUrl =
-            $"{_oneDriveUri}drive/items/{folder}:/{name}:/createUploadSession";
+            $"{_oneDriveUri}{FolderItemPath(folder)}:/{name}:/createUploadSession";
 
         var sesssionResult =
             await Post(requestUrl, new StringContent(string.Empty));
@@ -357,7 +358,7 @@ public class MicrosoftOneDriveService : MicrosoftCloudService, IMicrosoftLiveSer
             return await UploadLargeFile(name, storageFile, folder,
                 cancellationTokenSource);
 
-        string requestUrl = $"{_oneDriveUri}drive/items/{folder}:/{name}:/content";
+        string requestUrl = $"{_oneDriveUri}{FolderItemPath(folder)}:/{name}:/content";
         var stream = await storageFile.OpenStreamForReadAsync();
         var streamContent =
             _storageService.GetProgressStreamContent(stream,
@@ -374,6 +375,9 @@ public class MicrosoftOneDriveService : MicrosoftCloudService, IMicrosoftLiveSer
 
         return await uploadResult.Content.ReadAsStringAsync();
     }
+
+    private string FolderItemPath(string? folder) =>
+        folder == DefaultParentFolder ? DefaultParentFolder : $"drive/items/{folder}";
 
     public virtual async Task<string> UploadFile(string name,
         IStorageFileWrapper storageFile,
@@ -530,7 +534,7 @@ public class MicrosoftOneDriveService : MicrosoftCloudService, IMicrosoftLiveSer
         string filePrefix = "")
     {
         var existingFile =
-            await GetNewestFile(parentFolder, fileExtension);
+            await GetNewestFile(parentFolder, fileExtension, filePrefix);
         if (existingFile != null && existingFile.Item1)
         {
             var modifiedDate = await GetModifiedDate(existingFile.Item2);
@@ -650,7 +654,7 @@ public class MicrosoftOneDriveService : MicrosoftCloudService, IMicrosoftLiveSer
                 name = value["name"].ToString()
             })
             .Where(a => a.name.EndsWith(".e"))
-            .Select(a => new { a.value, name = a.name, index = int.Parse(a.name.Replace("." + fileExtension, "")) })
+            .Select(a => new { a.value, name = a.name, index = int.TryParse(a.name.Replace("." + fileExtension, ""), out var i) ? i : -1 })
             .Where(a => a.index * _eventsPerFile >= beginningWithEventIndex)
             .Select(a => a.value)
             .ToList();
@@ -675,7 +679,7 @@ public class MicrosoftOneDriveService : MicrosoftCloudService, IMicrosoftLiveSer
                     name = value["name"].ToString()
                 })
                 .Where(a => a.name.EndsWith(".e"))
-                .Select(a => new { a.value, name = a.name, index = int.Parse(a.name.Replace("." + fileExtension, "")) })
+                .Select(a => new { a.value, name = a.name, index = int.TryParse(a.name.Replace("." + fileExtension, ""), out var i) ? i : -1 })
                 .Where(a => a.index * _eventsPerFile >= beginningWithEventIndex)
                 .Where(a => a.name.EndsWith(fileExtension))
                 .Select(a => a.value)
