@@ -192,8 +192,8 @@ namespace DrateTo.CrossPlatform.Services
         }
 
         /// <summary>
-        /// The cache key does not include the site id, so a cached result from one site is returned
-        /// for any other id until forced or invalidated. A refresh gathers notebooks from every
+        /// The cache key includes the site id, so each site keeps its own cached result until
+        /// forced or invalidated. A refresh gathers notebooks from every
         /// joined team, then from the site, keeping only notebooks with at least one section or
         /// section group. A failure in any single team or the site discards the whole result and
         /// clears the cache.
@@ -210,7 +210,7 @@ namespace DrateTo.CrossPlatform.Services
                 }
                 else
                 {
-                    notebooks = await _cachingService.GetObject<Notebooks>(sharePointNotebooksCacheId);
+                    notebooks = await _cachingService.GetObject<Notebooks>(sharePointNotebooksCacheId + id);
                     refresh = notebooks == null;
                 }
 
@@ -250,7 +250,7 @@ namespace DrateTo.CrossPlatform.Services
                 {
                     if (refresh)
                     {
-                        await _cachingService.InsertObject(sharePointNotebooksCacheId, notebooks);
+                        await _cachingService.InsertObject(sharePointNotebooksCacheId + id, notebooks);
                     }
                     return notebooks.Value;
                 }
@@ -258,7 +258,7 @@ namespace DrateTo.CrossPlatform.Services
             catch (Exception e)
             {
                 var y = e;
-                await _cachingService.Invalidate(sharePointNotebooksCacheId);
+                await _cachingService.Invalidate(sharePointNotebooksCacheId + id);
             }
             return new List<Notebook>();
         }
