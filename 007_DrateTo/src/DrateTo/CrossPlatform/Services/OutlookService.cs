@@ -86,6 +86,7 @@ namespace DrateTo.CrossPlatform.Services
             }
             catch (Exception)
             {
+                throw;
             }
             return new List<OutlookEvent>();
         }
@@ -114,6 +115,7 @@ namespace DrateTo.CrossPlatform.Services
             }
             catch (Exception)
             {
+                throw;
             }
             return new List<OutlookEvent>();
         }
