@@ -75,7 +75,7 @@ Make sure you you've added the following types to your linker.xml:
         private async Task<IReadOnlyCollection<WebDavResource>> ListResources(string uri)
         {
             if (string.IsNullOrEmpty(uri))
-                uri = "/";
+                uri = _baseUrl;
 
             var propfind_result = await _webDavClient.Propfind(uri);
 
@@ -388,11 +388,16 @@ Make sure you you've added the following types to your linker.xml:
 
         public async Task<IStorageFileWrapper> DownloadFile(StorageFolderType storageFolderType, string folder, Uri sourcefile, string destfile, CancellationTokenSource cancellationTokenSource)
         {
-            var storageFile = await (await _storageService.GetFolder(storageFolderType)).CreateFileAsync(destfile, CreationCollisionOption.ReplaceExisting);
-
             var sourceFileName = folder + "/" + sourcefile.ToString().LastSeparatedPart('/');
 
             var response = await _webDavClient.GetProcessedFile(sourceFileName);
+
+            if (!response.IsSuccessful)
+            {
+                throw new Exception($"{response.StatusCode}: {response.Description}");
+            }
+
+            var storageFile = await (await _storageService.GetFolder(storageFolderType)).CreateFileAsync(destfile, CreationCollisionOption.ReplaceExisting);
 
             using (var destfileStream = await storageFile.OpenStreamForWriteAsync())
             {
