@@ -108,6 +108,22 @@ public class SyncFileTests
     }
 
     [Fact]
+    public async Task AFailedImportIsReportedAndKeepsTheData()
+    {
+        var source = await StartApp();
+        await source.Commands.AddCourse("Physik", "#ff388e3c", GradingSystemEnum.Germany1To6);
+        var folder = await source.Data.CreateSyncFiles(false);
+        source.Dispose();
+        File.AppendAllLines(Path.Combine(folder.FullPath, "Course.json"), ["{"]);
+
+        using var target = await StartApp();
+        await target.Commands.AddCourse("Kunst", "#ff388e3c", GradingSystemEnum.Germany1To6);
+        Assert.False(await target.Data.RestoreFromSyncFolder(folder, new MetaData { protocolVersion = 1, datamodelVersion = 18 }));
+
+        Assert.Equal(["Kunst"], target.Data.GetCourses(false, false).Select(course => course.title));
+    }
+
+    [Fact]
     public async Task ImportOfFiveCoursesIsCancelledWithoutLicence()
     {
         var source = await StartApp();

@@ -104,9 +104,12 @@ public partial class DataService : IDataService
             }
             catch (Exception e)
             {
-                // If copying or deleting fails, the name has already been set, so a caller may
-                // still get a name even though no complete backup exists.
+                // If copying or deleting fails, the existing database is reopened and no backup
+                // name is returned.
                 await _messageBoxService.ShowAsync(Localization.Resources.FileInUse + "\n" + e.Message, Localization.Resources.SyncImportFailedCaption);
+                dbBackup = string.Empty;
+                await OpenConnection();
+                return dbBackup;
             }
         }
 
@@ -129,6 +132,7 @@ public partial class DataService : IDataService
         }
         catch (FileNotFoundException)
         {
+            await OpenConnection();
             return;
         }
 
@@ -305,6 +309,7 @@ public partial class DataService : IDataService
             _loggingService.LogException("Sync - Import", e);
             await LogException();
             await _messageBoxService.ShowAsync(e.Message, Localization.Resources.SyncImportFailedCaption);
+            return false;
         }
 
         return true;
