@@ -45,7 +45,7 @@ namespace DrateTo.TeacherStudio.Services
             // returns null when it is not found there.
             var type = Type.GetType($"{@event.type}, TeacherStudio.Shared");
 
-            if (type.IsSubclassOf(typeof(CommandEvent)))
+            if (type != null && type.IsSubclassOf(typeof(CommandEvent)))
             {
                 content = JsonConvert.DeserializeObject(@event.content, type) as CommandEvent;
                 return true;
