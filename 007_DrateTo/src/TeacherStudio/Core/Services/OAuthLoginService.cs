@@ -106,6 +106,10 @@ public class OAuthLoginService(
         {
             _syncState.SignInSuccessful(cause);
         }
+        else
+        {
+            throw new InvalidOperationException(Resources.SyncLoginFailed);
+        }
 
         oauthService.AccessToken = accessToken;
         UpdateRefreshToken(cause, refreshToken);
