@@ -49,4 +49,32 @@ public class WebDavSyncTests : IDisposable
 
         Assert.Equal(["Physik"], _app.Data.GetCourses(false, false).Select(course => course.title));
     }
+
+    [Fact]
+    public async Task AFailedUploadKeepsTheLocalData()
+    {
+        await _app.Start();
+        var settings = _app.Get<ITeacherStudioSettingsService>();
+        settings.SyncPassword = _app.Get<IEncryptionService>().Encrypt(settings.Id, "geheim");
+        settings.CloudProvider = (int)CloudProvider.WebDav;
+        settings.DeleteLocalDataAfterUpload = true;
+        var sync = _app.Get<ISyncService>();
+        var webDav = (ICloudDriveService)sync.GetSelectedCloudProvider();
+        // The server accepts the login for a folder it doesn't hold, and refuses every upload into it.
+        ((ShellStandIns)_app.Get<IContentDialogService>()).Answer = model =>
+        {
+            if (model is not WebDavLoginViewModel login)
+            {
+                return false;
+            }
+            (login.ServerUrl, login.Username, login.Password) = ("http://127.0.0.1:4918/fehlt/", "teacher", "geheim");
+            return true;
+        };
+        Assert.True(await sync.LoadSignInState(webDav, OAuthLoginCause.None));
+
+        await _app.Commands.AddCourse("Physik", "#ff388e3c", GradingSystemEnum.Germany1To6);
+        Assert.False(await sync.Upload(webDav, true));
+
+        Assert.Equal(["Physik"], _app.Data.GetCourses(false, false).Select(course => course.title));
+    }
 }

@@ -323,6 +323,10 @@ namespace TeacherStudio.Core.Services
             try
             {
                 await _syncState.StartSync();
+                if (_cancellationTokenSource.IsCancellationRequested)
+                {
+                    _cancellationTokenSource = new CancellationTokenSource();
+                }
                 if (showProgressDialog)
                 {
                     ShowSyncInProgressDialog();
@@ -690,6 +694,10 @@ namespace TeacherStudio.Core.Services
             try
             {
                 await _syncState.StartSync();
+                if (_cancellationTokenSource.IsCancellationRequested)
+                {
+                    _cancellationTokenSource = new CancellationTokenSource();
+                }
                 if (showProgressDialog)
                 {
                     ShowSyncInProgressDialog();
@@ -867,6 +875,7 @@ namespace TeacherStudio.Core.Services
                     }
 
                     _syncState.SetSyncStep(Resources.SyncStepCheckOrCreateFolders);
+                    var uploadSucceeded = false;
                     try
                     {
                         var folderUri = await _webDavService.CreateFolder(SyncPath);
@@ -896,7 +905,7 @@ namespace TeacherStudio.Core.Services
                         _syncState.SetSyncStep(Resources.SyncStepUpload);
                         // WebDAV uploads go to the folder URI returned by CreateFolder, not to
                         // SyncPath.
-                        var uploadSucceeded = await _webDavService.UploadFile(uploadedFilename, syncFile, folderUri, _cancellationTokenSource);
+                        uploadSucceeded = await _webDavService.UploadFile(uploadedFilename, syncFile, folderUri, _cancellationTokenSource);
                         if (uploadSucceeded)
                         {
                             _settingsService.LastSyncDate = DateTime.UtcNow;
@@ -908,6 +917,7 @@ namespace TeacherStudio.Core.Services
                     }
                     catch (Exception exc)
                     {
+                        _loggingService.LogException("Sync - Upload " + _syncState.SyncStep + " " + cloudService.ToString(), exc);
                         if (showProgressDialog)
                         {
                             await _messageBoxService.ShowAsync(exc.Message, Resources.SyncUploadFailedCaption);
@@ -923,14 +933,13 @@ namespace TeacherStudio.Core.Services
                         _loggingService.LogException($"Sync - Upload " + _syncState.SyncStep + " " + cloudService.ToString() + " - syncFile.DeleteAsync()", exc);
                     }
 
-                    // The local database is deleted after every path that reaches this point,
-                    // including an upload that reported failure.
-                    if (_settingsService.DeleteLocalDataAfterUpload)
+                    // The local database is deleted only after an upload that reported success.
+                    if (uploadSucceeded && _settingsService.DeleteLocalDataAfterUpload)
                     {
                         await _dataService.DeleteDatabase();
                     }
 
-                    return true;
+                    return uploadSucceeded;
                 }
             }
             catch (Exception exc)
@@ -961,8 +970,8 @@ namespace TeacherStudio.Core.Services
         public void CancelSync()
         {
             _syncState.SetSyncStep(Resources.SyncStepCancel);
-            // Cancels the shared token source. It is never recreated in this class, so once
-            // cancelled, later transfers that use it see it as already cancelled.
+            // Cancels the shared token source. Upload and Download replace it with a fresh one
+            // when they start after a cancellation.
             _cancellationTokenSource?.Cancel();
         }
     }
