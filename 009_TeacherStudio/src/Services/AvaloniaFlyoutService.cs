@@ -16,12 +16,18 @@ public class AvaloniaFlyoutService : IFlyoutService
         this._contentDialogService = contentDialogService;
     }
     
-    public void ShowFlyout(object frameworkElement, object dataContext,
+    public async void ShowFlyout(object frameworkElement, object dataContext,
         string template, string title = "", System.Action onClosed = null)
     {
-        // The returned task is not awaited, so this returns as soon as the dialog opens, and
-        // onClosed is never called.
-        ShowFlyoutAsync(null, dataContext, template, title);
+        // The dialog is awaited so that onClosed runs once it has closed.
+        try
+        {
+            await ShowFlyoutAsync(null, dataContext, template, title);
+        }
+        finally
+        {
+            onClosed?.Invoke();
+        }
     }
 
     public async Task ShowFlyoutAsync(object frameworkElement, object dataContext, string template, string title = "")
