@@ -168,7 +168,7 @@ public partial class ScheduleWeekView : UserControl
             // ids are dropped, and birthdays sort first because true orders above false.
             var appointments1 = allDayAppointments.Where(a => a.Appointment.isAllDay && a.Appointment.firstDay <= day && a.Appointment.lastDay > day).DistinctBy(appointment => appointment.Appointment.id).OrderByDescending(appointment => appointment.IsBirthday);
 
-            var appointments2 = allDayAppointments.Where(a => a.Appointment.isAllDay == false && (a.Appointment.firstDay == day || (a.IsBirthday && a.Appointment.firstDay.Month == day.Month && a.Appointment.firstDay.Day == day.Day))).OrderBy(appointment => appointment.Appointment.startTime);
+            var appointments2 = allDayAppointments.Where(a => !(a.Appointment.firstDay <= day && a.Appointment.lastDay > day) && (a.Appointment.firstDay == day || (a.IsBirthday && a.Appointment.firstDay.Month == day.Month && a.Appointment.firstDay.Day == day.Day))).DistinctBy(appointment => appointment.Appointment.id).OrderBy(appointment => appointment.Appointment.startTime);
 
             foreach (var a in appointments1.Concat(appointments2).ToList())
             {
