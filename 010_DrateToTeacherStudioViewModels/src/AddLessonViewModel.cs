@@ -269,7 +269,7 @@ namespace DrateTo.TeacherStudio.ViewModels
         /// saved until the end time changes; the last day is only checked while it is visible.
         /// </summary>
         bool canSaveCommand()
-            => _startsAtTime < _endsAtTime && (!IsLastDayVisible || LastDay >= _startsAt);
+            => _selectedCourse != null && _startsAtTime < _endsAtTime && (!IsLastDayVisible || LastDay >= _startsAt);
 
         async void saveCommandExecute()
         {
