@@ -99,11 +99,11 @@ public class CourseItemViewModel : ItemViewModel
 
     public RelayCommand ShowHideCommand => _showHideCommand ?? (_showHideCommand = new RelayCommand(ShowHideCommandExecute));
 
-    private void ShowHideCommandExecute()
+    private async void ShowHideCommandExecute()
     {
-        // This call is not awaited, so the notifications and message below can run before the
+        // This call is awaited, so the notifications and message below run after the
         // course field is replaced with the result of ShowCourse or HideCourse.
-        ToggleCourseIsHidden();
+        await ToggleCourseIsHidden();
         OnPropertyChanged(nameof(IsHidden));
         OnPropertyChanged(nameof(Opacity));
         OnPropertyChanged(nameof(ShowHideText));
