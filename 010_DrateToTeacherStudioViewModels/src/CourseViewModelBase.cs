@@ -470,9 +470,9 @@ public class CourseViewModelBase : ObservableRecipient, INavigationViewModel, IH
 
     public RelayCommand? ShowHideCommand => _showHideCommand ??= new RelayCommand(ShowHideCommandExecute);
 
-    private void ShowHideCommandExecute()
+    private async void ShowHideCommandExecute()
     {
-        ToggleCourseIsHidden();
+        await ToggleCourseIsHidden();
         OnPropertyChanged(nameof(IsHidden));
         OnPropertyChanged(nameof(Opacity));
         UpdateVisibility();
