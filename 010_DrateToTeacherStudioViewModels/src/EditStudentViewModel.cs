@@ -68,6 +68,7 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
   public void Init(Student student)
   {
     _student = student;
+    _originalGender = (Gender)student.gender;
     Reset();
   }
 
@@ -117,6 +118,7 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
   private bool _isInCropImageMode;
   private IDispatcherService _dispatcherService;
   private string _remark;
+  private Gender _originalGender;
   private List<MenuItemViewModel> _menuItems;
 
   [ObservableProperty] private bool _isNativeTextBoxVisible;
@@ -561,6 +563,7 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     {
       // This runs even if capture throws, so the commands are never left disabled.
       if (!_platformService.IsAndroid) IsLoadingImage = false;
+      else IsNativeTextBoxVisible = true;
     }
   }
 
@@ -596,6 +599,7 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     finally
     {
       if (!_platformService.IsAndroid) IsLoadingImage = false;
+      else IsNativeTextBoxVisible = true;
     }
   }
 
@@ -739,6 +743,7 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     // every stored contact is deleted, then the current list is written back. Deleting before
     // adding keeps a save from duplicating contacts that already existed.
     await _commandService.UpdateStudent(student.id, _firstName, _lastName, _id, _birthday.HasValue, _birthday, _address, _image, (Gender)_student.gender);
+    _originalGender = (Gender)_student.gender;
     await _commandService.DeleteContacts(student.id);
     foreach (var contact in Contacts)
     {
@@ -785,6 +790,9 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     OnPropertyChanged(nameof(Birthday));
     Address = _student.address;
     Image = _student.picture;
+    _student.gender = (int)_originalGender;
+    OnPropertyChanged(nameof(IsMale));
+    OnPropertyChanged(nameof(IsFemale));
     LoadImage();
   }
 
