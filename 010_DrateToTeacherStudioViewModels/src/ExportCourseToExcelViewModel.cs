@@ -260,7 +260,7 @@ namespace DrateTo.TeacherStudio.ViewModels
             // instead.
             if (IsProgressRunning)
             {
-                _cancellationTokenSource.Cancel();
+                _cancellationTokenSource?.Cancel();
             }
             else
             {
@@ -396,6 +396,10 @@ namespace DrateTo.TeacherStudio.ViewModels
 
 
                         UpdateExportStatus(Resources.ExcelExportStepLessonPlan);
+                        if (IncludeLessonPlan && _course.AgendaAppointments == null)
+                        {
+                            await _course.LoadAgendaAppointments();
+                        }
                         workbook = ExportLessonPlan(workbook);
                         CheckForCancellation();
 
@@ -539,8 +543,11 @@ namespace DrateTo.TeacherStudio.ViewModels
                 CourseBookWorksheet.SetBold(row, 5, true);
                 CourseBookWorksheet.SetBold(row, 6, true);
                 CourseBookWorksheet.SetBold(row, 7, true);
-                // This reads AgendaAppointments as it is. Only ExportAttendance loads it when it
-                // is null.
+                // The agenda is loaded here when it is still null.
+                if (_course.AgendaAppointments == null)
+                {
+                    await _course.LoadAgendaAppointments();
+                }
                 for (int i = 0; i < _course.AgendaAppointments.Count; i++)
                 {
                     AppointmentViewModel appointment = _course.AgendaAppointments[i];
@@ -1190,7 +1197,7 @@ namespace DrateTo.TeacherStudio.ViewModels
                 }
                 IExcelWorksheet attendanceWorksheet = workbook.GetOrCreateWorksheet(Resources.Attendance);
 
-                // Only this step loads the agenda when it is null.
+                // The agenda is loaded here when it is still null.
                 if (_course.AgendaAppointments == null)
                 {
                     await _course.LoadAgendaAppointments();
