@@ -292,7 +292,12 @@ public partial class FacetteListViewModel : ObservableRecipient
         // callback, so it uses the selection current at that moment.
         _dispatcherService.BeginInvoke(() =>
         {
-            SelectedItem = Items[Items.IndexOf(SelectedItem) + 1];
+            int nextIndex = Items.IndexOf(SelectedItem) + 1;
+            if (nextIndex >= Items.Count)
+            {
+                return;
+            }
+            SelectedItem = Items[nextIndex];
             NextItemCommand.NotifyCanExecuteChanged();
             PreviousItemCommand.NotifyCanExecuteChanged();
         }, true);
@@ -320,7 +325,12 @@ public partial class FacetteListViewModel : ObservableRecipient
     {
         _dispatcherService.BeginInvoke(() =>
         {
-            SelectedItem = Items[Items.IndexOf(SelectedItem) - 1];
+            int previousIndex = Items.IndexOf(SelectedItem) - 1;
+            if (previousIndex < 0)
+            {
+                return;
+            }
+            SelectedItem = Items[previousIndex];
             NextItemCommand.NotifyCanExecuteChanged();
             PreviousItemCommand.NotifyCanExecuteChanged();
         }, true);
