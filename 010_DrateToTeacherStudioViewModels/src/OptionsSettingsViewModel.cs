@@ -911,6 +911,7 @@ namespace DrateTo.TeacherStudio.ViewModels
 				else
 				{
 					await _messageBoxService.ShowAsync(Resources.WrongPasswordMessage, Resources.WrongPasswordTitle);
+					return false;
 				}
 			}
 			return result == DialogResult.Primary;

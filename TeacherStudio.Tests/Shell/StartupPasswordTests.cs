@@ -69,6 +69,25 @@ public class StartupPasswordTests : IDisposable
     }
 
     [AvaloniaFact]
+    public async Task AWrongOldPasswordLeavesTheProtectionOff()
+    {
+        await _app.Start();
+        var dialogs = Dialogs();
+        var options = ActivatorUtilities.CreateInstance<OptionsSettingsViewModel>(_app.Provider, dialogs, dialogs);
+        options.ProtectStartup = true;
+        Answer("NewPasswordBox", "geheim");
+        options.ProtectStartup = false;
+
+        options.ProtectStartup = true;
+        Dispatcher.UIThread.RunJobs();
+        _host.Children.Last().GetLogicalDescendants().OfType<TextBox>().Single(textBox => textBox.Name == "OldPasswordBox").Text = "falsch";
+        Answer("NewPasswordBox", "neu");
+
+        Assert.False(options.ProtectStartup);
+        Assert.Equal([Resources.WrongPasswordTitle + ": " + Resources.WrongPasswordMessage], ((MacStandIns)_app.Get<IMessageBoxService>()).Messages);
+    }
+
+    [AvaloniaFact]
     public async Task TheOptionsAreKeptOverARestart()
     {
         await _app.Start();
