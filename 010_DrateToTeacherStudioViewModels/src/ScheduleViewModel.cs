@@ -316,7 +316,7 @@ public partial class ScheduleViewModel : ObservableRecipient, INavigationViewMod
     }
 
     /// <summary>
-    /// Day counts per mode as written: WorkWeek returns 7 and Week returns 5.
+    /// Day counts per mode: WorkWeek returns 5 and Week returns 7.
     /// </summary>
     public int WeekDayCount
     {
@@ -327,9 +327,9 @@ public partial class ScheduleViewModel : ObservableRecipient, INavigationViewMod
                 case CalendarMode.Day:
                     return 1;
                 case CalendarMode.WorkWeek:
-                    return 7;
-                case CalendarMode.Week:
                     return 5;
+                case CalendarMode.Week:
+                    return 7;
                 case CalendarMode.SixDayWeek:
                     return 6;
                 case CalendarMode.Month:
@@ -1466,9 +1466,9 @@ public partial class ScheduleViewModel : ObservableRecipient, INavigationViewMod
             return;
         }
 
-        // Re-derives sign-in state from the stored refresh token, then repeats the notifications
+        // Re-derives sign-in state from the stored refresh token, then raises the notifications
         // on the UI thread because this message may arrive from a background thread.
-        this._isSignedIn = IsSignedIn = !string.IsNullOrEmpty(_settingsService.CalendarRefreshToken);
+        this._isSignedIn = !string.IsNullOrEmpty(_settingsService.CalendarRefreshToken);
 
         _dispatcherService.BeginInvoke(() =>
         {
