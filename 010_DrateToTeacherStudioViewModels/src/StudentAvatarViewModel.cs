@@ -309,6 +309,7 @@ public class StudentAvatarViewModel : ObservableRecipient
         // string.
         _pictureQueried = false;
         await LoadPicture();
+        _dispatcherService.BeginInvoke(() => DeletePhotoCommand.NotifyCanExecuteChanged());
 
         // Update modification date
         Messenger.Send(new StudentImageChangedMessage(_student));
