@@ -100,6 +100,7 @@ namespace DrateTo.CrossPlatform.Services
             }
             catch (Exception ex)
             {
+                throw;
             }
             return new List<GoogleCalendarEvent>();
         }
@@ -127,6 +128,7 @@ namespace DrateTo.CrossPlatform.Services
             }
             catch (Exception ex)
             {
+                throw;
             }
             return new List<GoogleCalendarEvent>();
         }
