@@ -183,9 +183,8 @@ namespace DrateTo.CrossPlatform.Services
                     }
                     return notebooks.Value;
                 }
-            } catch (Exception e)
+            } catch (Exception)
             {
-                var y = e;
                 await _cachingService.Invalidate(personalNotebooksCacheId);
             }
             return new List<Notebook>();
@@ -255,9 +254,8 @@ namespace DrateTo.CrossPlatform.Services
                     return notebooks.Value;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                var y = e;
                 await _cachingService.Invalidate(sharePointNotebooksCacheId + id);
             }
             return new List<Notebook>();
