@@ -104,9 +104,14 @@ public class App : Application
 
                 if (url.StartsWith("teacherstudio") && url.Contains("resetstartuppassword"))
                 {
-                    var service = IoC.GetService<ITeacherStudioSettingsService>();
-                    service.ProtectStartup = false;
-                    service.LoginPassword2 = string.Empty;
+                    // Any page can open the address, so the user confirms the reset.
+                    if (await IoC.GetService<IMessageBoxService>().ShowAsync(DrateTo.TeacherStudio.Localization.Resources.ResetStartupPassword,
+                            DrateTo.TeacherStudio.Localization.Resources.LoginPassword, MessagingButtons.YesNo) == MessagingResult.Yes)
+                    {
+                        var service = IoC.GetService<ITeacherStudioSettingsService>();
+                        service.ProtectStartup = false;
+                        service.LoginPassword2 = string.Empty;
+                    }
                 }
                 else
                 {

@@ -108,6 +108,7 @@ class DataLayerServices : IDisposable
 class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxService, ILicenseService
 {
     public List<string> Messages { get; } = [];
+    public MessagingResult Reply { get; set; } = MessagingResult.OK;
 
     public bool IsUWP => false;
     public bool IsAndroid => false;
@@ -129,7 +130,7 @@ class MacStandIns : IPlatformService, IApplicationInfoService, IMessageBoxServic
     public Task<MessagingResult> ShowAsync(string message, string title, MessagingButtons buttons)
     {
         Messages.Add(title + ": " + message);
-        return Task.FromResult(MessagingResult.OK);
+        return Task.FromResult(Reply);
     }
 
     public Task<bool> HasLicense(string feature) => Task.FromResult(false);

@@ -1,4 +1,6 @@
+using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Models;
+using DrateTo.TeacherStudio.ViewModels;
 using Xunit;
 
 namespace TeacherStudio.Tests;
@@ -28,5 +30,24 @@ public class LessonAttendanceTests : IDisposable
         await _app.Start();
         var attendances = new List<Attendance> { _app.Data.GetAttendance(course, anna, lesson, false) };
         Assert.Equal((0, 1), (_app.Data.GetNoHomeworkCount(attendances), _app.Data.GetNoMaterialCount(attendances)));
+    }
+
+    [Fact]
+    public async Task TheAttendanceCellShowsTheStatusChosenForAStudentWithoutRecord()
+    {
+        await _app.Start();
+        var course = await _app.Commands.AddCourse("Mathe 7b", "#ff2196f3", GradingSystemEnum.Germany1To6);
+        var anna = await _app.Commands.AddNewStudentToCourse("Anna", "Meyer", course);
+        var cell = _app.Get<IRequestScopeFactory>().CreateAttendanceStatusCell(course, anna, _app.Data.AddLesson(course, new DateTime(2024, 3, 11)), null);
+        ((ShellStandIns)_app.Get<IContentDialogService>()).Answer = dialog =>
+        {
+            var edit = (EditAttendanceViewModel)dialog;
+            edit.ChangeAttendanceStatusCommand.Execute(edit.AttendanceStatuses.Single(status => status.Status == AttendanceStatusEnum.Late));
+            return false;
+        };
+
+        cell.ClickedCommand.Execute(null);
+
+        Assert.Equal((true, false), (cell.IsLate, cell.IsPresent));
     }
 }

@@ -69,6 +69,21 @@ public class CloudSyncTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task TheAutoSyncSetupStopsLoadingWhenTheCloudCannotBeReached()
+    {
+        using var app = await SignedIn(CloudProvider.Microsoft);
+        await _cloud.Server.StopAsync();
+
+        var setup = app.Get<IRequestScopeFactory>().CreateSetupAutoSync(Cloud(app));
+
+        for (var i = 0; i < 100 && setup.IsRunning; i++)
+        {
+            await Task.Delay(50);
+        }
+        Assert.False(setup.IsRunning);
+    }
+
+    [Fact]
     public async Task GoogleDriveSignInUploadAndDownloadBringBackTheUploadedState()
     {
         using var app = await SignedIn(CloudProvider.NewGoogle);

@@ -88,6 +88,17 @@ public class OneNoteTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task ATeamsSectionListsItsPagesPastTheFirstHundred()
+    {
+        for (var i = 0; i < 100; i++)
+        {
+            Page($"teams/Fachschaft Mathe/Material/Geometrie/Blatt {i:000}.html", "<p></p>");
+        }
+
+        Assert.Equal("Dreiecke", (await Linked("Material", "Dreiecke")).DisplayTitle);
+    }
+
+    [Fact]
     public async Task TheLinkedPageShowsItsTextPictureAndAttachment()
     {
         var planning = await Linked("Mathe", "Brüche");

@@ -7,6 +7,7 @@ using Avalonia.Threading;
 using DrateTo.ServiceInterfaces;
 using DrateTo.TeacherStudio.Localization;
 using DrateTo.TeacherStudio.Models;
+using DrateTo.TeacherStudio.ServiceInterfaces;
 using DrateTo.TeacherStudio.ViewModels;
 using Microsoft.Extensions.DependencyInjection;
 using TeacherStudio.Controls;
@@ -62,7 +63,13 @@ public class StartupPasswordTests : IDisposable
         Answer("PasswordBox", "geheim");
         await unlocked;
 
-        App.ActivatableApplicationLifetimeOnActivated(null, new ProtocolActivatedEventArgs(new Uri("teacherstudio://app/resetstartuppassword")));
+        var reset = new ProtocolActivatedEventArgs(new Uri("teacherstudio://app/resetstartuppassword"));
+        var messages = (MacStandIns)_app.Get<IMessageBoxService>();
+        messages.Reply = MessagingResult.No;
+        App.ActivatableApplicationLifetimeOnActivated(null, reset);
+        Assert.True(_app.Get<ITeacherStudioSettingsService>().ProtectStartup);
+        messages.Reply = MessagingResult.Yes;
+        App.ActivatableApplicationLifetimeOnActivated(null, reset);
         await _app.Start();
         Assert.True(ActivatorUtilities.CreateInstance<CheckLoginPasswordViewModel>(_app.Provider, dialogs).CheckLoginPassword().IsCompleted);
         Assert.Empty(_host.Children);

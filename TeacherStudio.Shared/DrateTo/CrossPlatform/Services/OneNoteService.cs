@@ -326,9 +326,7 @@ namespace DrateTo.CrossPlatform.Services
                 {
                     if (results.Value.Count == 100)
                     {
-                        // Uses the site variant with the team id for the second batch, while the
-                        // first batch came from the team endpoint.
-                        var nextResults = await GetOneNoteApi().GetPagesFromSectionInSite(teamId, sectionId, 100);
+                        var nextResults = await GetOneNoteApi().GetPagesFromSectionInTeam(teamId, sectionId, 100);
                         if (nextResults != null)
                         {
                             results.Value.AddRange(nextResults.Value);

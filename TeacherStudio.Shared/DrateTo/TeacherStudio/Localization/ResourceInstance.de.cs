@@ -734,6 +734,7 @@ namespace DrateTo.TeacherStudio.Localization
 			    		{ "NewPassword", "Neues Passwort" },
 			    		{ "NewPasswordConfirm", "Neues Passwort wiederholen" },
 			    		{ "ProtectStartup", "Bei Start nach Passwort fragen" },
+			    		{ "ResetStartupPassword", "Beim Start nicht mehr nach dem Passwort fragen?" },
 			    		{ "ChangePassword", "Passwort ändern" },
 			    		{ "PasswordsDontMatch", "Die eingegeben Passwörter unterscheiden sich." },
 			    		{ "WrongPasswordTitle", "Falsches Passwort" },

@@ -253,6 +253,7 @@ namespace DrateTo.TeacherStudio.Localization
         public static string ReportAttendanceAcronymNoHomework => R.GetString(nameof(ReportAttendanceAcronymNoHomework));
         public static string ReportAttendanceAcronymNoMaterial => R.GetString(nameof(ReportAttendanceAcronymNoMaterial));
         public static string ReportAttendanceLegend => R.GetString(nameof(ReportAttendanceLegend));
+        public static string ResetStartupPassword => R.GetString(nameof(ResetStartupPassword));
         public static string RestoreBackupDecryptionNotPossibleCaption => R.GetString(nameof(RestoreBackupDecryptionNotPossibleCaption));
         public static string RestoreBackupDecryptionNotPossibleMessage => R.GetString(nameof(RestoreBackupDecryptionNotPossibleMessage));
         public static string RestoreFailed => R.GetString(nameof(RestoreFailed));

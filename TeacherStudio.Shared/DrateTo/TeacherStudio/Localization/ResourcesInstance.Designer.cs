@@ -731,6 +731,7 @@ namespace DrateTo.TeacherStudio.Localization
    {"NewPassword", "New password"},
    {"NewPasswordConfirm", "Repeat new password"},
    {"ProtectStartup", "Ask for password on startup"},
+   {"ResetStartupPassword", "Turn off asking for the password on startup?"},
    {"ChangePassword", "Change password"},
    {"PasswordsDontMatch", "The entered passwords don't match."},
    {"WrongPasswordTitle", "Wrong Password"},

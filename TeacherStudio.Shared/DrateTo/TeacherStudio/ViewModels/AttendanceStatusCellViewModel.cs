@@ -102,23 +102,21 @@ public class AttendanceStatusCellViewModel : LessonDetailStudentCellViewModel
         _editAttendance = _requestScopeFactory.CreateNewAttendanceEdit(_course, _student, _appointment, _attendance, membership);
         _editAttendance.Finished += EditAttendanceFinished;
 
-        // After the edit, UWP waits for the Finished event to refresh; other platforms detach the
-        // handler and refresh here.
+        // After the edit, UWP waits for the Finished event to refresh; other platforms refresh here.
         await _editAttendance.EditAttendance(sender);
 
         if (!_platformService.IsUWP)
         {
-            _editAttendance.Finished -= EditAttendanceFinished;
-            UpdateUiStates();
+            EditAttendanceFinished(this, EventArgs.Empty);
         }
     }
 
     private void EditAttendanceFinished(object sender, EventArgs e)
     {
         _editAttendance.Finished -= EditAttendanceFinished;
-        // This reads the field given to Init, so a null record here throws a null reference
-        // exception.
-        _attendanceStatus = _attendance.attendancestatusFK.GetAttendanceStatus();
+        // A student without a record before the edit gets one from the edit.
+        _attendance ??= _dataService.GetAttendance(_course, _student, _appointment, false);
+        _attendanceStatus = AttendanceStatus;
         UpdateUiStates();
     }
 }

@@ -445,19 +445,19 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     return !HasErrors && !IsLoadingImage;
   }
 
-  private void saveCommandExecute()
+  private async void saveCommandExecute()
   {
-    if (canSaveCommand()) Save();
+    if (canSaveCommand()) await Save();
   }
 
   public RelayCommand SaveCommandGoBack =>
     _saveCommandGoBack ??= new RelayCommand(saveCommandGoBackExecute, canSaveCommand);
 
-  private void saveCommandGoBackExecute()
+  private async void saveCommandGoBackExecute()
   {
     if (canSaveCommand())
     {
-      Save();
+      await Save();
       _navigationService.GoBack();
     }
   }
@@ -474,11 +474,11 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     return !HasErrors;
   }
 
-  private void saveNameCommandExecute()
+  private async void saveNameCommandExecute()
   {
     if (canSaveNameCommand())
     {
-      Save();
+      await Save();
       _navigationService.GoBack();
     }
   }
@@ -492,11 +492,11 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     return !HasErrors;
   }
 
-  private void saveAddressCommandExecute()
+  private async void saveAddressCommandExecute()
   {
     if (canSaveAddressCommand())
     {
-      Save();
+      await Save();
       _navigationService.GoBack();
     }
   }
@@ -510,11 +510,11 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     return !HasErrors;
   }
 
-  private void saveBirthdayCommandExecute()
+  private async void saveBirthdayCommandExecute()
   {
     if (canSaveBirthdayCommand())
     {
-      Save();
+      await Save();
       _navigationService.GoBack();
     }
   }
@@ -774,9 +774,9 @@ public partial class EditStudentViewModel : ObservableRecipient, INavigationView
     }
   }
 
-  protected virtual void Save()
+  protected virtual Task Save()
   {
-    SaveToDBObject(_student);
+    return SaveToDBObject(_student);
   }
 
   protected virtual void Reset()

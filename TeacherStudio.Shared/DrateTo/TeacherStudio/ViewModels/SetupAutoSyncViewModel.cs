@@ -38,7 +38,7 @@ namespace DrateTo.TeacherStudio.ViewModels
             _cloudService = cloudService;
 
             // Loading is started but not awaited, so Databases fills after Init returns. IsRunning
-            // stays true until the list is complete.
+            // stays true until the list is complete or a cloud call fails.
             LoadDatabases();
         }
 
@@ -46,26 +46,31 @@ namespace DrateTo.TeacherStudio.ViewModels
         {
             IsRunning = true;
 
-            var folder = await _cloudService.GetFolder(AutoSyncPath);
-            if (folder == null)
+            try
             {
-                // The folder is created when it is missing, so the listing below always has a
-                // folder id. Each subfolder name is one existing database.
-                folder = await _cloudService.CreateFolder(AutoSyncPath);
-            }
+                var folder = await _cloudService.GetFolder(AutoSyncPath);
+                if (folder == null)
+                {
+                    // The folder is created when it is missing, so the listing below always has a
+                    // folder id. Each subfolder name is one existing database.
+                    folder = await _cloudService.CreateFolder(AutoSyncPath);
+                }
 
-            foreach (var database in await _cloudService.GetFolders(folder["id"].ToString()))
+                foreach (var database in await _cloudService.GetFolders(folder["id"].ToString()))
+                {
+                    Databases.Add(new SetupAutoSyncDatabaseViewModel(database["name"].ToString(), false));
+                }
+
+                // The new-database entry starts with an empty name and is always last. It is selected
+                // first, so the primary button stays disabled until a name is entered.
+                Databases.Add(new SetupAutoSyncDatabaseViewModel(string.Empty, true));
+
+                Databases.Last().IsSelected = true;
+            }
+            finally
             {
-                Databases.Add(new SetupAutoSyncDatabaseViewModel(database["name"].ToString(), false));
+                IsRunning = false;
             }
-
-            // The new-database entry starts with an empty name and is always last. It is selected
-            // first, so the primary button stays disabled until a name is entered.
-            Databases.Add(new SetupAutoSyncDatabaseViewModel(string.Empty, true));
-
-            Databases.Last().IsSelected = true;
-
-            IsRunning = false;
         }
 
         public bool SetupNewDatabase
