@@ -93,9 +93,9 @@ class DataLayerServices : IDisposable
 
     public void Dispose()
     {
-        // Off the UI thread: a headless (AvaloniaFact) test would deadlock waiting here.
-        Task.Run(() => Data.CloseConnection()).Wait();
-        // The view models listen on the app-wide messenger; later tests would reach them over this closed database.
+        // The connection stays open: a page's loads (the schedule's days) may still be reading it on
+        // the thread pool, and SQLite closed under a running read can corrupt the process's memory.
+        // The view models listen on the app-wide messenger; later tests would reach them over this database.
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
         Environment.SetEnvironmentVariable("HOME", _home);
     }
